@@ -1,0 +1,128 @@
+namespace NtfsContent
+{
+    using System;
+    using System.IO;
+
+    internal sealed class IndexRoot
+    {
+        private uint privateAttributeType;
+
+        public uint AttributeType
+        {
+            get
+            {
+                return this.privateAttributeType;
+            }
+        }
+
+        private uint privateCollationRule;
+
+        public uint CollationRule
+        {
+            get
+            {
+                return this.privateCollationRule;
+            }
+        }
+
+        private uint privateIndexAllocationEntryLength;
+
+        public uint IndexAllocationEntryLength
+        {
+            get
+            {
+                return this.privateIndexAllocationEntryLength;
+            }
+        }
+
+        private byte privateClustersPerIndexEntry;
+
+        public byte ClustersPerIndexEntry
+        {
+            get
+            {
+                return this.privateClustersPerIndexEntry;
+            }
+        }
+
+        private g.IndexNodeHeader privateIndexHeader;
+
+        public g.IndexNodeHeader IndexHeader
+        {
+            get
+            {
+                return this.privateIndexHeader;
+            }
+        }
+
+        private g.IndexEntry[] privateIndexEntries;
+
+        public g.IndexEntry[] IndexEntries
+        {
+            get
+            {
+                return this.privateIndexEntries;
+            }
+        }
+
+        private IndexRoot()
+        {
+            if (!BitConverter.IsLittleEndian)
+                throw new InvalidOperationException("BitConverter is not little endian.");
+        }
+
+        public static IndexRoot Parse(string fileName, System.IO.Stream dataStream)
+        {
+            var o = new IndexRoot();
+
+            var buffer  = new byte[4];
+            var buffer2 = new byte[1];
+
+            var str = dataStream;
+
+            str.Read(buffer, 0, 4);
+            o.privateAttributeType = BitConverter.ToUInt32(buffer, 0);
+
+            str.Read(buffer, 0, 4);
+            o.privateCollationRule = BitConverter.ToUInt32(buffer, 0);
+
+            str.Read(buffer, 0, 4);
+            o.privateIndexAllocationEntryLength = BitConverter.ToUInt32(buffer, 0);
+
+            str.Read(buffer2, 0, 1);
+            o.privateClustersPerIndexEntry = buffer2[0];
+
+            str.Read(buffer, 0, 3);
+
+            long startingPosition = str.Position;
+
+            o.privateIndexHeader = g.IndexNodeHeader.Parse(str);
+
+            str.Seek(
+                str.Position - startingPosition - (long)o.privateIndexHeader.IndexEntryOffset,
+                SeekOrigin.Current);
+
+
+            var entries = new System.Collections.Generic.List<g.IndexEntry>(4);
+
+            while (true)
+            {
+                // Parse Index Entrries
+                var entry = g.IndexEntry.Parse(fileName, dataStream);
+                entries.Add(entry);
+
+                if ((entry.Flags & g.IndexEntry.IndexEntryFlags.LastEntry) == g.IndexEntry.IndexEntryFlags.LastEntry)
+                    break;
+
+                if (str.Position == str.Length)
+                    break;
+            }
+
+            o.privateIndexEntries = entries.ToArray();
+
+            str = null;
+
+            return o;
+        }
+    }
+}

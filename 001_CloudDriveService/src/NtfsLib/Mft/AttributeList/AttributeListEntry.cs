@@ -1,0 +1,140 @@
+namespace NtfsLib.Mft.AttributeList
+{
+    using System;
+    using System.IO;
+    using System.Text;
+
+    internal sealed class AttributeListEntry
+    {
+        private NtfsAttributes.MftAttribute.AttributeType2 privateAttributeType;
+
+        public NtfsAttributes.MftAttribute.AttributeType2 AttributeType
+        {
+            get
+            {
+                return this.privateAttributeType;
+            }
+        }
+
+        private ushort privateRecordLength;
+
+        public ushort RecordLength
+        {
+            get
+            {
+                return this.privateRecordLength;
+            }
+        }
+
+        private ulong privateStartingVcn;
+
+        /// <summary>
+        /// The starting VCN of this attribute record
+        /// </summary>
+        public ulong StartingVcn
+        {
+            get
+            {
+                return this.privateStartingVcn;
+            }
+        }
+
+        private ulong privateBaseFileReference;
+
+        /// <summary>
+        /// A file reference to the base FILE record
+        /// </summary>
+        public ulong BaseFileReference
+        {
+            get
+            {
+                return this.privateBaseFileReference;
+            }
+        }
+
+        private ushort privateAttributeId;
+
+        /// <summary>
+        /// A unique identifier for this attribute record
+        /// </summary>
+        public ushort AttributeId
+        {
+            get
+            {
+                return this.privateAttributeId;
+            }
+        }
+
+        private string privateName;
+
+        /// <summary>
+        /// The name of the attribute
+        /// </summary>
+        public string Name
+        {
+            get
+            {
+                return this.privateName;
+            }
+        }
+
+        private AttributeListEntry()
+        {
+            if (!BitConverter.IsLittleEndian)
+                throw new InvalidOperationException("BitConverter is not little endian.");
+        }
+
+        public static AttributeListEntry Parse(Stream stream)
+        {
+            var o = new AttributeListEntry();
+
+            var buffer = new byte[8];
+
+            // 32 bit buffer used once
+            var buffer2 = new byte[4];
+
+            // 16 bit buffer used 4 times
+            var buffer3 = new byte[2];
+            long num = stream.Position;
+            Stream str = stream;
+
+            str.Read(buffer2, 0, 4);
+            o.privateAttributeType = (NtfsAttributes.MftAttribute.AttributeType2)BitConverter.ToUInt32(buffer2, 0);
+
+            str.Read(buffer3, 0, 2);
+            o.privateRecordLength = BitConverter.ToUInt16(buffer3, 0);
+
+            str.Read(buffer3, 0, 1);
+            byte num2 = buffer3[0];
+
+            str.Read(buffer3, 0, 1);
+            byte num3 = buffer3[0];
+
+            str.Read(buffer, 0, 8);
+            o.privateStartingVcn = BitConverter.ToUInt64(buffer, 0);
+
+            str.Read(buffer, 0, 8);
+            o.privateBaseFileReference = BitConverter.ToUInt64(buffer, 0);
+
+            str.Read(buffer3, 0, 2);
+            o.privateAttributeId = BitConverter.ToUInt16(buffer3, 0);
+
+            str.Seek(checked((long)(int)num3 - (str.Position - num)), SeekOrigin.Current);
+
+            if (num2 > 0)
+            {
+                var nameBuffer = new byte[checked(num2 * 2)];
+                str.Read(nameBuffer, 0, num2 * 2);
+                o.privateName = Encoding.Unicode.GetString(nameBuffer);
+            }
+
+            int f = checked(8 - (int)str.Position % 8);
+            if (f != 8)
+                str.Read(buffer, 0, f);
+
+            str = null;
+
+            return o;
+        }
+    }
+}

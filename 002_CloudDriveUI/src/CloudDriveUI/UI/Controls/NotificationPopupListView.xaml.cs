@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace CloudDriveUI.UI.Controls
+{
+    [DesignerGenerated()]
+    public sealed partial class NotificationPopupListView : UserControl
+    {
+        /// <summary>
+        /// Loads the markup for this view.
+        /// </summary>
+        public NotificationPopupListView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

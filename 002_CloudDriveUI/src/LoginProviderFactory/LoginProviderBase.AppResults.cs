@@ -1,0 +1,124 @@
+using System;
+using System.Threading.Tasks;
+using CloudDriveComm.Info;
+using CloudDriveUI.UI.Providers;
+using CloudDriveUI.UI.Providers.Login;
+
+namespace LoginProviderFactory
+{
+    /// <summary>
+    /// Handler with no provider information and no credentials, whose result has neither metadata
+    /// nor secret.
+    /// </summary>
+    sealed class EmptyLoginProvider : LoginProviderBase
+    {
+        public EmptyLoginProvider()
+            : base(null)
+        {
+        }
+
+        public override bool CanGenerateConnectionName
+        {
+            get { return false; }
+        }
+
+        public override Task<LoginResult> GetLoginResultAsync()
+        {
+            // Returns a result with every property left at its default value.
+            return Task.FromResult(new LoginResult());
+        }
+    }
+
+    /// <summary>
+    /// Maps each storage service's provider GUID to its sign-in handler.
+    /// </summary>
+    sealed class LoginProviderFactory2
+    {
+        /// <summary>
+        /// Returns null for an unrecognised GUID, so callers must handle null. Throws
+        /// NullReferenceException when Provider is null, because ProviderUid is read without a
+        /// check.
+        /// </summary>
+        public static LoginProviderBase CreateProvider(ProviderInfo Provider)
+        {
+            Guid ProviderUid = Provider.ProviderUid;
+
+            // Guid equality ignores letter case and braces, so the lowercase GUID below matches
+            // the same way as the others.
+            if (ProviderUid == new Guid("{59520EC0-E855-43F4-A3DF-AC01F9CB3B3F}") ||
+                ProviderUid == new Guid("{38B352A6-D5AD-4196-A83D-A6E6BE1D6D59}") ||
+                ProviderUid == new Guid("{0DFA1074-1F83-4EBC-B329-D2C7467360D2}"))
+                return new LocalLogin.LocalLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{4BB90334-24A6-451A-98D9-46FE05547622}") ||
+                ProviderUid == new Guid("{C18DE5D1-49BF-4FBE-9C0C-6EF4A5BCB5E9}"))
+                return new FileShareLogin.FileShareLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{b73615ad-7262-4a34-854e-903d6ee17a52}") ||
+                ProviderUid == new Guid("{18A99C9A-9E81-42F9-9C4F-DA31E4224639}"))
+                return new GoogleCloudStorageLogin.GoogleCloudStorageLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{C402531A-A453-45C2-BE90-B2FD6349F248}"))
+                return new AmazonS3Login2.AmazonS3LoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{813A4B97-BB14-4194-8B55-EFFCF08B0811}") ||
+                ProviderUid == new Guid("{6E4568D7-D798-461A-80A2-C3E7B393E2EF}"))
+                return new AzureStorageLogin.AzureStorageLoginProvider(Provider);
+
+            // This GUID and the two below go to separate handler classes that share the class name
+            // OneDriveLoginProvider but live in different namespaces, so each GUID must stay with
+            // its namespace.
+            if (ProviderUid == new Guid("{0FB61572-93DF-417A-85B7-F7ACD8EFA887}"))
+                return new OneDriveLogin.OneDriveLoginProvider(Provider);
+
+            // These GUIDs use the OneDriveLogin2 handler, not the OneDriveLogin handler above.
+            if (ProviderUid == new Guid("{5DEA045E-440C-4BD3-BA97-6A77E00B9EFC}") ||
+                ProviderUid == new Guid("{E3448246-B05E-47C5-B148-7E79D375535E}"))
+                return new OneDriveLogin2.OneDriveLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{ADBF00B8-AE76-45F9-BAC2-A82C92D75EC2}") ||
+                ProviderUid == new Guid("{F973C724-8AE1-44CF-8755-D590EF812040}"))
+                return new OneDriveBusinessLogin.OneDriveBusinessLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{444ADDAC-BDAF-423B-8342-5E6117D4CC73}"))
+                return new BoxLogin.BoxLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{8B8DCDEA-B3F8-4CC8-8CD7-1337EEF3EE0F}") ||
+                ProviderUid == new Guid("{48C2E643-AF89-47F7-825F-3D818F9D1C6F}"))
+                return new DropboxOAuth.DropboxLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{6937D1FC-FE39-4E3B-AD40-14694219917F}") ||
+                ProviderUid == new Guid("{03F989EF-7D08-4A04-9B95-C4AE6050320B}"))
+                return new AmazonCloudDriveOAuthLogin.AmazonCloudDriveOAuthLoginProvider(Provider);
+
+            // Different from the OAuth handler above, which has its own GUIDs.
+            if (ProviderUid == new Guid("{9A1BB230-53D1-49BE-B30A-5B6004CE6210}"))
+                return new AmazonCloudDriveLogin.AmazonCloudDriveLoginProvider(Provider);
+
+            // Different from the AmazonS3Login2 handler chosen earlier for another GUID.
+            if (ProviderUid == new Guid("{385FD1DA-48E9-4B0A-9D6A-0FF5FBA2172D}"))
+                return new AmazonS3Login.AmazonS3LoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{389CB394-6D83-491E-81A9-81F0EAE15127}"))
+                return new MediaFireLogin.MediaFireLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{A2DABD1B-FE67-43B3-BCB4-B0ACC20AF7B1}"))
+                return new GoogleDriveLogin.GoogleDriveLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{67E2B4DB-6EA6-4E44-B924-2D2ED6932125}") ||
+                ProviderUid == new Guid("{96AE3042-6AF1-4ABF-BC39-E4957D9FA628}"))
+                return new FtpProviderBridge.FtpLoginProviderAdapter(Provider);
+
+            if (ProviderUid == new Guid("{9B6CC392-3F2A-4806-ABF3-D991726C6DDA}"))
+                return new BackblazeB2Login.BackblazeB2LoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{F374E161-8742-4DB5-8549-884363E85CB6}"))
+                return new RackspaceCloudFilesLogin.RackspaceLoginProvider(Provider);
+
+            if (ProviderUid == new Guid("{764EA3CE-D985-4CCE-8778-0312211712E4}"))
+                return new OpenDriveLogin.OpenDriveLoginProvider(Provider);
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,323 @@
+using CloudDriveComm.Info.ProviderMetadata;
+using System.Windows.Controls;
+
+namespace ProviderCatalog
+{
+    internal sealed class AmazonCloudDriveProvider : bo.ProviderFactory
+    {
+        /// <summary>
+        /// Every provider in this file returns null from CreateSettingsView, so any caller showing
+        /// a settings view must handle a null control.
+        /// </summary>
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            // This returns a new AmazonCloudDriveProviderMetadata with its own defaults untouched.
+            // AmazonCloudDriveProviderAlt builds the same type the same way.
+            ProviderMetadataBase returnTemp = new AmazonCloudDriveProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class AmazonS3Provider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            // This returns a new AmazonS3ProviderMetadata with no overrides. AmazonS3ProviderAlt
+            // returns the same type, so both give identical defaults.
+            ProviderMetadataBase returnTemp = new AmazonS3ProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class OpenDriveProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            // The metadata is created and then switched to MultiFolder chunk organization before
+            // it is returned. Each call yields a new object, so changing one drive's settings does
+            // not alter the next.
+            OpenDriveProviderMetadata m = new OpenDriveProviderMetadata();
+            m.ChunkOrganization = OpenDriveProviderMetadata.ChunkOrganizations.MultiFolder;
+            ProviderMetadataBase returnTemp = m;
+            return returnTemp;
+        }
+    }
+
+    internal sealed class RackspaceCloudFilesProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new RackspaceCloudFilesProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class BackblazeB2Provider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new BackblazeB2ProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class FtpProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            // FTP metadata also defaults to MultiFolder chunk organization, as OpenDrive, Box and
+            // Google Drive do. The other providers keep whatever their metadata type starts with.
+            FtpProviderMetadata m = new FtpProviderMetadata();
+            m.ChunkOrganization = FtpProviderMetadata.ChunkOrganizations.MultiFolder;
+            ProviderMetadataBase returnTemp = m;
+            return returnTemp;
+        }
+    }
+
+    internal sealed class GoogleDriveProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            // Google Drive is the only provider here that sets an encoding format. Its metadata
+            // starts as UrlSafeBase64 with MultiFolder chunk organization, and every call returns
+            // a new instance with these defaults.
+            GoogleDriveProviderMetadata m = new GoogleDriveProviderMetadata();
+            m.EncodingFormat = GoogleDriveProviderMetadata.EncodingFormats.UrlSafeBase64;
+            m.ChunkOrganization = GoogleDriveProviderMetadata.ChunkOrganizations.MultiFolder;
+            ProviderMetadataBase returnTemp = m;
+            return returnTemp;
+        }
+    }
+
+    internal sealed class MediaFireProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new MediaFireProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    /// <summary>
+    /// This factory creates the same metadata type as AmazonS3Provider. Defaults changed in one
+    /// must be matched in the other to keep them alike.
+    /// </summary>
+    internal sealed class AmazonS3ProviderAlt : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new AmazonS3ProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    /// <summary>
+    /// This factory creates the same metadata type as AmazonCloudDriveProvider, so the two stay
+    /// interchangeable only while both leave the defaults untouched.
+    /// </summary>
+    internal sealed class AmazonCloudDriveProviderAlt : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new AmazonCloudDriveProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class FileShareProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new FileShareProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class LocalProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new LocalProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class DropboxProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new DropboxProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class BoxProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            // Box metadata defaults to MultiFolder chunk organization, which is set on a fresh
+            // instance each call.
+            BoxProviderMetadata m = new BoxProviderMetadata();
+            m.ChunkOrganization = BoxProviderMetadata.ChunkOrganizations.MultiFolder;
+            ProviderMetadataBase returnTemp = m;
+            return returnTemp;
+        }
+    }
+
+    /// <summary>
+    /// DefaultProvider defines only CreateSettingsView and has no CreateMetadata, so it supplies no
+    /// metadata defaults of its own.
+    /// </summary>
+    internal sealed class DefaultProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+    }
+
+    internal sealed class MicrosoftOneDriveBusinessProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new MicrosoftOneDriveBusinessProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class MicrosoftOneDriveProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new MicrosoftOneDriveProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class MicrosoftAzureStorageProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new MicrosoftAzureStorageProviderMetadata();
+            return returnTemp;
+        }
+    }
+
+    internal sealed class GoogleStorageProvider : bo.ProviderFactory
+    {
+        public UserControl CreateSettingsView()
+        {
+            UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new GoogleStorageProviderMetadata();
+            return returnTemp;
+        }
+    }
+}
