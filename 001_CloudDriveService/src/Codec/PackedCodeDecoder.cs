@@ -25,10 +25,10 @@ namespace Codec
       // the comparison, which does not change the result.
       bool isPositive = (code & 2147483648u) == 0UL;
       // Shifting by 16 and masking with 0x1FFF keeps 13 bits, so the category ranges from 0 to
-      // 8191 and always fits the ushort base type. Example: 0x20010002 shifts to 0x2001, and the
+      // 8191 and always fits the uint base type. Example: 0x20010002 shifts to 0x2001, and the
       // mask drops bit 29, giving category 1.
       CodeCategory category = (CodeCategory) ((ushort) (code >> 16 & 8191U));
-      // The low 16 bits always fit the ushort base type, so this cast cannot overflow. A value
+      // The low 16 bits always fit the uint base type, so this cast cannot overflow. A value
       // with no named member, such as 65000, still stores that number, and ToString prints it as
       // digits.
       CodeValue value = (CodeValue) ((ushort) (code & 65535U));
@@ -81,7 +81,7 @@ namespace Codec
     /// either one, so compare the numeric value rather than the name text. Categories above 80 can
     /// be decoded but have no name here.
     /// </summary>
-    public enum CodeCategory : ushort
+    public enum CodeCategory : uint
     {
       Category51 = 51U,
       Category36 = 36U,
@@ -143,7 +143,7 @@ namespace Codec
     /// name lookup for these values may return any of the aliases. Value can hold up to 65535, but
     /// the highest named number is 15299.
     /// </summary>
-    public enum CodeValue : ushort
+    public enum CodeValue : uint
     {
       Value0 = 0U,
       /// <summary>
