@@ -1,5 +1,4 @@
-using CloudDriveUI.UI.Login;
-using CloudDriveUI.UI.Login.OAuth;
+using static CloudDriveUI.UI.Login;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
 using Newtonsoft.Json;

@@ -8,10 +8,9 @@ using CloudDriveComm.Info.ProviderMetadata;
 using CloudDriveComm.Info.ProviderSecret;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
-using CloudDriveUI.UI.Login.OAuth;
 using Newtonsoft.Json;
 using System.Web;
-using CloudDriveUI.UI.Login;
+using static CloudDriveUI.UI.Login;
 
 namespace AmazonCloudDriveOAuthLogin
 {

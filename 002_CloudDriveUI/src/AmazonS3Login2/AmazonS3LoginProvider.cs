@@ -40,7 +40,7 @@ namespace AmazonS3Login2
             }
         }
 
-        public override Task __n88e7e6aecc6cea0605f4acaf(Dictionary<string, string> secretValues)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> secretValues)
         {
             ((LoginProviderUI)LoginUIControl).InitializeCredentialValues(secretValues);
             return Task.FromResult(false);

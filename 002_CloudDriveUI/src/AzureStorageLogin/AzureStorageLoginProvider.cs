@@ -40,7 +40,7 @@ namespace AzureStorageLogin
             }
         }
 
-        public override Task LoadCredentialsAsync(Dictionary<string, string> Credentials)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> Credentials)
         {
             ((LoginProviderUI)LoginUIControl).InitializeCredentialValues(Credentials);
             return Task.FromResult(true);

@@ -74,7 +74,7 @@ namespace Binding
 
 		private static void OnServiceStateChanged(object sender, global::CloudDriveUI.Main.ServiceStateChangedEventArgs e)
 		{
-			if (e.NewServiceState == global::CloudDriveComm.Comm.ServiceStates.Connected)
+			if (e.NewServiceState == global::CloudDriveComm.Comm.ServiceStates.Ready)
 			{
 				lock (global::Binding.WindowTracker.syncLock)
 				{

@@ -73,7 +73,24 @@ namespace CacheModels
             return 0;
         }
 
-        public void Activate()
+        public string Host
+        {
+            get
+            {
+                return "localhost";
+            }
+        }
+
+        public int Port
+        {
+            get
+            {
+                // The local connection needs no port.
+                return 0;
+            }
+        }
+
+        public void Connect()
         {
             this.SwitchToLocal();
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CloudDriveComm.Info;
 using CloudDriveUI;
+using Main = CloudDriveUI.Main;
 using CloudDriveUI.My.Resources;
 using CloudDriveUI.Extensions.Tasks;
 using CloudDriveComm.Info.TaskStates;

@@ -1,9 +1,5 @@
-using CloudDriveComm.Extensions;
 using CloudDriveComm.Info;
-using CloudDriveComm.Info.Tasks;
 using CloudDriveComm.Info.TaskStates;
-using CloudDriveComm.Logging;
-using CloudDriveComm.Logging.Events;
 using CloudDriveUI.Extensions.Tasks;
 using CoveUtil.OmniStore;
 using Microsoft.VisualBasic;
@@ -109,7 +105,7 @@ namespace CloudDriveDialogs
                 cloudDrivesInfo.StartTask3(CloudDriveUI.Main.Store, "DeleteCloudDrive", taskState, false, new IStorable[] { cloudDrivesInfo });
             }
 
-            CloudDriveUI.Main.UpdateStore(updateOnlyIfNotNull: false);
+            CloudDriveUI.Main.UpdateStore(false);
         }
 
     }

@@ -1,9 +1,5 @@
-using CloudDriveComm.Extensions;
 using CloudDriveComm.Info;
-using CloudDriveComm.Info.Tasks;
 using CloudDriveComm.Info.TaskStates;
-using CloudDriveComm.Logging;
-using CloudDriveComm.Logging.Events;
 using CloudDriveUI.Extensions.Tasks;
 using CoveUtil.OmniStore;
 using Microsoft.VisualBasic;
@@ -14,6 +10,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
+using Cove.GUI;
 using CloudDriveUI.My.Resources;
 
 
@@ -43,7 +40,7 @@ namespace CloudDriveDialogs
 
             // The store is refreshed after the lock is released, so the new task shows up in the
             // UI.
-            CloudDriveUI.Main.UpdateStore(updateOnlyIfNotNull: false);
+            CloudDriveUI.Main.UpdateStore(false);
         }
 
         /// <summary>
@@ -95,9 +92,9 @@ namespace CloudDriveDialogs
         /// </summary>
         public static bool ConfirmDestroy()
         {
-            // ck.TypedConfirmationDialog is used as given; only its Input text and dialog result
+            // TypedConfirmationDialog is used as given; only its Input text and dialog result
             // are checked.
-            var dialog = new ck.TypedConfirmationDialog();
+            var dialog = new TypedConfirmationDialog();
             dialog.Title = "StableBit CloudDrive";
             dialog.InstructionText = ResourceUI.DestroyCloudDrive_InstructionText;
             dialog.ConfirmText = ResourceUI.DestroyCloudDrive_ConfirmText;

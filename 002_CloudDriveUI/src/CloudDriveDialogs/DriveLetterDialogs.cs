@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CloudDriveComm.Info;
 using CloudDriveUI;
+using Main = CloudDriveUI.Main;
 using CloudDriveUI.My.Resources;
 using CloudDriveUI.Extensions.Tasks;
 using CloudDriveComm.Info.TaskStates;
@@ -125,7 +126,7 @@ namespace CloudDriveDialogs {
 				var modifyDriveState = new ModifyDriveTaskState {
 					DriveName = src.GetName(store),
 					DriveUid = src.Uid,
-					ModifyDriveAction = assign ? ModifyDriveTaskState.ModifyDriveActions.Assign : ModifyDriveTaskState.ModifyDriveActions.Unassign,
+					ModifyDriveAction = assign ? ModifyDriveTaskState.ModifyDriveActions.AssignDriveLetter : ModifyDriveTaskState.ModifyDriveActions.UnassignDriveLetter,
 					ForceUnassign = forceUnassign
 				};
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CloudDriveComm.Info;
 using CloudDriveUI;
+using Main = CloudDriveUI.Main;
 using CloudDriveUI.My.Resources;
 using CloudDriveUI.Extensions.Tasks;
 using CloudDriveComm.Info.TaskStates;

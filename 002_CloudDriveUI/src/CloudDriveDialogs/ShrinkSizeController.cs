@@ -1,6 +1,5 @@
 using CloudDriveComm.Info;
 using CloudDriveComm.Info.TaskStates;
-using CloudDriveComm.Info.Tasks;
 using CloudDriveUI.Extensions.Tasks;
 using CoveUtil.OmniStore;
 using CoveUtil.Tasks.Concurrent.Store;

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Linq;
 using CoveUtil;
 using CoveUtil.OmniStore;
-using CoveUtil.Update;
 using CloudDriveComm;
 using CloudDriveComm.Info;
 using CloudDriveComm.Info.TaskStates;

@@ -21,8 +21,8 @@ using Microsoft.Win32;
 using System.Diagnostics;
 using CloudDriveUI.DataInfo;
 using CloudDriveUI.My.Resources;
-using StableBitCloudClientLibrary.Comm;
-using StableBitCloudClientLibrary.Setup;
+using TeldeToCloudClientLibrary.Comm;
+using TeldeToCloudClientLibrary.Setup;
 using CloudDriveUI.UI;
 using CoveNative;
 using CoveNative.Extensions;
@@ -308,7 +308,7 @@ namespace CloudDriveUI
 			// Tooltips across the UI stay visible for 60 seconds.
 			ToolTipService.ShowDurationProperty.OverrideMetadata(typeof(DependencyObject), new FrameworkPropertyMetadata(60*1000));
 
-			StableBitCloudClientLibrary.Main.Setup.UI_InitializeWindow += (S, EA) =>
+			TeldeToCloudClientLibrary.Main.Setup.UI_InitializeWindow += (S, EA) =>
 				{
 					Binding.WindowTracker.Register(EA.InitializingWindow);
 				};
@@ -335,7 +335,7 @@ namespace CloudDriveUI
 						Main.UpdateStore(force);
 					}
 			};
-			StableBitCloudClientLibrary.Main.InitializeUI(store, wss, commActions);
+			TeldeToCloudClientLibrary.Main.InitializeUI(store, wss, commActions);
 		}
 
 		/// <summary>
@@ -443,7 +443,7 @@ namespace CloudDriveUI
 		/// GetStoreChanges. Any failure to connect or read leaves the store reset and the state
 		/// Stopped or NotAuthenticated.
 		/// </summary>
-		public static void UpdateStore(bool ForceWait)
+		public static void UpdateStore(bool ForceWait = false)
 		{
 			DateTime bootStartedAt = default(DateTime);
 			CloudDriveComm.Comm1 Comm;

@@ -9,7 +9,7 @@ using CloudDriveComm.Info.ProviderMetadata;
 using CloudDriveComm.Info.ProviderSecret;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
-using CloudDriveUI.UI.Parts.Login.OAuth2Local;
+using static CloudDriveUI.UI.Parts.Login.OAuth2Local;
 using CloudDriveUI.UI.Parts.Login;
 
 namespace DropboxOAuth

@@ -43,7 +43,7 @@ namespace FileShareLogin
             }
         }
 
-        public override Task LoadCredentialsAsync(Dictionary<string, string> Credentials)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> Credentials)
         {
             ((LoginProviderUI)LoginUIControl).InitializeCredentialValues(Credentials);
             return Task.FromResult(true);

@@ -48,7 +48,7 @@ namespace FtpProviderBridge
         /// The control is filled synchronously, and a completed task is returned to meet the async
         /// contract.
         /// </summary>
-        public override Task InitializeCredentialValuesAsync(Dictionary<string, string> Values)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> Values)
         {
             ((LoginProviderUI)this.LoginUIControl).InitializeCredentialValues(Values);
             Task<bool> result = Task.FromResult<bool>(true);

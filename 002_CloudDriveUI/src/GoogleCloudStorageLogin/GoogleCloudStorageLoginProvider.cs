@@ -5,7 +5,7 @@ using System.Web;
 using Newtonsoft.Json.Linq;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
-using CloudDriveUI.UI.Parts.Login.OAuth2Local;
+using static CloudDriveUI.UI.Parts.Login.OAuth2Local;
 using CloudDriveUI.UI.Providers.Login.GoogleCloudStorage;
 
 namespace GoogleCloudStorageLogin
@@ -61,7 +61,7 @@ namespace GoogleCloudStorageLogin
             
         }
 
-        public override Task __n88e7e6aecc6cea0605f4acaf(Dictionary<string, string> secretValues)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> secretValues)
         {
             ((LoginProviderUI)LoginUIControl).InitializeCredentialValues(secretValues);
             // Nothing is awaited here, so a finished task is returned.

@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 using CoveUtil;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
-using CloudDriveUI.UI.Parts.Login.OAuth2Local;
+using static CloudDriveUI.UI.Parts.Login.OAuth2Local;
 
 namespace GoogleDriveLogin
 {

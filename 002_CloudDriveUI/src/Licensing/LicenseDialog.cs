@@ -10,6 +10,7 @@ using App.Controls;
 using App.Licensing;
 using App.Licensing2;
 using Resources;
+using Cove.GUI;
 
 namespace Licensing
 {
@@ -1177,7 +1178,7 @@ namespace Licensing
 		private void Reset()
 		{
 			// Main text
-			this.GetLabelTitle().Text = this.activationService.GetTitle();
+			this.GetLabelTitle().Text = this.activationService.GetRegistryName();
 			this.GetLabelSubTitle().Text = this.activationService.GetDisplayName();
 			// GetLogo is called again below. When it returns null, the bundled keys image is used.
 			if (this.activationService.GetLogo() != null)
@@ -1190,7 +1191,7 @@ namespace Licensing
 			}
 
 			// URL for purchasing a license
-			this.GetLinkLabelPurchase().Text = this.activationService.GetPurchaseUrl().ToString();
+			this.GetLinkLabelPurchase().Text = this.activationService.GetSupportUri().ToString();
 			
 			// In cloud mode the real ID is not shown, and Deactivate and Transfer are disabled
 			// below.
@@ -1286,7 +1287,7 @@ namespace Licensing
 						// LicenseInformation is not null here, because a null value makes the
 						// previous condition true. CompareString with textCompare false is
 						// case-sensitive and treats null as equal to "".
-						bool trial_licensed_activated_case = (this.activationService.GetProductLicenseType() != ImageAppInfo.ProductLicenseType.None && dt.LicenseInformation.Status != ResponseRecord.ResponseStatus.Expired && (dt.LicenseInformation.ProductLicenseType != ResponseRecord.LicenseType.TrialLicense || Operators.CompareString(dt.LicenseInformation.ActivationID, this.activationService.GetActivationId().ToString(), false) != 0));
+						bool trial_licensed_activated_case = (this.activationService.GetStatus() != ImageAppInfo.LicenseStatus.None && dt.LicenseInformation.Status != ResponseRecord.ResponseStatus.Expired && (dt.LicenseInformation.ProductLicenseType != ResponseRecord.LicenseType.TrialLicense || Operators.CompareString(dt.LicenseInformation.ActivationID, res.GetActivationId().ToString(), false) != 0));
 						if (trial_licensed_activated_case)
 						{
 							this.GetPanelActivate().Show();
@@ -1298,7 +1299,7 @@ namespace Licensing
 						}
 						else
 						{
-							bool license_exists_current_case = (this.activationService.GetProductLicenseType() == ImageAppInfo.ProductLicenseType.None && dt.LicenseInformation.ProductLicenseType == ResponseRecord.LicenseType.TrialLicense);
+							bool license_exists_current_case = (this.activationService.GetStatus() == ImageAppInfo.LicenseStatus.None && dt.LicenseInformation.ProductLicenseType == ResponseRecord.LicenseType.TrialLicense);
 							if (license_exists_current_case)
 							{
 								this.GetPanelActivate().Show();
@@ -1367,14 +1368,14 @@ namespace Licensing
 			ActivationClient.ErrorHandler failedHandler = new ActivationClient.ErrorHandler(this.QueryService_WorkerFailed);
 			if (this.QueryService != null)
 			{
-				this.QueryService.RemoveCompleted(completedHandler);
-				this.QueryService.RemoveFailed(failedHandler);
+				this.QueryService.Completed -= completedHandler;
+				this.QueryService.Failed -= failedHandler;
 			}
 			this.QueryService = value;
 			if (this.QueryService != null)
 			{
-				this.QueryService.AddCompleted(completedHandler);
-				this.QueryService.AddFailed(failedHandler);
+				this.QueryService.Completed += completedHandler;
+				this.QueryService.Failed += failedHandler;
 			}
 		}
 		
@@ -1393,14 +1394,14 @@ namespace Licensing
 					return true;
 				}
 				
-				// Every failure path sets the ref argument to ActivationId2.Empty() rather than
+				// Every failure path sets the ref argument to ActivationId2.Empty rather than
 				// leaving the caller's null in place.
-				ProductActivationID = ActivationId2.Empty();
+				ProductActivationID = ActivationId2.Empty;
 				return false;
 			}
 			catch (System.Exception)
 			{
-				ProductActivationID = ActivationId2.Empty();
+				ProductActivationID = ActivationId2.Empty;
 				return false;
 			}
 		}

@@ -41,7 +41,7 @@ namespace LocalLogin
             }
         }
 
-        public override Task LoadCredentialsAsync(Dictionary<string, string> Credentials)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> Credentials)
         {
             ((LoginProviderUI)LoginUIControl).InitializeCredentialValues(Credentials);
             return Task.FromResult(true);

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using CloudDriveComm;
 using CloudDriveComm.Info;
-using CloudDriveUI.UI.Login;
+using static CloudDriveUI.UI.Login;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
 using CloudDriveUI.UI.Providers.Login.OneDriveBusiness;
@@ -34,7 +34,7 @@ namespace OneDriveBusinessLogin
         {
             get
             {
-                // Created on first access and then reused, so InitializeAsync and
+                // Created on first access and then reused, so LoadCredentialsFromPreviousMountStateAsync and
                 // GetLoginResultAsync read the same text boxes and radio buttons.
                 if (_LoginUIControl == null)
                     _LoginUIControl = new LoginProviderUI();
@@ -48,7 +48,7 @@ namespace OneDriveBusinessLogin
         {
         }
 
-        public override Task InitializeAsync(Dictionary<string, string> CredentialValues)
+        public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> CredentialValues)
         {
             ((LoginProviderUI)LoginUIControl).InitializeCredentialValues(CredentialValues);
             return Task.FromResult(true);

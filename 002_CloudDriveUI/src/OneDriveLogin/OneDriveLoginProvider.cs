@@ -1,6 +1,6 @@
 using CloudDriveComm;
 using CloudDriveComm.Info;
-using CloudDriveUI.UI.Login;
+using static CloudDriveUI.UI.Login;
 using CloudDriveUI.UI.Providers;
 using CloudDriveUI.UI.Providers.Login;
 using System;

@@ -5,6 +5,7 @@ using System.Windows;
 using CloudDriveComm;
 using CloudDriveComm.Info;
 using CloudDriveUI;
+using Main = CloudDriveUI.Main;
 using CloudDriveUI.DataInfo;
 using CoveUtil;
 using CoveUtil.DataInfo;
@@ -121,7 +122,7 @@ namespace Placeholders2
                                 return string.Format("Drive {0} is not authorized with {1}.", Item.GetName(Main.Store), provider != null ? provider.Name : "?");
                             }
 
-                        case CloudDriveInfo.UnmountableReasons.ForceMounted:
+                        case CloudDriveInfo.UnmountableReasons.ForceUnmounted:
                             {
                                 return "The drive was forced to unmount because it couldn't read data from the provider.";
                             }
@@ -163,7 +164,7 @@ namespace Placeholders2
 
                     // Retry and reauthorize are offered for the same three reasons, so both
                     // buttons always appear together.
-                    if ((Item.MountState == CloudDriveInfo.MountStates.NotMounted) && ((Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.Unauthorized) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.CommError) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.ForceMounted)))
+                    if ((Item.MountState == CloudDriveInfo.MountStates.NotMounted) && ((Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.Unauthorized) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.CommError) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.ForceUnmounted)))
                         return Visibility.Visible;
 
                     return Visibility.Collapsed;
@@ -180,7 +181,7 @@ namespace Placeholders2
                     if (!Store.IsInStore(Item))
                         return Visibility.Collapsed;
 
-                    if ((Item.MountState == CloudDriveInfo.MountStates.NotMounted) && ((Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.Unauthorized) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.CommError) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.ForceMounted)))
+                    if ((Item.MountState == CloudDriveInfo.MountStates.NotMounted) && ((Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.Unauthorized) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.CommError) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.ForceUnmounted)))
                         return Visibility.Visible;
 
                     return Visibility.Collapsed;
@@ -207,7 +208,7 @@ namespace Placeholders2
                             {
                                 // Unlike manual retry, this also covers NeedsRetry, and it
                                 // requires the drive to be online.
-                                if ((Item.MountState == CloudDriveInfo.MountStates.NotMounted) && ((Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.ForceMounted) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.NeedsRetry) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.CommError) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.Unauthorized)))
+                                if ((Item.MountState == CloudDriveInfo.MountStates.NotMounted) && ((Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.ForceUnmounted) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.NeedsRetry) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.CommError) || (Item.UnmountableReason == CloudDriveInfo.UnmountableReasons.Unauthorized)))
                                     return Visibility.Visible;
                             }
 

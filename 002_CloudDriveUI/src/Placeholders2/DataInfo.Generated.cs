@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Threading;
-using CoveUtil.ObservableCollection;
 using CoveUtil.OmniStore;
 using CoveUtil.DataInfo;
 using CloudDriveComm.Info;

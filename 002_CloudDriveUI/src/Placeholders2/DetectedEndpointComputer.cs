@@ -89,6 +89,20 @@ namespace Placeholders2
             }
         }
         /// <summary>
+        /// Address to connect to. Null if invalid store.
+        /// </summary>
+        public string Host
+        {
+            get { return GetAddressNullable(); }
+        }
+        /// <summary>
+        /// Port to connect to. 0 if invalid store.
+        /// </summary>
+        public int Port
+        {
+            get { return GetPortNumber(); }
+        }
+        /// <summary>
         /// Selected computer.
         /// </summary>
         public bool IsSelectedComputer()
@@ -214,7 +228,7 @@ namespace Placeholders2
             // The credential key is built from the display name, so a computer with a version note
             // uses a different key than the same computer at the same version. This reads Name
             // before the lock below is taken, and Name takes the lock itself.
-            NetworkCredential Password = ck.AuthenticationDialog.GetStoredCredentials("CLOUDDRIVE/" + Name);
+            NetworkCredential Password = Cove.GUI.AuthenticationDialog.GetStoredCredentials("CLOUDDRIVE/" + Name);
 
             using (Store.UsingLockContext())
             {

@@ -3,6 +3,7 @@ using CloudDriveComm;
 using CloudDriveComm.Info.RemoteControl;
 using CoveUtil.OmniStore;
 using CloudDriveUI;
+using Main = CloudDriveUI.Main;
 using CloudDriveUI.DataInfo;
 using CloudDriveUI.UI.Model;
 
@@ -50,6 +51,15 @@ namespace Placeholders2
         {
             return "localhost";
         }
+        public string Host
+        {
+            get { return GetAddress(); }
+        }
+        public int Port
+        {
+            // The local connection needs no port.
+            get { return 0; }
+        }
         public int GetSortOrder()
         {
             return 0;
@@ -72,7 +82,7 @@ namespace Placeholders2
             get { return "LocalEndpointDataInfo_" + Name; }
         }
 
-        public void SelectLocalConnection()
+        public void Connect()
         {
             // Switching runs only when the item is not already checked. A null IsChecked also
             // skips it.

@@ -249,14 +249,20 @@ namespace ProviderCatalog
     }
 
     /// <summary>
-    /// DefaultProvider defines only CreateSettingsView and has no CreateMetadata, so it supplies no
-    /// metadata defaults of its own.
+    /// DefaultProvider serves the second OneDrive provider, so its metadata is
+    /// MicrosoftOneDrive2ProviderMetadata, as that provider's sign-in builds it.
     /// </summary>
     internal sealed class DefaultProvider : bo.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
             UserControl returnTemp = null;
+            return returnTemp;
+        }
+
+        public ProviderMetadataBase CreateMetadata()
+        {
+            ProviderMetadataBase returnTemp = new MicrosoftOneDrive2ProviderMetadata();
             return returnTemp;
         }
     }

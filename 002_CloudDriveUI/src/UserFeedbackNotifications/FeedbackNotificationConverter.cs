@@ -7,8 +7,8 @@ using Microsoft.VisualBasic.CompilerServices;
 using am;
 using CloudDriveComm;
 using CloudDriveUI;
-using BelviRo;
-using BelviRo.Extensions;
+using CoveUtil;
+using CoveUtil.Extensions;
 using CloudDriveComm.Info.UserFeedback;
 using CloudDriveUI.DataInfo.UserFeedback.Actions;
 using CloudDriveUI.Themes;
@@ -147,7 +147,7 @@ namespace UserFeedbackNotifications
                 CloudDriveComm.Info.ProviderInfo provider = Enumerable.SingleOrDefault<CloudDriveComm.Info.ProviderInfo>(CloudDriveUI.Main.Store.GetObjects<CloudDriveComm.Info.ProviderInfo>(false), x => x.ProviderUid == drive.ProviderUid);
                 switch (feedback.UnmountableReason)
                 {
-                    case CloudDriveInfo.UnmountableReasons.InvalidKeyForEncryptedDrive:
+                    case CloudDriveInfo.UnmountableReasons.NeedsEncryptionKey:
                         {
                             item.NotificationBrush = StaticStyles.WriteMapSliceBrush;
                             item.Severity = NotificationItem.Severities.High;
@@ -171,7 +171,7 @@ namespace UserFeedbackNotifications
                     // Reached when the key does not match the drive's encryption. It offers the
                     // same key entry action as the missing-key case, but is coloured orange
                     // instead of the theme brush.
-                    case CloudDriveInfo.UnmountableReasons.EncryptionVersionMismatch:
+                    case CloudDriveInfo.UnmountableReasons.WrongEncryptionKey:
                         {
                             item.NotificationBrush = Brushes.Orange;
                             item.Severity = NotificationItem.Severities.High;
@@ -187,7 +187,7 @@ namespace UserFeedbackNotifications
                             };
                             break;
                         }
-                    case CloudDriveInfo.UnmountableReasons.UnexpectedIoError:
+                    case CloudDriveInfo.UnmountableReasons.CommError:
                         {
                             item.NotificationBrush = Brushes.Red;
                             item.Severity = NotificationItem.Severities.Urgent;
@@ -198,7 +198,7 @@ namespace UserFeedbackNotifications
                             // The service's error text is appended only when it has visible
                             // characters. It gets a leading space so it follows the first
                             // sentence, and passes through TrimNonPrintableAscii before display.
-                            array3[2] = (string.IsNullOrWhiteSpace(feedback.UnmountableError) ? "" : (" " + BelviRo.Extensions.Str.TrimNonPrintableAscii(feedback.UnmountableError, true)));
+                            array3[2] = (string.IsNullOrWhiteSpace(feedback.UnmountableError) ? "" : (" " + CoveUtil.Extensions.StrExtensions.TrimNonPrintableAscii(feedback.UnmountableError, true)));
                             item.Text = string.Format("A {0}cloud drive {1} could not be mounted due to a problem communicating with the provider.{2}", array3);
                             item.Actions = new ActionBase[]
                             {
@@ -252,7 +252,7 @@ namespace UserFeedbackNotifications
                             object[] array5 = new object[4];
                             array5[0] = ((provider == null) ? "" : (provider.Name + " "));
                             array5[1] = ((Operators.CompareString(drive.Name, "", false) == 0) ? ("stored at " + drive.CloudPartPath) : ("named " + drive.Name));
-                            array5[2] = BelviRo.Str.ToHumanEnum<CloudDriveInfo.UnmountableReasons>((long)feedback.UnmountableReason);
+                            array5[2] = CoveUtil.Str.ToHumanEnum<CloudDriveInfo.UnmountableReasons>((long)feedback.UnmountableReason);
                             // An empty or null error adds nothing. Otherwise it is appended after
                             // a space.
                             array5[3] = ((Operators.CompareString(feedback.UnmountableError, "", false) == 0) ? "" : (" " + feedback.UnmountableError));
@@ -688,7 +688,7 @@ namespace UserFeedbackNotifications
                         CloudDriveComm.Info.TaskStates.ResizeTaskState resizeTaskState = feedback.TaskState as CloudDriveComm.Info.TaskStates.ResizeTaskState;
                         if (resizeTaskState != null)
                         {
-                            item.Text = string.Format("Resize drive {0} to {1}.", resizeTaskState.DriveName, BelviRo.Str.ToHumanSize(resizeTaskState.NewSize, false));
+                            item.Text = string.Format("Resize drive {0} to {1}.", resizeTaskState.DriveName, CoveUtil.Str.ToHumanSize(resizeTaskState.NewSize, false));
                             // The volume-not-extended warning applies only to a successful resize.
                             // It raises the item from Low/"Complete" to High/"Warning".
                             if (!feedback.WasError && resizeTaskState.ResultVolumeNotExtended)
@@ -720,7 +720,7 @@ namespace UserFeedbackNotifications
                             // positive. A zero result adds nothing.
                             if (queryShrinkSizeTaskState.ResultMinimumSize != null && queryShrinkSizeTaskState.ResultMinimumSize.MaximumShrinkSize > 0)
                             {
-                                item.Text = item.Text + "\r\n\r\n" + string.Format("The volume on this drive can be shrunk by {0}.", BelviRo.Str.ToHumanSize(queryShrinkSizeTaskState.ResultMinimumSize.MaximumShrinkSize, false));
+                                item.Text = item.Text + "\r\n\r\n" + string.Format("The volume on this drive can be shrunk by {0}.", CoveUtil.Str.ToHumanSize(queryShrinkSizeTaskState.ResultMinimumSize.MaximumShrinkSize, false));
                             }
                         }
                         break;
@@ -902,7 +902,7 @@ namespace UserFeedbackNotifications
                             }
                             else
                             {
-                                item.Text = string.Format("Create / attach {0} cloud drive.", BelviRo.Str.ToHumanSize(createCloudPartTaskState.Size, false));
+                                item.Text = string.Format("Create / attach {0} cloud drive.", CoveUtil.Str.ToHumanSize(createCloudPartTaskState.Size, false));
                             }
                         }
                         break;
@@ -921,7 +921,7 @@ namespace UserFeedbackNotifications
                         CloudDriveComm.Info.TaskStates.SetCacheSizeTaskState setCacheSizeTaskState = feedback.TaskState as CloudDriveComm.Info.TaskStates.SetCacheSizeTaskState;
                         if (setCacheSizeTaskState != null)
                         {
-                            item.Text = string.Format("Set cache size on {0} to {1}.", setCacheSizeTaskState.DriveName, BelviRo.Str.ToHumanSize(setCacheSizeTaskState.NewCacheSize, false));
+                            item.Text = string.Format("Set cache size on {0} to {1}.", setCacheSizeTaskState.DriveName, CoveUtil.Str.ToHumanSize(setCacheSizeTaskState.NewCacheSize, false));
                         }
                         break;
                     }

@@ -119,11 +119,11 @@ namespace App.Activation
 				// The trailing slash is trimmed so the appended path has exactly one separator.
 				string url = this.Session.GetHomeUri().ToString().TrimEnd('/');
 
-				if (this.Kind == LicenseDocument.LicenseKind.Transfer)
+				if (this.Kind == LicenseDocument.LicenseKind.TransferLicense)
 				{
 					url += "/transfer";
 				}
-				else if (this.Kind == LicenseDocument.LicenseKind.Deactivate)
+				else if (this.Kind == LicenseDocument.LicenseKind.DeactivateLicense)
 				{
 					url += "/deactivate";
 				}

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.CompilerServices;
 using Resources;
+using Cove.GUI;
 
 
 namespace App.Controls
@@ -197,7 +198,7 @@ namespace App.Controls
             secondNumeral.Margin = new Padding(7);
             secondNumeral.MinimumSize = new Size(50, 50);
             secondNumeral.Name = "Numeral2";
-            secondNumeral.Numeral(2);
+            secondNumeral.Numeral = 2;
             secondNumeral.Size = new Size(50, 50);
             secondNumeral.TabIndex = 18;
             // 
@@ -210,7 +211,7 @@ namespace App.Controls
             firstNumeral.Margin = new Padding(7);
             firstNumeral.MinimumSize = new Size(50, 50);
             firstNumeral.Name = "Numeral1";
-            firstNumeral.Numeral(1);
+            firstNumeral.Numeral = 1;
             firstNumeral.Size = new Size(50, 50);
             firstNumeral.TabIndex = 0;
             // 
@@ -282,7 +283,7 @@ namespace App.Controls
             thirdNumeral.Margin = new Padding(7);
             thirdNumeral.MinimumSize = new Size(50, 50);
             thirdNumeral.Name = "Numeral3";
-            thirdNumeral.Numeral(3);
+            thirdNumeral.Numeral = 3;
             thirdNumeral.Size = new Size(50, 50);
             thirdNumeral.TabIndex = 19;
             // 

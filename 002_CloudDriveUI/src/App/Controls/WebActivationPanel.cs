@@ -140,7 +140,7 @@ namespace App.Controls
 
             if (activationDialog is object)
             {
-                GetWebLink().Text = activationDialog.activationService.cqi().ToString();
+                GetWebLink().Text = activationDialog.activationService.GetUpdateUri().ToString();
                 UpdateRequest();
             }
         }
@@ -162,7 +162,7 @@ namespace App.Controls
 
         private void WebLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            ActivationBridge.GetOpenUriHandler().Invoke(activationDialog.activationService.cqi());
+            ActivationBridge.GetOpenUriHandler().Invoke(activationDialog.activationService.GetUpdateUri());
         }
 
         private void ResponseTextBox_TextChanged(object sender, EventArgs e)
@@ -224,13 +224,13 @@ namespace App.Controls
                 var serializer = new SecureSerializer<ResponseRecord>(new RsaPublicKey());
                 var rawStream = new MemoryStream(Convert.FromBase64String(response));
                 ResponseRecord record = serializer.Decode(rawStream);
-                // ServerError asks for a later retry. LicenseBlock and LicenseResponse activate
-                // the licence. Any other status is reported as licence not found.
-                if (record.ctn == ResponseRecord.ResponseStatus.ServerError)
+                // ServerError asks for a later retry. ValidationSuccessWithRefreshedTicket and
+                // Success activate the licence. Any other status is reported as licence not found.
+                if (record.Status == ResponseRecord.ResponseStatus.ServerError)
                 {
                     ShowError("Licensing server error. Try again later.");
                 }
-                else if (record.ctn == ResponseRecord.ResponseStatus.LicenseBlock || record.ctn == ResponseRecord.ResponseStatus.LicenseResponse)
+                else if (record.Status == ResponseRecord.ResponseStatus.ValidationSuccessWithRefreshedTicket || record.Status == ResponseRecord.ResponseStatus.Success)
                 {
                     // Decode has read from the stream, so rewind it. ApplyResponse must read the
                     // record from its first byte.

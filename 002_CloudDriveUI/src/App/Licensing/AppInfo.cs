@@ -113,6 +113,7 @@ namespace App.Licensing
             Unlicensed = 0,
             Trial = 1,
             Licensed = 2,
+            None = 3,
         }
     }
 }

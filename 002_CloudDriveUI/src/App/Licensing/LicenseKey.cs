@@ -183,24 +183,24 @@ namespace App.Licensing
 		public enum LicenseKind
 		{
 			/// <summary>
-			/// Standard license.
+			/// Activation with an activation id.
 			/// </summary>
-			Standard = 0,
+			Reactivate = 0,
 
 			/// <summary>
-			/// Trial license.
+			/// Trial start.
 			/// </summary>
-			Trial = 1,
+			StartTrial = 1,
 
 			/// <summary>
-			/// Subscription license.
+			/// Licence transfer to this computer.
 			/// </summary>
-			Subscription = 2,
+			TransferLicense = 2,
 
 			/// <summary>
-			/// Lifetime license.
+			/// Licence deactivation.
 			/// </summary>
-			Lifetime = 3,
+			DeactivateLicense = 3,
 		}
 	}
 

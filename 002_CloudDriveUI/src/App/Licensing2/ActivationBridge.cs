@@ -3,7 +3,7 @@ using System.IO;
 using App.Licensing;
 using Microsoft.VisualBasic.CompilerServices;
 using Microsoft.Win32;
-using MyNamespace;
+using CloudDriveUI.My;
 
 namespace App.Licensing2
 {
@@ -198,12 +198,12 @@ namespace App.Licensing2
 
         private static void _setClipboardText(string text)
         {
-            MyProject.GetComputer().Clipboard.SetText(text);
+            MyServices2.Computer.Clipboard.SetText(text);
         }
 
         private static string _getClipboardText()
         {
-            var ret = MyProject.GetComputer().Clipboard.GetText();
+            var ret = MyServices2.Computer.Clipboard.GetText();
             return ret;
         }
 
@@ -227,7 +227,7 @@ namespace App.Licensing2
         /// </summary>
         private static Stream _loadLicenseFromRegistry(AppInfo w)
         {
-            var key = MyProject.GetComputer().Registry.CurrentUser.OpenSubKey("Software\\" + w.GetRegistryName() + "\\License");
+            var key = MyServices2.Computer.Registry.CurrentUser.OpenSubKey("Software\\" + w.GetRegistryName() + "\\License");
             Stream ret;
             if (key is null)
             {
@@ -277,7 +277,7 @@ namespace App.Licensing2
         {
             try
             {
-                var key = MyProject.GetComputer().Registry.CurrentUser.OpenSubKey("Software\\" + w.GetRegistryName() + "\\License");
+                var key = MyServices2.Computer.Registry.CurrentUser.OpenSubKey("Software\\" + w.GetRegistryName() + "\\License");
                 if (key is null)
                 {
                     throw new InvalidOperationException();
@@ -343,7 +343,7 @@ namespace App.Licensing2
         /// </summary>
         private static RegistryKey _getLicenseKeyForSave(AppInfo w)
         {
-            var softwareKey = MyProject.GetComputer().Registry.CurrentUser.OpenSubKey("Software", true);
+            var softwareKey = MyServices2.Computer.Registry.CurrentUser.OpenSubKey("Software", true);
             if (Array.IndexOf(softwareKey.GetSubKeyNames(), w.GetRegistryName()) < 0)
             {
                 softwareKey.CreateSubKey(w.GetRegistryName());

@@ -154,17 +154,17 @@ namespace App.Licensing2
                 using (var volumeHandle = WinDrive.OpenPath(normalizeDevicePath(volumePath), false, true, false))
                 {
                     var ioctl = WinDriveIoctl.GetVolumeGuidPathIoctl(volumeHandle);
-                    switch (ioctl.Section.PathType)
+                    switch (ioctl.Section.Access)
                     {
-                        case NativeDefinitions.AccessKind.Guid:
+                        case NativeDefinitions.AccessKind.AccessNone:
                         {
-                            driveVolumeId = ioctl.Section.VolumeGuid.ToString(CultureInfo.InvariantCulture);
+                            driveVolumeId = ioctl.Section.Index.ToString(CultureInfo.InvariantCulture);
                             break;
                         }
 
-                        case NativeDefinitions.AccessKind.DosName:
+                        case NativeDefinitions.AccessKind.AccessRead:
                         {
-                            driveVolumeId = ioctl.Entry.VolumeName.ToString().ToUpperInvariant();
+                            driveVolumeId = ioctl.Entry.ClassGuid.ToString().ToUpperInvariant();
                             break;
                         }
                     }

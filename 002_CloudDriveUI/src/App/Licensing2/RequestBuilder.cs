@@ -24,16 +24,16 @@ namespace App.Licensing2
 			//
 			// When validating, use the platform host's product id if there is a host.
 			//
-			bool actualHasClient = (hasClient && (type == LicenseDocument.LicenseKind.Validate));
-			// The host's product id is used only for Validate requests; every other kind reads it
+			bool actualHasClient = (hasClient && (type == LicenseDocument.LicenseKind.Reactivate));
+			// The host's product id is used only for Reactivate requests; every other kind reads it
 			// through the activation reader, even when a host exists.
 			if (actualHasClient)
 			{
-				entity.ProductId = ActivationBridge.GetPlatformHost().GetProductId();
+				entity.ProductId = ActivationBridge.GetPlatformHost().Identifier;
 			}
 			else
 			{
-				entity.ProductId = ActivationBridge.GetActivationReader().Invoke(appInfo).GetProductId();
+				entity.ProductId = ActivationBridge.GetActivationReader().Invoke(appInfo).GetActivationId();
 			}
 
 
@@ -123,21 +123,21 @@ namespace App.Licensing2
 			entity.Tier = appInfo.GetStatus();
 			entity.Kind = kind;
 			entity.IsTrial = isTrial;
-			entity.RegistryName = appInfo.GetRegistryName();
+			entity.Name = appInfo.GetRegistryName();
 
 			return entity;
 		}
 
 		/// <summary>
 		/// Copies only the install id from the response; the format version and licence type come
-		/// from ProductInfo.
+		/// from LicenseDefaults.
 		/// </summary>
 		public static LicenseData BuildValidationRecord(ResponseRecord response)
 		{
 			var entity = new LicenseData();
 			entity.InstallId = response.InstallId;
-			entity.FormatVersion = ProductInfo.FormatVersion;
-			entity.LicenseType = ProductInfo.LicenseType;
+			entity.FormatVersion = LicenseDefaults.DataFormatVersion;
+			entity.LicenseType = LicenseDefaults.DefaultLicenseType;
 			return entity;
 		}
 

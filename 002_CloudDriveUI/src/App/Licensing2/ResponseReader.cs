@@ -38,7 +38,7 @@ namespace App.Licensing2
 
             // A successful transfer frees the licence on this machine, so local state is reset the
             // same way as a mismatch.
-            if (request.Kind == LicenseDocument.LicenseKind.Transfer
+            if (request.Kind == LicenseDocument.LicenseKind.TransferLicense
 				&& bridgeResponse.Status == ResponseRecord.ResponseStatus.Success)
 			{
 				ActivationBridge.GetLicenseWriter().Invoke(appInfo, new MemoryStream(0));

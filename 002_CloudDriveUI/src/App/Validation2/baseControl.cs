@@ -7,7 +7,7 @@ using System.Collections;
 using System.Dynamic;
 using System.Linq;
 using Microsoft.VisualBasic.CompilerServices;
-using BelviRo.WeakEvents;
+using CoveUtil.WeakEvents;
 
 namespace App.Validation2
 {

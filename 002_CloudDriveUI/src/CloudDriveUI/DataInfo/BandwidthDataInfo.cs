@@ -328,7 +328,7 @@ public sealed class BandwidthDataInfo : BaseSpecificItemDataInfo<CloudDriveInfo>
         {
             // No status yet (HasValue false) counts as not limited; only a known, non-Valid
             // licence state shows the warning.
-            if (_UpdateCheck.Status.HasValue && _UpdateCheck.Status.Value.GetState() != Licensing3.LicenseState.LicenseState.Valid)
+            if (_UpdateCheck.Status.HasValue && _UpdateCheck.Status.Value.GetState() != Licensing3.LicenseStates.Valid)
             {
                 return System.Windows.Visibility.Visible;
             }

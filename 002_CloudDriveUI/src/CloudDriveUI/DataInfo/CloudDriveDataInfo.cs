@@ -28,7 +28,6 @@ using CoveUtil;
 using CoveUtil.DataInfo;
 using CoveUtil.OmniStore;
 using Placeholders2;
-using TeldeToCloudClientLibrary.Extensions;
 
 #endregion
 
@@ -510,7 +509,7 @@ namespace CloudDriveUI.DataInfo
 					}
 					// The option is shown when duplication is already on, or when the checksum
 					// algorithm is neither None nor Uid and the provider supports duplication.
-					if (!(Item.ChecksumAlgorithm == ProviderMetadataBase.ChecksumAlgorithms.None || Item.ChecksumAlgorithm == ProviderMetadataBase.ChecksumAlgorithms.Uid))
+					if (!(Item.ChecksumAlgorithm == ProviderMetadataBase.ChecksumAlgorithms.None || Item.ChecksumAlgorithm == ProviderMetadataBase.ChecksumAlgorithms.SHA1))
 					{
 						var provider = Store.GetObjects<ProviderInfo>(false).SingleOrDefault(a => a.ProviderUid == Item.ProviderUid);
 						if (provider == null)
@@ -1303,7 +1302,7 @@ namespace CloudDriveUI.DataInfo
 				}
 				driveId = Store.GetObjectId(Item);
 			}
-			DriveDismisser.Dismiss(driveId);
+			DriveDismisser.Cleanup(driveId);
 		}
 
 		internal void Unmount()

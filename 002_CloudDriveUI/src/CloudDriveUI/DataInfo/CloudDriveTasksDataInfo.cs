@@ -7,7 +7,7 @@ namespace CloudDriveUI.DataInfo
     /// <summary>
     /// Decides whether tasks may be started for one drive, identified by its Uid.
     /// </summary>
-    public sealed class CloudDriveTasksDataInfo : BelviRo.DataInfo.BaseDataInfo
+    public sealed class CloudDriveTasksDataInfo : CoveUtil.DataInfo.BaseDataInfo
     {
         System.Guid CloudDriveUid;
 
@@ -23,7 +23,7 @@ namespace CloudDriveUI.DataInfo
             }
         }
 
-        private BelviRo.Tasks.Concurrent.Store.TaskStatus RunningTaskStatus
+        private CoveUtil.Tasks.Concurrent.Store.TaskStatus RunningTaskStatus
         {
             get
             {
@@ -31,8 +31,8 @@ namespace CloudDriveUI.DataInfo
                 {
                     var cloudDrive = CloudDrive;
                     // Only the first running task attached to this drive is considered.
-                    return cloudDrive == null ? null : Main.Store.GetObjects<BelviRo.Tasks.Concurrent.Store.TaskStatus>(cloudDrive)
-                        .Where(taskStatus => (taskStatus.TaskRunState == BelviRo.Tasks.Concurrent.Store.TaskStatus.TaskRunStates.Running))
+                    return cloudDrive == null ? null : Main.Store.GetObjects<CoveUtil.Tasks.Concurrent.Store.TaskStatus>(cloudDrive)
+                        .Where(taskStatus => (taskStatus.TaskRunState == CoveUtil.Tasks.Concurrent.Store.TaskStatus.TaskRunStates.Running))
                         .FirstOrDefault();
                 }
             }
@@ -62,7 +62,7 @@ namespace CloudDriveUI.DataInfo
             this.CloudDriveUid = CloudDriveUid;
 
             RegisterWatchType<CloudDriveInfo>();
-            RegisterWatchType<BelviRo.Tasks.Concurrent.Store.TaskStatus>();
+            RegisterWatchType<CoveUtil.Tasks.Concurrent.Store.TaskStatus>();
             // Both watched types change often during a task, so property changes are coalesced.
             CoalescePropertyChanges = true;
         }

@@ -8,7 +8,7 @@ namespace CloudDriveUI.DataInfo
     /// Lists the online drives sorted by name, always followed by one "add new drive" entry, for
     /// binding on the UI thread.
     /// </summary>
-    public sealed class CloudDrivesDataInfo : BelviRo.DataInfo.BaseItemsDataInfo<CloudDriveComm.Info.CloudDriveInfo>
+    public sealed class CloudDrivesDataInfo : CoveUtil.DataInfo.BaseItemsDataInfo<CloudDriveComm.Info.CloudDriveInfo>
     {
         public IEnumerable<CloudDriveUI.UI.Model.IDrive> CloudDrives
         {
@@ -21,7 +21,7 @@ namespace CloudDriveUI.DataInfo
                     var onlineDrivesInfos = Items.Where(a => Store.IsInStore(a) && a.IsOnline).OrderBy(a => a.GetName(Store));
                     // Union keeps the new-drive entry last, after the sorted drives; the ToArray
                     // call materialises the list before the lock is released.
-                    return onlineDrivesInfos.Select(a => (BelviRo.DataInfo.BaseDataInfo)(new CloudDriveDataInfo(a))).Union(new BelviRo.DataInfo.BaseDataInfo[] { new NewDriveDataInfo() })
+                    return onlineDrivesInfos.Select(a => (CoveUtil.DataInfo.BaseDataInfo)(new CloudDriveDataInfo(a))).Union(new CoveUtil.DataInfo.BaseDataInfo[] { new NewDriveDataInfo() })
                         .Cast<CloudDriveUI.UI.Model.IDrive>()
                         .ToArray();
                 }
@@ -44,7 +44,7 @@ namespace CloudDriveUI.DataInfo
         /// Two drives count as the same when they share online state and name; two volumes when
         /// label and access paths match in order.
         /// </summary>
-        protected override bool IsSameStorable(BelviRo.OmniStore.IStorable Item1, BelviRo.OmniStore.IStorable Item2)
+        protected override bool IsSameStorable(CoveUtil.OmniStore.IStorable Item1, CoveUtil.OmniStore.IStorable Item2)
         {
             var drive1 = Item1 as CloudDriveComm.Info.CloudDriveInfo;
             var drive2 = Item2 as CloudDriveComm.Info.CloudDriveInfo;

@@ -1,7 +1,7 @@
 using CloudDriveComm;
 using CloudDriveComm.Info.RemoteControl;
-using BelviRo.DataInfo;
-using BelviRo.OmniStore;
+using CoveUtil.DataInfo;
+using CoveUtil.OmniStore;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -172,11 +172,11 @@ namespace CloudDriveUI.DataInfo
         {
             switch (e.NewServiceState)
             {
-                case CloudDriveComm.Comm.ServiceStates.LocalService:
-                case CloudDriveComm.Comm.ServiceStates.Connected:
+                case CloudDriveComm.Comm.ServiceStates.NotAuthenticated:
+                case CloudDriveComm.Comm.ServiceStates.Ready:
                     break;
-                // Any state other than local service or connected ends a pending connection
-                // attempt.
+                // Any state other than not authenticated (the credentials can still be entered)
+                // or ready ends a pending connection attempt.
                 default:
                     ConnectingComputer = null;
                     break;
@@ -187,7 +187,7 @@ namespace CloudDriveUI.DataInfo
         /// Runs per stored item; the lock stops two detections both connecting to the remembered
         /// computer.
         /// </summary>
-        protected override void ConnectToStartupEndpoint(BelviRo.OmniStore.IStorable Item)
+        protected override void OnItemAdded(CoveUtil.OmniStore.IStorable Item)
         {
             lock (_LastChosenComputerLock)
             {
@@ -198,7 +198,7 @@ namespace CloudDriveUI.DataInfo
                     // case, and whose version matches triggers a connect.
                     if( (detectedInfo != null)
                         && string.Equals(detectedInfo.Value.Address.ToString(), _LastChosenComputerName, StringComparison.OrdinalIgnoreCase)
-                        && (detectedInfo.VersionMatch == DetectedEndpoint.VersionMatches.Match))
+                        && (detectedInfo.VersionMatch == DetectedEndpoint.VersionMatches.SameVersion))
                     {
                         var computer = new Placeholders2.DetectedEndpointComputer(this, detectedInfo);
                         if (computer != null)

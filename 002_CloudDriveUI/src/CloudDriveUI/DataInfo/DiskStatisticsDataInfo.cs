@@ -1,8 +1,5 @@
-using CloudDriveComm.Extensions;
 using CloudDriveComm.Info;
-using CloudDriveComm.Info.BandwidthModel;
 using CloudDriveComm.Info.Performance;
-using CloudDriveComm.Info.StatisticsModel;
 using CloudDriveUI.My.Resources;
 using CloudDriveUI.Themes;
 using CloudDriveUI.UI.Model;
@@ -113,7 +110,7 @@ namespace CloudDriveUI.DataInfo
                         // Only the 30-second upload sample is used. SingleOrDefault throws if more
                         // than one sample matches, and the catch at the end of the getter then
                         // returns an empty pie.
-                        var dur = Store.GetObjects<BandwidthInfo>(Item).SingleOrDefault(q => q.BandwidthType == BandwidthInfo.BandwidthTypes.Upload && q.Duration == TimeSpan.FromSeconds(30));
+                        var dur = Store.GetObjects<BandwidthInfo>(Item).SingleOrDefault(q => q.BandwidthType == BandwidthInfo.BandwidthTypes.Write && q.Duration == TimeSpan.FromSeconds(30));
                         DataSpeedInfo speed = null;
                         TimeSpan? writeMapTime = null;
                         if (dur != null && dur.Bytes > 0)
@@ -324,7 +321,7 @@ namespace CloudDriveUI.DataInfo
                         if ((ulong)cachePinData > (ulong)readMap)
                             cachePinData = readMap;
 
-                        var dur = Store.GetObjects<BandwidthInfo>(Item).SingleOrDefault(q => q.BandwidthType == BandwidthInfo.BandwidthTypes.Upload && q.Duration == TimeSpan.FromSeconds(30));
+                        var dur = Store.GetObjects<BandwidthInfo>(Item).SingleOrDefault(q => q.BandwidthType == BandwidthInfo.BandwidthTypes.Write && q.Duration == TimeSpan.FromSeconds(30));
                         DataSpeedInfo speed = null;
                         TimeSpan? writeMapTime = null;
                         if (dur != null && dur.Bytes > 0)

@@ -194,10 +194,10 @@ namespace CloudDriveUI.DataInfo
 						ModifyDriveTaskState.ModifyDriveActions modifyDriveAction = (runningTaskStatus.TaskWorkState as ModifyDriveTaskState).ModifyDriveAction;
 						switch (modifyDriveAction)
 						{
-						case ModifyDriveTaskState.ModifyDriveActions.AssignLetter:
+						case ModifyDriveTaskState.ModifyDriveActions.AssignDriveLetter:
 							text2 = ResourceUI.DriveStatusDataInfo_AssigningDriveLetter;
 							break;
-						case ModifyDriveTaskState.ModifyDriveActions.UnassignLetter:
+						case ModifyDriveTaskState.ModifyDriveActions.UnassignDriveLetter:
 							text2 = ResourceUI.DriveStatusDataInfo_UnassigningDriveLetter;
 							break;
 						}

@@ -25,6 +25,16 @@ namespace CloudDriveUI.DataInfo
             CloudPartPattern = new Regex("cloudpart-(.+)", RegexOptions.Compiled);
         }
 
+        /// <summary>
+        /// A folder whose name matches CloudPartPattern holds an existing drive's storage.
+        /// </summary>
+        public FtpFoldersDataInfo(FolderDataInfo Parent, FolderInfo Folder, FtpProviderSecret Secret) : base(Parent, Folder.Name, Folder.IsDirectory)
+        {
+            _folder = Folder;
+            _secret = Secret;
+            _isCloudDriveFolder = CloudPartPattern.IsMatch(Folder.Name);
+        }
+
         private FolderInfo _folder;
 
         private FtpProviderSecret _secret;

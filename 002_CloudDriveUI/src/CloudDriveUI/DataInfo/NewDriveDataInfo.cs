@@ -46,7 +46,7 @@ namespace CloudDriveUI.DataInfo
                     {
                         // Evaluation is deferred, so the filtering runs after the lock is
                         // released, when the caller enumerates the result.
-                        return Items.Where(P => P.Visibility != ProviderInfo.ProviderVisibility.hidden).Select(Item => new ProviderDataInfo(Item, this)).OrderBy(P => P.Name);
+                        return Items.Where(P => P.Visibility != ProviderInfo.ProviderVisibility.Invisible).Select(Item => new ProviderDataInfo(Item, this)).OrderBy(P => P.Name);
                     }
                     else
                     {

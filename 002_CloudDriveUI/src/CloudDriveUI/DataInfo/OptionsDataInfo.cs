@@ -12,7 +12,7 @@ using CDCI = CloudDriveComm.Info;
 using CloudDriveUI.My.Resources;
 using CloudDriveDialogs;
 
-using NCI = StableBitCloudClientLibrary.Comm.Info;
+using NCI = TeldeToCloudClientLibrary.Comm.Info;
 
 namespace CloudDriveUI.DataInfo
 {
@@ -127,7 +127,7 @@ namespace CloudDriveUI.DataInfo
 			{
 				// The remote control option is shown only over a named pipe connection. Any other
 				// connection type collapses it.
-				if (CDC.Comm.ConnectionType == CDC.Comm.ConnectionTypes.NamedPipe)
+				if (CDC.Comm.ConnectionType == CDC.Comm.ConnectionTypes.Local)
 					return Visibility.Visible;
 				else
 					return Visibility.Collapsed;
@@ -1298,7 +1298,7 @@ namespace CloudDriveUI.DataInfo
 
 					// The license section needs both a named pipe connection and CloudUpdates to
 					// be off. A missing UpdateCheckInfo counts as CloudUpdates being off.
-					if (CDC.Comm.ConnectionType == CDC.Comm.ConnectionTypes.NamedPipe)
+					if (CDC.Comm.ConnectionType == CDC.Comm.ConnectionTypes.Local)
 						if (!(UCI?.CloudUpdates ?? false))
 							return Visibility.Visible;
 

@@ -86,7 +86,7 @@ namespace CloudDriveUI.DataInfo
 
                     // Only AES256 and AES128 add a line; any other algorithm adds nothing, so a
                     // free drive may show just one sentence.
-                    if (this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.PerFileAES)
+                    if (this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.Obfuscate)
                     {
                         switch (this.Item.EncryptionAlgorithm)
                         {
@@ -128,9 +128,9 @@ namespace CloudDriveUI.DataInfo
                 {
                     if (!this.Store.IsInStore(this.Item)) return null;
 
-                    // Any type other than PerFileAES gets lock_tag.png, including None;
+                    // Any type other than Obfuscate gets lock_tag.png, including None;
                     // LockVisibility hides the icon in that case.
-                    if (this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.PerFileAES)
+                    if (this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.Obfuscate)
                         return Main.GetImageSource("lock_bw_tag.png");
                     else
                         return Main.GetImageSource("lock_tag.png");
@@ -149,7 +149,7 @@ namespace CloudDriveUI.DataInfo
                     if (!this.Store.IsInStore(this.Item)) return Visibility.Visible;
 
                     if (this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.None ||
-                        this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.PerFileAES)
+                        this.Item.EncryptionType == ProviderMetadataBase.EncryptionTypes.Obfuscate)
                         return Visibility.Collapsed;
                     else
                         return Visibility.Visible;

@@ -178,7 +178,7 @@ namespace CloudDriveUI.DataInfo
             {
                 ProviderNotifier.BringAttention(CreateState.Provider);
             }
-            else if (CreateState.Provider.Visibility == ProviderInfo.ProviderVisibility.Hidden || ProviderPermissions.AttentionRequested(CreateState.Provider))
+            else if (CreateState.Provider.Visibility == ProviderInfo.ProviderVisibility.Invisible || ProviderPermissions.AttentionRequested(CreateState.Provider))
             {
                 var Create = new CreateWindow(new CloudDriveUI.DataInfo.Logic.CreateLogic(CreateState));
                 if (CloudDriveUI.UI.MainWindow.Instance != null)

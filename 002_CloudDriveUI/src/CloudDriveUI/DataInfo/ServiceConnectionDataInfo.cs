@@ -49,7 +49,7 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				bool result = Main.ServiceState == CloudDriveComm.Comm.ServiceStates.Connecting;
+				bool result = Main.ServiceState == CloudDriveComm.Comm.ServiceStates.Stopped;
 				return result;
 			}
 		}
@@ -76,7 +76,7 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				bool result = Main.ServiceState == CloudDriveComm.Comm.ServiceStates.RebootRequired;
+				bool result = Main.ServiceState == CloudDriveComm.Comm.ServiceStates.NeedsReboot;
 				return result;
 			}
 		}
@@ -85,7 +85,7 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				bool result = Main.ServiceState == CloudDriveComm.Comm.ServiceStates.InvalidCredentials;
+				bool result = Main.ServiceState == CloudDriveComm.Comm.ServiceStates.NotAuthenticated;
 				return result;
 			}
 		}
@@ -493,11 +493,11 @@ namespace CloudDriveUI.DataInfo
 					int num;
 					switch (value.GetState())
 					{
-					case App.Licensing2.Licensing3.LicenseState.LicenseState.NoLicense:
-					case App.Licensing2.Licensing3.LicenseState.LicenseState.TrialExpired:
-					case App.Licensing2.Licensing3.LicenseState.LicenseState.DifferentVersion:
-					case App.Licensing2.Licensing3.LicenseState.LicenseState.NeedsTransfer:
-					case App.Licensing2.Licensing3.LicenseState.LicenseState.InvalidLicense:
+					case App.Licensing2.Licensing3.LicenseStates.NoLicense:
+					case App.Licensing2.Licensing3.LicenseStates.TrialExpired:
+					case App.Licensing2.Licensing3.LicenseStates.DifferentVersion:
+					case App.Licensing2.Licensing3.LicenseStates.NeedsTransfer:
+					case App.Licensing2.Licensing3.LicenseStates.InvalidLicense:
 						num = 1;
 						break;
 					default:
@@ -555,7 +555,7 @@ namespace CloudDriveUI.DataInfo
 				{
 					status = Main.Update.Status;
 					App.Licensing2.Licensing3.LicenseState value = status.Value;
-					result = ((value.GetState() == App.Licensing2.Licensing3.LicenseState.LicenseState.TrialExpired) ? 1 : 0);
+					result = ((value.GetState() == App.Licensing2.Licensing3.LicenseStates.TrialExpired) ? 1 : 0);
 				}
 				bool result2 = (byte)result != 0;
 				return result2;
@@ -575,7 +575,7 @@ namespace CloudDriveUI.DataInfo
 					{
 						result = Visibility.Collapsed;
 					}
-					else if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Started)
+					else if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Ready)
 					{
 						result = Visibility.Collapsed;
 					}
@@ -606,7 +606,7 @@ namespace CloudDriveUI.DataInfo
 				{
 					result = Visibility.Collapsed;
 				}
-				else if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Started)
+				else if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Ready)
 				{
 					result = Visibility.Collapsed;
 				}
@@ -632,7 +632,7 @@ namespace CloudDriveUI.DataInfo
 				{
 					result = Visibility.Collapsed;
 				}
-				else if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Started)
+				else if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Ready)
 				{
 					result = Visibility.Collapsed;
 				}
@@ -674,7 +674,7 @@ namespace CloudDriveUI.DataInfo
 			get
 			{
 				Visibility result;
-				if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Started)
+				if (Main.ServiceState != CloudDriveComm.Comm.ServiceStates.Ready)
 				{
 					result = Visibility.Collapsed;
 				}
@@ -743,22 +743,22 @@ namespace CloudDriveUI.DataInfo
 					else
 					{
 						App.Licensing2.Licensing3.LicenseState value = status.Value;
-						App.Licensing2.Licensing3.LicenseState.LicenseState state = value.GetState();
+						App.Licensing2.Licensing3.LicenseStates state = value.GetState();
 						switch (state)
 						{
 						default:
 							result = My.Resources.ResourceUI.ServiceConnectionDataInfo_GetTrialEnterRetail;
 							break;
-						case App.Licensing2.Licensing3.LicenseState.LicenseState.InvalidLicense:
+						case App.Licensing2.Licensing3.LicenseStates.InvalidLicense:
 							result = My.Resources.ResourceUI.ServiceConnectionDataInfo_NoValidLicense;
 							break;
-						case App.Licensing2.Licensing3.LicenseState.LicenseState.DifferentVersion:
+						case App.Licensing2.Licensing3.LicenseStates.DifferentVersion:
 							result = My.Resources.ResourceUI.ServiceConnectionDataInfo_LicenseForDifferentVersionGetTrialEnterRetail;
 							break;
-						case App.Licensing2.Licensing3.LicenseState.LicenseState.TrialExpired:
+						case App.Licensing2.Licensing3.LicenseStates.TrialExpired:
 							result = My.Resources.ResourceUI.ServiceConnectionDataInfo_TrialExpired;
 							break;
-						case App.Licensing2.Licensing3.LicenseState.LicenseState.NeedsTransfer:
+						case App.Licensing2.Licensing3.LicenseStates.NeedsTransfer:
 							result = My.Resources.ResourceUI.ServiceConnectionDataInfo_NeedsTransfer;
 							break;
 						}
@@ -789,7 +789,7 @@ namespace CloudDriveUI.DataInfo
 					{
 						status = Main.Update.Status;
 						App.Licensing2.Licensing3.LicenseState value = status.Value;
-						result = ((value.GetState() != App.Licensing2.Licensing3.LicenseState.LicenseState.NeedsTransfer) ? My.Resources.ResourceUI.ServiceConnectionDataInfo_GetLicense : My.Resources.ResourceUI.ServiceConnectionDataInfo_StartTransfer);
+						result = ((value.GetState() != App.Licensing2.Licensing3.LicenseStates.NeedsTransfer) ? My.Resources.ResourceUI.ServiceConnectionDataInfo_GetLicense : My.Resources.ResourceUI.ServiceConnectionDataInfo_StartTransfer);
 					}
 				}
 				string result2 = result;

@@ -10,7 +10,7 @@ using CoveUtil.OmniStore;
 using App.Licensing2;
 using App.Licensing;
 using CoveUtil.OmniStore.Accessors;
-using LicenseStates = App.Licensing2.Licensing3.LicenseState.LicenseState;
+using LicenseStates = App.Licensing2.Licensing3.LicenseStates;
 
 namespace CloudDriveUI.DataInfo
 {
@@ -132,7 +132,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                if (Comm.ConnectionType == Comm.ConnectionTypes.cloud)
+                if (Comm.ConnectionType == Comm.ConnectionTypes.Remote)
                 {
                     return System.Windows.Visibility.Collapsed;
                 }
@@ -147,7 +147,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                if (Comm.ConnectionType == Comm.ConnectionTypes.local)
+                if (Comm.ConnectionType == Comm.ConnectionTypes.Local)
                 {
                     return System.Windows.Visibility.Collapsed;
                 }
@@ -168,7 +168,7 @@ namespace CloudDriveUI.DataInfo
 
                 // A day count is shown only while the check is in progress and a remaining time is
                 // known. Otherwise text appears only for UpdateAvailable.
-                if (TheStatus2.dpk() == LicenseStates.BeingChecked)
+                if (TheStatus2.GetState() == LicenseStates.BeingChecked)
                 {
                     var TimeLeft = TheStatus2.dpm();
                     if (TimeLeft != null)
@@ -183,7 +183,7 @@ namespace CloudDriveUI.DataInfo
                     }
                 }
 
-                if (TheStatus2.dpk() == LicenseStates.UpdateAvailable)
+                if (TheStatus2.GetState() == LicenseStates.UpdateAvailable)
                 {
                     return My.Resources.ResourceUI.LicenseDataInfo_TrialExpired;
                 }
@@ -201,7 +201,7 @@ namespace CloudDriveUI.DataInfo
                 if (TheStatus == null) return new SolidColorBrush(Colors.Green);
                 var TheStatus2 = TheStatus.Value;
 
-                if (TheStatus2.dpk() == LicenseStates.BeingChecked)
+                if (TheStatus2.GetState() == LicenseStates.BeingChecked)
                 {
                     var TimeLeft = TheStatus2.dpm();
                     if (TimeLeft != null)
@@ -222,7 +222,7 @@ namespace CloudDriveUI.DataInfo
                         }
                     }
                 }
-                if (TheStatus2.dpk() == LicenseStates.UpdateAvailable)
+                if (TheStatus2.GetState() == LicenseStates.UpdateAvailable)
                 {
                     return new SolidColorBrush(Colors.DarkRed);
                 }
@@ -312,7 +312,7 @@ namespace CloudDriveUI.DataInfo
 
         Uri GetLicenseCheckWebCheckUri(AppInfo a)
         {
-            if (StableBitCloudClientLibrary.Main.IsLinked)
+            if (TeldeToCloudClientLibrary.Main.IsLinked)
                 return new Uri(a.GetSupportUri().ToString().TrimEnd('/') + "?Cloud=True");
             else
                 return new Uri(a.GetSupportUri().ToString().TrimEnd('/'));

@@ -86,7 +86,7 @@ namespace CloudDriveUI.DriveDetails
 
 		private void OnServiceStateChanged(object sender, global::CloudDriveUI.Main.ServiceStateChangedEventArgs e)
 		{
-			if (e.NewServiceState != global::CloudDriveComm.Comm.ServiceStates.Running)
+			if (e.NewServiceState != global::CloudDriveComm.Comm.ServiceStates.Ready)
 			{
 				this.Close();
 			}

@@ -68,7 +68,7 @@ namespace CloudDriveUI.UI
 			list.ListItems.Add(new global::System.Windows.Documents.ListItem(new global::System.Windows.Documents.Paragraph(new global::System.Windows.Documents.Run("It's up to you..."))));
 			listItem.Blocks.Add(list);
 			global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes encryptionType = cloudDriveDataInfo.Item.EncryptionType;
-			if (encryptionType == global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.AES || encryptionType == global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.AESObfuscation)
+			if (encryptionType == global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.Key || encryptionType == global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.Passphrase)
 			{
 				listItem = new global::System.Windows.Documents.ListItem(new global::System.Windows.Documents.Paragraph(new global::System.Windows.Documents.Bold(new global::System.Windows.Documents.Run("Your cloud drive is encrypted with AES encryption:"))));
 				this.ListAbout.ListItems.Add(listItem);
@@ -77,7 +77,7 @@ namespace CloudDriveUI.UI
 				list.ListItems.Add(new global::System.Windows.Documents.ListItem(new global::System.Windows.Documents.Paragraph(new global::System.Windows.Documents.Run("No one, not even your cloud provider can view the files on your cloud drive."))));
 				listItem.Blocks.Add(list);
 			}
-			else if (encryptionType == global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.Obfuscation)
+			else if (encryptionType == global::CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.Obfuscate)
 			{
 				listItem = new global::System.Windows.Documents.ListItem(new global::System.Windows.Documents.Paragraph(new global::System.Windows.Documents.Bold(new global::System.Windows.Documents.Run("Your cloud drive is obfuscated:"))));
 				this.ListAbout.ListItems.Add(listItem);

@@ -145,7 +145,7 @@ namespace CloudDriveUI.UI
 		private void Main_ServiceStateChangedWeak(object sender, Main.ServiceStateChangedEventArgs e)
 		{
 			// Close this window if the service is no longer running
-			if (e.NewServiceState != CloudDriveComm.Comm.ServiceStates.Running)
+			if (e.NewServiceState != CloudDriveComm.Comm.ServiceStates.Ready)
 				this.Close();
 		}
 
@@ -745,6 +745,94 @@ namespace CloudDriveUI.UI
 						ToolStripStatusLabelChunkInfo.Text = string.Format("Transfer failed. Error occurred: {0}", this_SelectedItems.ErrorMessage);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Rebuilds the thread list of the selected drive, with the same Read/Write/Prefetch
+		/// filters as the request tree. Ended threads stay listed for CompletedThreadDisplayTime,
+		/// or FailedThreadDisplayTime after a failure, while Closed is checked.
+		/// </summary>
+		private void UpdateThreads()
+		{
+			if (ToolStripButtonPause.Checked)
+				return;
+
+			// The selection is kept by thread Id, because the items are rebuilt on every refresh.
+			var selectedThread = ListViewThreads.SelectedItems.Count == 0 ? null : ListViewThreads.SelectedItems[0].Tag as IoThreadPerformanceInfo;
+
+			ListViewThreads.BeginUpdate();
+			try
+			{
+				ListViewThreads.Items.Clear();
+				if (this.SelectedCloudDrive == null)
+					return;
+
+				using (Main.Store.UsingLockContext())
+				{
+					if (!Main.Store.IsInStore(this.SelectedCloudDrive))
+						return;
+
+					foreach (var thread in Main.Store.GetObjects<IoThreadPerformanceInfo>(this.SelectedCloudDrive))
+					{
+						bool isDownload = thread.IsRead && thread.IsPrefetch == false && thread.IsWriteVerification == false;
+						bool isUpload = thread.IsRead == false || thread.IsWriteVerification;
+						if ((isDownload && ToolStripButtonDownload.Checked == false) || (isUpload && ToolStripButtonUpload.Checked == false) || (thread.IsRead && thread.IsPrefetch && ToolStripButtonReadPrefetch.Checked == false))
+							continue;
+
+						// Timestamps are store ticks; dividing by the frequency gives seconds.
+						double frequency = Main.Store.TimestampFrequency;
+						if (thread.HasEnded)
+						{
+							TimeSpan displayTime = thread.CompletedSuccessfully ? CompletedThreadDisplayTime : FailedThreadDisplayTime;
+							if (ToolStripButtonShowClosed.Checked == false || (Main.Store.Timestamp - thread.EndedAtTimestamp) / frequency > displayTime.TotalSeconds)
+								continue;
+						}
+						double seconds = ((thread.HasEnded ? thread.EndedAtTimestamp : Main.Store.Timestamp) - thread.StartedAtTimestamp) / frequency;
+
+						var item = new ListViewItem();
+						item.Tag = thread;
+						if (thread.HasEnded)
+							item.ImageKey = thread.CompletedSuccessfully ? "check" : "close";
+						else if (thread.IsRead && thread.IsPrefetch)
+							item.ImageKey = "forward";
+						else if (isDownload)
+							item.ImageKey = "down";
+						else
+							item.ImageKey = "up";
+
+						string type = thread.IsPrefetch ? "Prefetch" : (thread.IsWriteVerification ? "Verify" : (thread.IsRead ? "Read" : "Write"));
+						item.SubItems.Add(thread.Id.ToString());
+						item.SubItems.Add(thread.IsRetry ? type + " (retry)" : type);
+						item.SubItems.Add(string.Format("{0:0.0} s", seconds));
+						item.SubItems.Add(string.Format("{0:#,0} x{1}", thread.UnduplicatedChunkNumber, thread.DuplicatePart));
+						item.SubItems.Add(string.Format("{0:#,0}", thread.Offset));
+						item.SubItems.Add(string.Format("{0:#,0}", thread.Length));
+						item.SubItems.Add(thread.Length == 0 ? "" : string.Format("{0:0} %", Math.Min(100d, thread.Processed / (double)thread.Length * 100d)));
+						// A response timestamp of 0 means the provider has not answered yet.
+						item.SubItems.Add(thread.ResponseAtTimestamp == 0 ? "" : string.Format("{0:0.000} s", (thread.ResponseAtTimestamp - thread.StartedAtTimestamp) / frequency));
+						item.SubItems.Add(seconds <= 0 ? "" : Str.ToHumanSize((ulong)(thread.Processed / seconds), false) + "/s");
+
+						if (thread.HasEnded && thread.CompletedSuccessfully == false)
+							item.ForeColor = Color.Red;
+						else if (thread.IsRetry)
+							item.ForeColor = Color.DarkOrange;
+						else if (thread.IsPrefetch)
+							item.ForeColor = Color.DarkCyan;
+						else if (thread.IsWriteVerification)
+							item.ForeColor = Color.Green;
+
+						ListViewThreads.Items.Add(item);
+						if (selectedThread != null && thread.Id == selectedThread.Id)
+							item.Selected = true;
+					}
+				}
+			}
+			finally
+			{
+				ListViewThreads.EndUpdate();
+			}
+
+			UpdateThreadsListHighlighting();
 		}
 
 		private void UpdateThreadsListHighlighting()

@@ -122,7 +122,7 @@ namespace CloudDriveUI.UI
 					// missing drive or list, and the comparison then counts as false.
 					if (_CloudDrive?.CredentialValues?.Count > 0)
 					{
-						await _LoginProvider.HandleCredentialValues(_CloudDrive.CredentialValues);
+						await _LoginProvider.LoadCredentialsFromPreviousMountStateAsync(_CloudDrive.CredentialValues);
 					}
 
 					// The provider may call back into PerformWebOAuth2Async or
@@ -323,7 +323,7 @@ namespace CloudDriveUI.UI
 			SwitchPanelState(PanelStates.OAuth2Local);
 
 			OAuth2Local.ConnectResponse OAuth2Response = await PanelOAuth2Local.ConnectAsync(OAuth2UriNoStateNoRedirect, AllowRandomPorts ?
-				OAuth2Local.AllowedPorts.Random : OAuth2Local.AllowedPorts.Defined);
+				OAuth2Local.AllowedPorts.RandomServicePorts : OAuth2Local.AllowedPorts.StandardHttpPorts);
 
 			PanelAuthorized.Visibility = System.Windows.Visibility.Visible;
 

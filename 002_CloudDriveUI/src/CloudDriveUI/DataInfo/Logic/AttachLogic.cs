@@ -10,13 +10,14 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Cove.GUI;
 using CoveUtil.Info;
-using StableBit.Cloud.Client.Library;
+using TeldeToCloudClientLibrary;
 
 using App.Validation2;
-using Resources = CloudDriveUI.My.Resources;
 
 namespace CloudDriveUI.DataInfo.Logic
 {
+    using Resources = CloudDriveUI.My.Resources;
+
     sealed class AttachLogic : ValidatedControlLogic<CloudDriveUI.UI.AttachWindow, ProviderAttachModel>
     {
         private static readonly string DriveNameProperty = "DriveName";
@@ -415,7 +416,7 @@ namespace CloudDriveUI.DataInfo.Logic
                 this.AddIfAbsent(ProportionalCacheValueProperty, 0.50);
 
                 // Is disk encryption enabled? No if the original drive was not encrypted or if it uses the privacy encryption type
-                this.AddIfAbsent(EncryptionIsEnabledProperty, state.ProviderCloudDrive.EncryptionAlgorithm != CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionAlgorithms.NONE && state.ProviderCloudDrive.EncryptionType != CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.Privacy);
+                this.AddIfAbsent(EncryptionIsEnabledProperty, state.ProviderCloudDrive.EncryptionAlgorithm != CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionAlgorithms.NONE && state.ProviderCloudDrive.EncryptionType != CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes.Obfuscate);
 
                 // Is drive duplication enabled? No if the drive was not created with duplication enabled
                 this.AddIfAbsent(DuplicationIsEnabledProperty, state.ProviderCloudDrive.ChunkDuplicationCount is not null && state.ProviderCloudDrive.ChunkDuplicationCount > 1);
@@ -450,7 +451,7 @@ namespace CloudDriveUI.DataInfo.Logic
             var state = new AttachState();
 
             // Update the mount configuration.
-            CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase pmConfig = this.InitialState.CreateProvider.DeepClone();
+            CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase pmConfig = this.InitialState.CreateProvider.CreateMetadata();
 
             pmConfig.Name = this.GetValue<string>(DriveNameProperty);
             // Value is read without a check. This relies on the chunk cache picker validating

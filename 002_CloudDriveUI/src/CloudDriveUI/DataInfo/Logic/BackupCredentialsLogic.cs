@@ -26,6 +26,7 @@ namespace CloudDriveUI.DataInfo.Logic
     using System.Windows.Markup;
     using System.Windows.Media;
     using System.Windows.Media.Imaging;
+    using System.Windows.Xps;
     using System.Windows.Xps.Packaging;
 
     internal sealed partial class BackupCredentialsLogic : ValidatedControlLogic<BackupCredentials, DriveState>
@@ -116,9 +117,9 @@ namespace CloudDriveUI.DataInfo.Logic
                     default:
                         if (this.GetValue<EncryptionCredentialsLogic.EncryptionCredentialsState>(EncryptionCredentialsStateProperty).EncryptionType == ProviderMetadataBase.EncryptionTypes.Key)
                         {
-                            // A key is shown in its latin-string form, and a passphrase is shown
+                            // A key is shown in its hex text form, and a passphrase is shown
                             // as entered.
-                            return new AccessKey(this.GetValue<EncryptionCredentialsLogic.EncryptionCredentialsState>(EncryptionCredentialsStateProperty).Key).ToLatinString();
+                            return new AccessKey(this.GetValue<EncryptionCredentialsLogic.EncryptionCredentialsState>(EncryptionCredentialsStateProperty).Key).ToText();
                         }
 
                         return this.GetValue<EncryptionCredentialsLogic.EncryptionCredentialsState>(EncryptionCredentialsStateProperty).Phrase;
@@ -178,7 +179,7 @@ namespace CloudDriveUI.DataInfo.Logic
                         DriveName = base.InitialState.DriveName,
                         DriveUid = base.InitialState.DriveUid.ToString().ToUpperInvariant().Trim(new char[] { '{', '}' }),
                         DriveSize = base.InitialState.DriveSize,
-                        HexKey = new AccessKey(t.Key).ToLatinString(),
+                        HexKey = new AccessKey(t.Key).ToText(),
                         LatinKey = new AccessKey(t.Key).ToShortText(),
                         Provider = base.InitialState.ProviderName
                     }
@@ -226,7 +227,7 @@ namespace CloudDriveUI.DataInfo.Logic
                 SW.WriteLine("* Created: {0}", t.CreatedAtUtc.ToLocalTime());
                 SW.WriteLine();
                 SW.WriteLine("* Key (hex variant):");
-                SW.WriteLine("  " + new AccessKey(t.Key).ToLatinString());
+                SW.WriteLine("  " + new AccessKey(t.Key).ToText());
                 SW.WriteLine();
                 SW.WriteLine("* Key (latin variant):");
                 SW.WriteLine("  " + new AccessKey(t.Key).ToShortText());

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using App.Validation2;
-using CloudDriveUI.Dialog.Util;
 using CloudDriveUI.UI;
 using CloudDriveUI.UI.Parts;
 namespace CloudDriveUI.DataInfo.Logic

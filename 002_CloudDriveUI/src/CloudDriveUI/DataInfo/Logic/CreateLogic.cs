@@ -63,7 +63,7 @@ namespace CloudDriveUI.DataInfo.Logic
 
 			// The provider's metadata object is modified in place and then serialized into the
 			// task.
-			var ProviderMetadata = InitialState.CreateProvider.ProviderMetadata;
+			var ProviderMetadata = InitialState.CreateProvider.CreateMetadata();
 			ProviderMetadata.Name = GetValue<string>(DriveNameProperty);
 			ProviderMetadata.BlockSize = (uint)SelectedSectorSize.Size;
 			ProviderMetadata.ChunkSize = GetValue<DataSizeInfo>(SelectedChunkSizeProperty).Size;
@@ -186,7 +186,7 @@ namespace CloudDriveUI.DataInfo.Logic
 				State.TaskState.EncryptionKeyValidationIV = CoveUnmanaged.Cng.GenRandom(16);
 				State.TaskState.EncryptionKey = Key.PublicKey;
 				State.TaskState.SaveEncryptionKey = false;
-				ProviderMetadata.EncryptionType = ProviderMetadataBase.EncryptionTypes.Forced;
+				ProviderMetadata.EncryptionType = ProviderMetadataBase.EncryptionTypes.Obfuscate;
 				ProviderMetadata.EncryptionAlgorithm = ProviderMetadataBase.EncryptionAlgorithms.Aes256CbcZeroIV;
 			}
 
@@ -302,7 +302,7 @@ namespace CloudDriveUI.DataInfo.Logic
 				if ((InitialState == null))
 					return Visibility.Collapsed;
 
-				if (InitialState.CreateProvider.ProviderSettingsUI != null)
+				if (InitialState.CreateProvider.CreateSettingsView() != null)
 					return Visibility.Visible;
 
 				return Visibility.Collapsed;
@@ -319,7 +319,7 @@ namespace CloudDriveUI.DataInfo.Logic
 				if ((InitialState == null))
 					return null;
 
-				return InitialState.CreateProvider.ProviderSettingsUI;
+				return InitialState.CreateProvider.CreateSettingsView();
 			}
 		}
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using App.Validation2;
 using CacheModels;
-using CoveUtil = Cove.Util;
 
 namespace CloudDriveUI.DataInfo.Logic
 {

@@ -31,7 +31,7 @@ namespace CloudDriveUI.DataInfo.Spawners
 
 		private void Main_ServiceStateChangedWeak(object sender, Main.ServiceStateChangedEventArgs e)
 		{
-			if (e.NewServiceState == CloudDriveComm.Comm.ServiceStates.Started)
+			if (e.NewServiceState == CloudDriveComm.Comm.ServiceStates.Ready)
 			{
 				CheckFirstDriveCreated();
 			}

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 
 using CloudDriveComm.Info.UserFeedback;
-using CloudDrive = CloudDriveComm.Comm1;
+using Comm1 = CloudDriveComm.Comm1;
 using CloudDriveUI;
 using CoveUtil.OmniStore;
 using CloudDriveUI.My.Resources;
@@ -105,7 +105,7 @@ namespace CloudDriveUI.DataInfo.UserFeedback
                     // failure is swallowed, because this runs inside a property getter.
                     if (staleItems.Any())
                     {
-                        var comm = CloudDrive.Create();
+                        var comm = Comm1.Create();
                         try
                         {
                             // Delete each stale item one by one over a single connection. The
@@ -161,7 +161,7 @@ namespace CloudDriveUI.DataInfo.UserFeedback
             try
             {
                 // Remove
-                CloudDrive.Create().DeleteObject(userFeedbackGuid);
+                Comm1.Create().DeleteObject(userFeedbackGuid);
                 Main.UpdateStore(true);
 
                 // Cleared only after the delete and the store refresh succeed, so a failed dismiss
@@ -183,7 +183,7 @@ namespace CloudDriveUI.DataInfo.UserFeedback
             try
             {
                 Exception x = null;
-                var comm = CloudDrive.Create();
+                var comm = Comm1.Create();
 
                 foreach (var item in items)
                 {

@@ -17,7 +17,7 @@ namespace CloudDriveUI.Extensions.Tasks
     /// </summary>
     internal static class TaskExtensions
     {
-        public static bool StartTask3(IStorable Info, Store Store, string TaskName, object TaskArgument, bool StartNow, params IStorable[] DependsOnObjects)
+        public static bool StartTask3(this IStorable Info, Store Store, string TaskName, object TaskArgument, bool StartNow, params IStorable[] DependsOnObjects)
         {
             TaskInstance Instance = CoveUtil.Extensions.Tasks.Tasks.FindTaskInstance(Store, Info, TaskName);
             // A dependency that is no longer in the store becomes Guid.Empty instead of failing
@@ -91,7 +91,7 @@ namespace CloudDriveUI.Extensions.Tasks
         /// <summary>
         /// Captures uids under the store lock so the objects can be found again later by id.
         /// </summary>
-        public static TaskTarget<T0> CreateTaskTarget<T0>(T0 Info, Store Store, params IStorable[] Dependencies) where T0 : class, IStorable
+        public static TaskTarget<T0> CreateTaskTarget<T0>(this T0 Info, Store Store, params IStorable[] Dependencies) where T0 : class, IStorable
         {
             //Need the guid for the info and dependencies.
             using (DisposableContext StoreLockContext = Store.UsingLockContext(new Guid?(), new TimeSpan?()))
@@ -136,6 +136,30 @@ namespace CloudDriveUI.Extensions.Tasks
                 _TaskParentStorableUid = TaskParentStorableUid;
                 _TaskStatusParentStorableUids = TaskStatusParentStorableUids;
             }
+
+            /// <summary>
+            /// Starts the task on this target and waits for it, showing no progress.
+            /// </summary>
+            public System.Threading.Tasks.Task<bool> RunTaskWithoutProgress(Store Store, string TaskName, object TaskArgument)
+            {
+                return WaitForCompletion<T0>(null, Store, TaskName, TaskArgument, false, this);
+            }
+        }
+
+        /// <summary>
+        /// Queues the task on the target and waits until it has run.
+        /// </summary>
+        public static System.Threading.Tasks.Task<bool> EnqueueTaskAsync<T0>(TaskTarget<T0> TaskObjects, Store Store, string TaskName, object TaskArgument, bool StartNow) where T0 : class, IStorable
+        {
+            return WaitForCompletion<T0>(null, Store, TaskName, TaskArgument, StartNow, TaskObjects);
+        }
+
+        /// <summary>
+        /// Starts the task on the target and waits for its outcome.
+        /// </summary>
+        public static System.Threading.Tasks.Task<bool> ShowTaskResponse<T0>(TaskTarget<T0> TaskObjects, Store Store, string TaskName, object TaskArgument) where T0 : class, IStorable
+        {
+            return WaitForCompletion<T0>(null, Store, TaskName, TaskArgument, false, TaskObjects);
         }
 
         /// <summary>

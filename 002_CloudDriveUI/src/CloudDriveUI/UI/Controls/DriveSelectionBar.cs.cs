@@ -311,7 +311,7 @@ namespace CloudDriveUI.UI.Controls
 
             // The title binding is rebuilt on every change, which needs OnApplyTemplate to have
             // run first.
-            var b = new Binding("SelectedDrive.Title");
+            var b = new System.Windows.Data.Binding("SelectedDrive.Title");
             b.RelativeSource = new RelativeSource(RelativeSourceMode.TemplatedParent);
             TextBlockTitle.SetBinding(TextBlock.TextProperty, b);
 

@@ -13,11 +13,11 @@ namespace CloudDriveUI.UI.Controls
         /// Values used when Slices is not set; the third slice takes its start and end bounds
         /// explicitly and also passes a second brush.
         /// </summary>
-        public static readonly PieSlice[] DefaultSlices = new[]
+        public static readonly Model.PieSlice[] DefaultSlices = new[]
         {
-            new PieSlice(0.1, (Brush)new BrushConverter().ConvertFromString("#26406b"), "Slice 1 (10%)", "This is slice 1", null),
-            new PieSlice(0.6, (Brush)new BrushConverter().ConvertFromString("#467dc9"), "Slice 2 (60%)", "This is slice 2", null),
-            new PieSlice(0.95, 1.0, (Brush)new BrushConverter().ConvertFromString("#e2e2e2"), "Slice 3 (5%)", "This is slice 3", (Brush)new BrushConverter().ConvertFromString("#c5c5c5"))
+            new Model.PieSlice(0.1, (Brush)new BrushConverter().ConvertFromString("#26406b"), "Slice 1 (10%)", "This is slice 1", null),
+            new Model.PieSlice(0.6, (Brush)new BrushConverter().ConvertFromString("#467dc9"), "Slice 2 (60%)", "This is slice 2", null),
+            new Model.PieSlice(0.95, 1.0, (Brush)new BrushConverter().ConvertFromString("#e2e2e2"), "Slice 3 (5%)", "This is slice 3", (Brush)new BrushConverter().ConvertFromString("#c5c5c5"))
         };
 
         public PieChart()

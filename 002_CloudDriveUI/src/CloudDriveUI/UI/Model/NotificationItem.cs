@@ -80,12 +80,12 @@ namespace CloudDriveUI.UI.Model
         /// </summary>
         public enum Severities
         {
-            Level1 = 1,
-            Level2,
-            Level3,
-            Level4,
-            Level5,
-            Level6,
+            Background = 1,
+            Low,
+            Normal,
+            High,
+            Urgent,
+            Critical,
         }
 
         private Severities _Severity;

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using CloudDriveUI.DataInfo;
 using CloudDriveComm.Info;
-using CloudDriveUI.ServerLogic;
 using CloudDriveUI.DataInfo.Logic;
 using CloudDriveUI.My;
 using CloudDriveUI.My.Resources;
@@ -136,7 +135,7 @@ namespace CloudDriveUI.UI.Parts
         void DriveSelectionBarMain_SelectedDriveChanged(object s, AW.DependencyPropertyChangedEventArgs e)
         {
             // update data context binding.
-            var binding = new Binding("DriveStatus");
+            var binding = new System.Windows.Data.Binding("DriveStatus");
             binding.Source = e.NewValue;
             DriveStatusMain.SetBinding(DriveStatus.DataContextProperty, binding);
 
@@ -234,7 +233,7 @@ namespace CloudDriveUI.UI.Parts
                     case CloudDriveInfo.MountStates.Mounting:
                     case CloudDriveInfo.MountStates.Unloading:
                     case CloudDriveInfo.MountStates.Unmounting:
-                    case CloudDriveInfo.MountStates.Unmounted:
+                    case CloudDriveInfo.MountStates.NotMounted:
                         try
                         {
                             DriveSelectionBarMain.ContentTemplate = (AW.DataTemplate)FindResource("MountingDriveDataTemplate");

@@ -15,7 +15,7 @@ namespace CloudDriveUI.UI.Parts
     using CloudDriveUI.My;
     using Binding;
     using Microsoft.VisualBasic.CompilerServices;
-    using StableBitCloudClientLibrary.UI;
+    using TeldeToCloudClientLibrary.UI;
     using System.Windows.Navigation;
 
     [DesignerGenerated()]
@@ -37,7 +37,7 @@ namespace CloudDriveUI.UI.Parts
 
         private void DriveStatus_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (!Main.IsInDesignMode && AppSettingsRoot.SettingsAccess.Settings.UI_NoVersion)
+            if (!Main.IsInDesignMode && SettingsAccess.Settings.UI_NoVersion)
             {
                 TextVersion.Visibility = System.Windows.Visibility.Hidden;
             }
@@ -129,7 +129,7 @@ namespace CloudDriveUI.UI.Parts
         private void ButtonStableBitCloud_OnClick(object TheSender, RoutedEventArgs TheE)
         {
             Window control = Factory.Create();
-            WindowStateManager.WindowTracker.Register(control);
+            WindowTracker.Register(control);
             // Owning the dialog by the main window keeps it above that window and modal to it.
             control.Owner = MainWindow.Instance;
             control.ShowDialog();

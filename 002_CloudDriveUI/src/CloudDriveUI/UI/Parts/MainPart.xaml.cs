@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using CloudDrive.Comm.Common;
-using CloudDrive.Comm.UI.ServiceConnect;
 using CloudDriveUI;
 using CloudDriveUI.DataInfo;
 using CloudDriveUI.DataInfo.Spawners;
@@ -14,10 +12,9 @@ using CloudDriveUI.DataInfo.UserFeedback;
 using CloudDriveUI.UI.Controls;
 using CloudDriveUI.UI.Model;
 using CoveUtil.DataInfo;
-using CoveUtil.UI.Wpf;
 using Application = System.Windows.Application;
 using Point = System.Windows.Point;
-using StableBitCloudClientLibrary.UI;
+using TeldeToCloudClientLibrary.UI;
 
 namespace CloudDriveUI.UI.Parts
 {
@@ -290,7 +287,7 @@ namespace CloudDriveUI.UI.Parts
 
         private void ButtonStableBitCloud_OnClick(object TheSender, RoutedEventArgs TheE)
         {
-            var TheSignIn = StableBitCloudClientLibrary.UI.Factory.Create();
+            var TheSignIn = TeldeToCloudClientLibrary.UI.Factory.Create();
             // Registered before ShowDialog, so the tracker already knows the dialog while it is
             // open.
             Binding.WindowTracker.Register(TheSignIn);

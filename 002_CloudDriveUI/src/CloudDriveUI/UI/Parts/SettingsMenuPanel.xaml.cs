@@ -62,7 +62,7 @@ namespace CloudDriveUI.UI.Parts
 
         private void MenuItemManageLicense_Click_1(object sender, RoutedEventArgs e)
         {
-            new ak.LicenseDialog(Licensing3.LicenseProfileFactory.Create()).ShowDialog();
+            new Licensing.LicenseDialog(CloudDrive.Licensing.LicenseProfileFactory.Create()).ShowDialog();
         }
 
         private void MenuItemResetAllSettings_Click(object sender, RoutedEventArgs e)
@@ -117,7 +117,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     var errors = options.StopUploadingOnHttpErrors;
 
-                    if (CloudDriveDialogs.HttpErrorFilter.EditErrorCodes(ref errors))
+                    if (CloudDriveDialogs.HttpErrorFilter.EditHttpErrors(ref errors))
                     {
                         options.StopUploadingOnHttpErrors = errors;
                     }
@@ -158,7 +158,7 @@ namespace CloudDriveUI.UI.Parts
 
         private void MenuItemCloudUpdates_Click(object sender, RoutedEventArgs e)
         {
-            var update = new StableBitCloudClientLibrary.UI.Update();
+            var update = new TeldeToCloudClientLibrary.UI.Update();
 
             if (MainWindow.Instance != null)
             {

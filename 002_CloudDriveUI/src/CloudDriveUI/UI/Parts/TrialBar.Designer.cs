@@ -49,7 +49,7 @@ namespace CloudDriveUI.UI.Parts
 
         private void LinkLicense_RequestNavigate_1(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
         {
-            ak.LicenseDialog w = new ak.LicenseDialog(Licensing3.LicenseProfileFactory.Create());
+            Licensing.LicenseDialog w = new Licensing.LicenseDialog(CloudDrive.Licensing.LicenseProfileFactory.Create());
             w.ShowDialog();
         }
     }

@@ -1,22 +1,21 @@
 namespace CloudDriveUI.UI.Parts
 {
-    using ak;
+    using Licensing;
     using Binding;
-    using ck;
+    using Cove.GUI;
     using CloudDriveComm;
     using CloudDriveComm.Info;
     using CloudDriveDialogs;
     using CloudDriveUI;
+    using Main = CloudDriveUI.Main;
     using CloudDriveUI.DataInfo;
     using CloudDriveUI.My.Resources;
     using CloudDriveUI.UI;
     using CloudDriveUI.UI.Controls;
     using CloudDriveUI.UI.Model;
-    using CloudDriveUI.UI.Trayout;
     using CoveUtil;
-    using CoveUtil.DataTypes;
     using CoveUtil.OmniStore;
-    using Licensing3;
+    using CloudDrive.Licensing;
     using Microsoft.VisualBasic.CompilerServices;
     using System;
     using System.CodeDom.Compiler;
@@ -95,7 +94,7 @@ namespace CloudDriveUI.UI.Parts
 
         private void ButtonConnectToCloud_OnClick(object TheSender, RoutedEventArgs TheE)
         {
-            Window W = StableBitCloudClientLibrary.UI.Factory.Create();
+            Window W = TeldeToCloudClientLibrary.UI.Factory.Create();
             WindowTracker.Register(W);
             // Setting Owner before ShowDialog keeps the modal window tied to and centred on the
             // main window.

@@ -4,13 +4,13 @@ namespace CloudDriveUI.UI.Parts
     using CloudDriveComm.Info;
     using CloudDriveDialogs;
     using CloudDriveUI;
+    using Main = CloudDriveUI.Main;
     using CloudDriveUI.DataInfo;
     using CloudDriveUI.My.Resources;
     using CloudDriveUI.UI;
     using CloudDriveUI.UI.Controls;
     using CloudDriveUI.UI.Model;
     using CoveUtil;
-    using CoveUtil.DataTypes;
     using CoveUtil.OmniStore;
     using Microsoft.VisualBasic.CompilerServices;
     using Placeholders2;
@@ -59,7 +59,7 @@ namespace CloudDriveUI.UI.Parts
             DetectedEndpointComputer computer2 = dataContext as DetectedEndpointComputer;
             if (computer2 != null)
             {
-                RemoteControl.DetectedEndpoint item = computer2.Item;
+                CloudDriveComm.Info.RemoteControl.DetectedEndpoint item = computer2.Item;
                 if (item != null)
                 {
                     // Only detected endpoints are remembered for start-up, by address; every other

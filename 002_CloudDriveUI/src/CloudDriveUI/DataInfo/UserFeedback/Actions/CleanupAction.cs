@@ -5,6 +5,7 @@ using System.Linq;
 using CloudDriveComm;
 using CloudDriveComm.Info;
 using CloudDriveDialogs;
+using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

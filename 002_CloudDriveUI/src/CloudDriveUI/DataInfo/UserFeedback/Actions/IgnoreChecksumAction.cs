@@ -7,6 +7,7 @@ using CoveUtil.OmniStore;
 using System;
 using System.ComponentModel;
 using System.Linq;
+using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

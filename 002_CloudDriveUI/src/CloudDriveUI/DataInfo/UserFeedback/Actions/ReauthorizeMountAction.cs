@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using am;
-using Cove.Library.Common;
 using CoveUtil.OmniStore;
 using CloudDriveComm.Info;
 using CloudDriveComm.Info.TaskStates;
@@ -94,7 +93,7 @@ namespace CloudDriveUI.DataInfo.UserFeedback.Actions
                 return;
             }
 
-            var Window = new Login(CD, LoginProvider, Reauthorize: true)
+            var Window = new Login(CD, LoginProvider, true)
             {
                 Title = string.Format(ResourceUI.Login_ConnectTo, Provider.Name)
             };

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using am;
-using Cove.Library.Common;
 using CoveUtil.OmniStore;
 using CloudDriveComm.Info;
 using CloudDriveComm.Info.TaskStates;

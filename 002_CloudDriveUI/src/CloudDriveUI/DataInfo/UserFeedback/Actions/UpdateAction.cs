@@ -1,5 +1,6 @@
-using StableBitCloudClientLibrary.UI;
+using TeldeToCloudClientLibrary.UI;
 using System.Windows;
+using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

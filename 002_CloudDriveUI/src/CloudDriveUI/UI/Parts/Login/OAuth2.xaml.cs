@@ -2,10 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Threading.Tasks;
-using CloudDrive.Comm;
 using System.Net;
 using System.Web;
-using CloudDriveUI.UI.Login;
+using static CloudDriveUI.UI.Login;
 
 namespace CloudDriveUI.UI.Parts.Login
 {

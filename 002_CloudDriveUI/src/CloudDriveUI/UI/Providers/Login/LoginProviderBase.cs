@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using CloudDriveComm.Info.ProviderMetadata;
 using CloudDriveUI.DataInfo.Logic.Providers.Login;
-using CloudDriveUI.UI.Login.OAuth;
 using System.Web;
 using System.Security.Authentication;
 using System.Security.Cryptography;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Amazon;
 using App.Validation2;
-using BelviRo.DataInfo;
+using CoveUtil.DataInfo;
 using CloudDriveUI.UI.Parts;
 using CloudDriveUI.UI.Providers.Login.AmazonS3;
 using CloudDriveUI.DataInfo.Logic.Providers.Login;
@@ -582,7 +582,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
             AmazonS3LoginProviderState State = new AmazonS3LoginProviderState();
             // The reads happen under the store's lock context, so the values are read as one
             // consistent set.
-            using (var LockContext = global::CloudDriveUI.DataInfo.Main.Store.UsingLockContext())
+            using (var LockContext = global::CloudDriveUI.Main.Store.UsingLockContext())
             {
                 State.UserName = this.GetValue<string>(UserNameProperty)?.Trim();
                 State.AccessKey = this.GetValue<string>(AccessKeyProperty).Trim();

@@ -523,7 +523,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		}
 		private void ButtonBrowseCertificate_Click(object sender, RoutedEventArgs e)
 		{
-			var OpenFileDialog = new ck.FileDialogHelper();
+			var OpenFileDialog = new Cove.GUI.FileDialogHelper();
 			OpenFileDialog.Title = "Select certificate";
 			// Only PKCS #12 files are offered, matching what the certificate rule loads with
 			// LoadPfx.
@@ -535,7 +535,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		}
 		private void ButtonBrowseKey_Click(object sender, RoutedEventArgs e)
 		{
-			var OpenFileDialog = new ck.FileDialogHelper();
+			var OpenFileDialog = new Cove.GUI.FileDialogHelper();
 			OpenFileDialog.Title = "Select private key";
 			// Three labels share the .pem and .der extensions. They differ only in the wording the
 			// dialog shows, and every choice is handed to SshPrivateKey for parsing.
@@ -1205,6 +1205,8 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			this.AddIfAbsent(FtpLoginProviderLogic.DataPortMaximumProperty, default(int?));
 			this.AddIfAbsent(FtpLoginProviderLogic.IsAcceptingInvalidServerCertificateProperty, false);
 			this.AddIfAbsent(FtpLoginProviderLogic.PathProperty, "");
+			// An unencrypted key needs no password, and GetState trims this value.
+			this.AddIfAbsent(FtpLoginProviderLogic.KeyPasswordProperty, "");
 			this.InitializeTooltips();
 			// The buttons and rules are attached only after the values exist, so the first
 			// validation reads real values.

@@ -184,7 +184,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
     {
       this._NameValidationLogic = Control.ValidationName.Logic;
       this._AccessKeyValidationLogic = Control.ValidationAccessKey.Logic;
-      base.ValidationLogics = new ValidationLogic[]
+      this.ValidationLogics = new ValidationLogic[]
       {
         this._NameValidationLogic,
         this._AccessKeyValidationLogic

@@ -10,7 +10,6 @@ using CloudDriveUI.UI.Parts;
 using CloudDriveUI.UI.Providers.Login.RackspaceCloudFiles;
 using CoveUtil.DataInfo;
 using static CloudDriveComm.Info.ProviderSecret.RackspaceProviderSecret;
-using static CoveUtil.Utility.NonNullExtensions;
 
 namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 {
