@@ -12,6 +12,7 @@ using CloudDriveUI.DataInfo.UserFeedback;
 using CloudDriveUI.UI.Controls;
 using CloudDriveUI.UI.Model;
 using CoveUtil.DataInfo;
+using CoveUtil.UI.Wpf;
 using Application = System.Windows.Application;
 using Point = System.Windows.Point;
 using TeldeToCloudClientLibrary.UI;

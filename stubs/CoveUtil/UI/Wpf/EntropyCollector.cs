@@ -1,10 +1,12 @@
+// Stand-in for the maker's CoveUtil library (CoveUtil.UI.Wpf): entropy gathered from the user's
+// input, mixed into random bytes.
 using System;
 using System.Diagnostics;
 using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Input;
 
-namespace CloudDriveUI.UI.Parts
+namespace CoveUtil.UI.Wpf
 {
     /// <summary>
     /// Gathers entropy from the user's mouse moves and key presses over a part, with their exact
