@@ -305,8 +305,9 @@ namespace CloudDriveUI
 
 			UpdateStore(false);
 
-			// Tooltips across the UI stay visible for 60 seconds.
-			ToolTipService.ShowDurationProperty.OverrideMetadata(typeof(DependencyObject), new FrameworkPropertyMetadata(60*1000));
+			// Tooltips across the UI stay visible for 60 seconds. Where WPF is absent (Mono), loading
+			// it fails and only the tooltip duration is lost.
+			try { OverrideToolTipDuration(); } catch (FileNotFoundException) { }
 
 			TeldeToCloudClientLibrary.Main.Setup.UI_InitializeWindow += (S, EA) =>
 				{
@@ -316,7 +317,8 @@ namespace CloudDriveUI
 
 
 			var store = Main.Store;
-			var wss = Main.IsWss;
+			bool wss;
+			try { wss = Main.IsWss; } catch (FileNotFoundException) { wss = true; } // no WPF, no main window
 			var commActions = new CommActions()
 			{
 				UpdateStorableObject = (objectId, info) =>
@@ -336,6 +338,11 @@ namespace CloudDriveUI
 					}
 			};
 			TeldeToCloudClientLibrary.Main.InitializeUI(store, wss, commActions);
+		}
+
+		private static void OverrideToolTipDuration()
+		{
+			ToolTipService.ShowDurationProperty.OverrideMetadata(typeof(DependencyObject), new FrameworkPropertyMetadata(60*1000));
 		}
 
 		/// <summary>

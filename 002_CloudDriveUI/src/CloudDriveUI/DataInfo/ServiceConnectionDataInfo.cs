@@ -930,8 +930,9 @@ namespace CloudDriveUI.DataInfo
 			RegisterWatchType<CloudDriveComm.Info.ActivationId>(new string[0]);
 			RegisterWatchType<TeldeToCloudClientLibrary.Comm.Info.ConnectInfo>(new string[0]);
 			// Weak subscriptions keep the long-lived Main and Comm sources from holding this
-			// object alive.
-			PropertyChangedEventManager.AddListener(Main.Update, this, string.Empty);
+			// object alive. Mono's WindowsBase has no PropertyChangedEventManager: there the
+			// overlay only misses the licence status changes of Main.Update.
+			try { PropertyChangedEventManager.AddListener(Main.Update, this, string.Empty); } catch (NotImplementedException) { }
 			CloudDriveComm.Comm.ConnectionTypeChangedWeak += Comm_ConnectionTypeChangedWeak;
 		}
 
