@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using CloudDriveComm;
 using CloudDriveComm.Info;
+using CloudDriveComm.Info.ProviderSecret;
 using CloudDriveComm.Info.UserFeedback;
 using CoveUtil.OmniStore;
 using Newtonsoft.Json;
@@ -40,7 +41,7 @@ namespace CloudDriveServiceStandIn
 
         public Store Store { get; }
         public TaskRunner Tasks { get; }
-        public Tracing Tracing { get; } = new Tracing();
+        public Tracing Tracing { get; }
 
         /// <summary>
         /// The version the service reports; the client needs a restart when its own differs. By
@@ -66,17 +67,22 @@ namespace CloudDriveServiceStandIn
         public bool BootTimeLoggingRegistered { get; private set; }
 
         /// <summary>
-        /// Starts with the options, the drive list root (with its tasks) and one ProviderInfo per
-        /// provider.
+        /// Starts with the options, the computer's own disks, the computer's activation id, an
+        /// update-check record not checked yet, the drive list root (with its tasks) and one
+        /// ProviderInfo per provider.
         /// </summary>
         public Service()
         {
             Store = Store.Create(false, false, null, false, null, false, true);
+            Tracing = new Tracing(Store);
             Store.ItemChangedWeak += Store_ItemChangedWeak;
             Tasks = new TaskRunner(this);
 
             Store.Add(new Options());
             Store.Add(new GlobalInfo());
+            LocalDisks.Add(Store);
+            Store.Add(new ActivationId { Value = Guid.NewGuid() });
+            Store.Add(new UpdateCheckInfo());
             var drives = new CloudDrivesInfo();
             Store.Add(drives);
             Tasks.AddTaskInstances(drives, TaskActions.RootTaskNames);
@@ -138,7 +144,21 @@ namespace CloudDriveServiceStandIn
         {
             Tracing.Write(Tracing.StoreArea, TracingLevels.Information, "Set options");
             using (Store.UsingLockContext())
-                Store.Update(Store.GetObjectId(Store.GetFirstObject<Options>()), options);
+            {
+                var current = Store.GetFirstObject<Options>();
+                bool checkForced = options.ForceUpdateCheckCount != current.ForceUpdateCheckCount;
+                Store.Update(Store.GetObjectId(current), options);
+                if (checkForced)
+                    CheckForUpdates();
+            }
+        }
+
+        /// <summary>An update check; no update server answers the stand-in, so it ends as not connecting.</summary>
+        private void CheckForUpdates()
+        {
+            var check = Store.GetFirstObject<UpdateCheckInfo>();
+            check.LastStatus = UpdateCheckInfo.Statuses.NotConnecting;
+            Store.Save(check);
         }
 
         /// <summary>
@@ -223,9 +243,12 @@ namespace CloudDriveServiceStandIn
             throw new NotSupportedException("The service stand-in does not restart the computer.");
         }
 
+        /// <summary>Lists a folder of the storage the secret signs in to; the stand-in reaches FTP servers only.</summary>
         public Comm1.EnumerateFoldersResult EnumerateFolders(Guid providerUid, string providerSecretText, string path)
         {
-            throw new NotSupportedException("The service stand-in does not connect to storage providers, so it can't list \"" + path + "\".");
+            var secret = ProviderSecretBase.Deserialize(providerSecretText) as FtpProviderSecret
+                ?? throw new NotSupportedException("The service stand-in lists the folders of FTP servers only, so it can't list \"" + path + "\".");
+            return FtpFolders.Enumerate(secret, path);
         }
     }
 }

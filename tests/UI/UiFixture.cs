@@ -102,25 +102,37 @@ namespace CloudDrive.Tests.UI
         /// </summary>
         public static void Answer(Action show, params object[] answers)
         {
-            int next = 0;
-            Form answered = null;
+            int next = 0, unexpected = 0;
+            var answered = new System.Collections.Generic.HashSet<Form>();
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-                if (form == null || form == answered || next >= answers.Length)
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && !answered.Contains(f));
+                if (form == null)
                     return;
-                answered = form;
+                answered.Add(form);
+                if (next >= answers.Length)
+                {
+                    // A dialog nobody expected ends with its default button, so the test fails instead of hanging.
+                    unexpected++;
+                    form.BeginInvoke(new Action(() => form.AcceptButton?.PerformClick()));
+                    return;
+                }
                 var answer = answers[next++];
-                if (answer is Action<Form> act)
-                    act(form);
-                else
-                    Find<Button>(form, b => b.Text.Replace("&", "") == ((string)answer).Replace("&", "")).PerformClick();
+                // Answered after this tick returns, so a dialog that the answer opens is answered by later ticks.
+                form.BeginInvoke(new Action(() =>
+                {
+                    if (answer is Action<Form> act)
+                        act(form);
+                    else
+                        Find<Button>(form, b => b.Text.Replace("&", "") == ((string)answer).Replace("&", "")).PerformClick();
+                }));
             };
             timer.Start();
             try { show(); }
             finally { timer.Dispose(); }
             Assert.Equal(answers.Length, next);
+            Assert.True(unexpected == 0, "an unexpected dialog was shown");
         }
 
         public static T Find<T>(Control parent, Func<T, bool> match) where T : Control

@@ -259,15 +259,17 @@ namespace Binding
                     target.Height = checked((int)Math.Round(height.Value));
                 }
             }
-            WindowState windowState;
+            FormWindowState windowState;
             if (Settings.Main.Item.WindowStates.TryGetValue(target.Name, out windowState))
             {
-                // The cast relies on WindowState and FormWindowState sharing the values Normal 0,
-                // Minimized 1 and Maximized 2. The cast back when saving relies on the same match.
-                target.WindowState = (FormWindowState)windowState;
+                // Forms and WPF windows share the saved states, which rely on WindowState and
+                // FormWindowState sharing the values Normal 0, Minimized 1 and Maximized 2.
+                target.WindowState = windowState;
             }
-            target.Closing += OnFormClosing;
-            target.SizeChanged += OnFormSizeChanged;
+            // Explicit delegates: the compiler's shared cache of method-group delegates holds the
+            // WPF handler types too, which do not load where WPF is absent (Mono).
+            target.Closing += new CancelEventHandler(OnFormClosing);
+            target.SizeChanged += new EventHandler(OnFormSizeChanged);
             if (target.WindowState == FormWindowState.Normal)
             {
                 object obj = WindowStateManager.syncRoot;
@@ -324,7 +326,7 @@ namespace Binding
             Form form = sender as Form;
             if (form != null)
             {
-                form.Closing -= OnWindowClosing;
+                form.Closing -= new CancelEventHandler(OnWindowClosing);
                 object obj = WindowStateManager.syncRoot;
                 ObjectFlowControl.CheckForSyncLockOnValueType(obj);
                 bool flag = false;
@@ -350,7 +352,7 @@ namespace Binding
                 }
                 if (form.WindowState != FormWindowState.Minimized)
                 {
-                    Settings.Main.Item.WindowStates[form.Name] = (WindowState)form.WindowState;
+                    Settings.Main.Item.WindowStates[form.Name] = form.WindowState;
                 }
                 Settings.Main.Item.Save();
             }

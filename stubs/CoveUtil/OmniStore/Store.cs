@@ -408,6 +408,9 @@ namespace CoveUtil.OmniStore
                     if (_byId.TryGetValue(deleted.Id, out entry))
                         RemoveEntry(entry, changes.Version);
                 }
+                // The changed and added objects are raised once the whole set is in, so a handler
+                // sees the store as the set leaves it (a task's ended status with its results).
+                var raised = new List<Action>();
                 foreach (var changed in changes.Changed)
                 {
                     Entry entry;
@@ -417,12 +420,12 @@ namespace CoveUtil.OmniStore
                         Populate(entry, changed.Data);
                         entry.ParentId = changed.ParentId;
                         entry.Version = changes.Version;
-                        Raise(ChangeTypes.Changed, entry, oldItem, false);
+                        raised.Add(() => Raise(ChangeTypes.Changed, entry, oldItem, false));
                     }
                     else
                     {
                         entry = AddEntry(changed.Id, changed.ParentId, (IStorable)StoreSerializer.Deserialize(changed.Data), changes.Version);
-                        Raise(ChangeTypes.Added, entry, null, false);
+                        raised.Add(() => Raise(ChangeTypes.Added, entry, null, false));
                     }
                 }
                 CurrentVersion = changes.Version;
@@ -433,6 +436,8 @@ namespace CoveUtil.OmniStore
                     _localTimestamp = Stopwatch.GetTimestamp();
                     _timestampFrequency = changes.TimestampFrequency;
                 }
+                foreach (var raise in raised)
+                    raise();
             }
         }
 

@@ -549,7 +549,13 @@ namespace CloudDriveUI.DataInfo
 			}
 			// Coalescing merges the many store-driven change notifications into fewer UI updates.
 			base.CoalescePropertyChanges = true;
-			// The weak event keeps the static bar from holding this instance alive.
+			// The weak event keeps the static bar from holding this instance alive. Where WPF is
+			// absent (Mono) the bar does not load, and there is no orientation to follow.
+			try { this.SubscribeOrientationChanged(); } catch (TypeLoadException) { }
+		}
+
+		private void SubscribeOrientationChanged()
+		{
 			DriveSelectionBar.OrientationChangedWeak += this.OnOrientationChanged;
 		}
 

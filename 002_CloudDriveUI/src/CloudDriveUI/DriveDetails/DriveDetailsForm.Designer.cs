@@ -40,7 +40,8 @@ namespace CloudDriveUI.DriveDetails
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DriveDetailsForm));
 			this.PropertyGridDrive = new System.Windows.Forms.PropertyGrid();
 			this.SuspendLayout();
-			this.PropertyGridDrive.DisabledItemForeColor = System.Drawing.SystemColors.ControlText;
+			// Mono's PropertyGrid has no DisabledItemForeColor: there the read-only values show grey.
+			try { this.SetDisabledItemForeColor(); } catch (MissingMethodException) { }
 			this.PropertyGridDrive.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.PropertyGridDrive.Location = new System.Drawing.Point(0, 0);
 			this.PropertyGridDrive.Name = "PropertyGridDrive";
@@ -58,6 +59,12 @@ namespace CloudDriveUI.DriveDetails
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = "Drive Details";
 			this.ResumeLayout(false);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void SetDisabledItemForeColor()
+		{
+			this.PropertyGridDrive.DisabledItemForeColor = System.Drawing.SystemColors.ControlText;
 		}
 
 		internal PropertyGrid PropertyGridDrive
