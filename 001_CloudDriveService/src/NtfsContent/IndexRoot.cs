@@ -99,7 +99,7 @@ namespace NtfsContent
             o.privateIndexHeader = g.IndexNodeHeader.Parse(str);
 
             str.Seek(
-                str.Position - startingPosition - (long)o.privateIndexHeader.IndexEntryOffset,
+                (long)o.privateIndexHeader.IndexEntryOffset - (str.Position - startingPosition),
                 SeekOrigin.Current);
 
 

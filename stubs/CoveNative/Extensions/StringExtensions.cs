@@ -13,6 +13,16 @@ namespace CoveNative.Extensions
             return path.TrimEnd('\\') + "\\";
         }
 
+        public static string EnsureNoBackslashAtEnd(this string path)
+        {
+            return path.TrimEnd('\\');
+        }
+
+        public static string EnsureNoBackslashAtStart(this string path)
+        {
+            return path.TrimStart('\\');
+        }
+
         public static string GetFullPathName(this string path)
         {
             return Path.GetFullPath(path);

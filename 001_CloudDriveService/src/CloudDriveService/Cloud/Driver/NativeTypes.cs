@@ -247,11 +247,11 @@ namespace CloudDriveService.Cloud.Driver {
             public void Read(IntPtr input) {
                 PartRecord nativePart = (PartRecord)Marshal.PtrToStructure(input,
                     typeof(PartRecord));
-                this.Name = nativePart.Path.ToString(input);
+                this.Name = nativePart.Name.ToString(input);
                 this.DriveId = nativePart.DriveId;
                 this.ParentId = nativePart.ParentId;
                 this.OwnerId = nativePart.OwnerId;
-                this.Path = nativePart.Name.ToString(input);
+                this.Path = nativePart.Path.ToString(input);
                 this.Kind = nativePart.Kind;
                 this.Size = nativePart.Size;
                 this.CreatedTicks = nativePart.CreatedTicks;
@@ -743,7 +743,7 @@ namespace CloudDriveService.Cloud.Driver {
             }
 
             public int GetSize(
-            ) => Marshal.SizeOf(typeof(ChangeFlagsRecord));
+            ) => Marshal.SizeOf(typeof(FlagTriple));
         }
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]

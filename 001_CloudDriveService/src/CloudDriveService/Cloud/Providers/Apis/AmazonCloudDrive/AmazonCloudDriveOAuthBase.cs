@@ -57,7 +57,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.AmazonCloudDrive
             }
         }
         private object _tokenRefreshLock = new object();
-        private object _endpointsLock = new object();
+        private static object _endpointsLock = new object();
 
         public AmazonCloudDriveOAuthBase(Token token)
             : base(token.ClientId, token.ClientSecret)

@@ -4,7 +4,6 @@ namespace CloudDriveService.Cloud.Providers.Apis.OpenDrive
     using CloudDriveService.Cloud.Providers.Apis.OpenDrive.Info;
     using Newtonsoft.Json;
     using System;
-    using System.IO;
     using System.Net;
 
     internal sealed class Files : OpenDriveOAuth2HttpApiBase
@@ -60,7 +59,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.OpenDrive
                 this.PostJson(request, new {
                     session_id = "OAUTH",
                     src_file_id = sourceFileId,
-                    src_folder_id = destinationFolderId,
+                    dst_folder_id = destinationFolderId,
                     move = true,
                     force = true
                 }, "POST");
@@ -75,7 +74,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.OpenDrive
                 this.PostJson(request, new {
                     session_id = "OAUTH",
                     src_file_id = sourceFileId,
-                    src_folder_id = destinationFolderId,
+                    dst_folder_id = destinationFolderId,
                     move = false,
                     force = overwriteIfExists
                 }, "POST");
