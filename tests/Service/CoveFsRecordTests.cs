@@ -11,23 +11,9 @@ using Xunit;
 
 namespace CloudDrive.Tests.Service
 {
-    public sealed class CoveFsRecordTests : IDisposable
+    public sealed class CoveFsRecordTests : UnmanagedMemoryTests
     {
-        readonly List<IntPtr> blocks = new List<IntPtr>();
-
-        IntPtr Alloc(int size)
-        {
-            IntPtr memory = Marshal.AllocHGlobal(size);
-            blocks.Add(memory);
-            for (int i = 0; i < size; i++)
-                Marshal.WriteByte(memory, i, 0);
-            return memory;
-        }
-
-        public void Dispose()
-        {
-            blocks.ForEach(Marshal.FreeHGlobal);
-        }
+        public CoveFsRecordTests() : base(0) { }
 
         T RoundTrip<T>(T record) where T : struct, INativeWritable, INativeReadable
         {

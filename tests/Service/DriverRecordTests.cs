@@ -9,23 +9,9 @@ using Xunit;
 
 namespace CloudDrive.Tests.Service
 {
-    public sealed class DriverRecordTests : IDisposable
+    public sealed class DriverRecordTests : UnmanagedMemoryTests
     {
-        readonly List<IntPtr> blocks = new List<IntPtr>();
-
-        IntPtr Alloc(int size)
-        {
-            IntPtr memory = Marshal.AllocHGlobal(size);
-            blocks.Add(memory);
-            for (int i = 0; i < size; i++)
-                Marshal.WriteByte(memory, i, 0xCD);
-            return memory;
-        }
-
-        public void Dispose()
-        {
-            blocks.ForEach(Marshal.FreeHGlobal);
-        }
+        public DriverRecordTests() : base(0xCD) { }
 
         T RoundTrip<T>(T record) where T : struct, INativeWritable, INativeReadable
         {
