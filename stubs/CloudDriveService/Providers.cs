@@ -1,8 +1,10 @@
 // Stand-in for the cloud drive service (a host): the storage providers it offers. One entry per
 // provider GUID that the UI's provider tables know (LoginProviderFactory2 and
-// ProviderCatalog.ProviderFactory), named after the provider those tables map it to.
+// ProviderCatalog.ProviderFactory), named after the provider those tables map it to. The first GUID
+// of each name is the provider shown; the others stay hidden, for drives made on them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace CloudDriveServiceStandIn
 {
@@ -40,6 +42,12 @@ namespace CloudDriveServiceStandIn
             Provider("{F374E161-8742-4DB5-8549-884363E85CB6}", "Rackspace Cloud Files"),
             Provider("{764EA3CE-D985-4CCE-8778-0312211712E4}", "OpenDrive"),
         };
+
+        /// <summary>Whether the provider is the first of its name, the one the new-drive list shows.</summary>
+        public static bool IsShown(KeyValuePair<Guid, string> provider)
+        {
+            return All.First(p => p.Value == provider.Value).Key == provider.Key;
+        }
 
         private static KeyValuePair<Guid, string> Provider(string uid, string name)
         {

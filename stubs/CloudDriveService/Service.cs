@@ -69,7 +69,7 @@ namespace CloudDriveServiceStandIn
         /// <summary>
         /// Starts with the options, the computer's own disks, the computer's activation id, an
         /// update-check record not checked yet, the drive list root (with its tasks) and one
-        /// ProviderInfo per provider.
+        /// ProviderInfo per provider GUID, of which one per provider name is shown.
         /// </summary>
         public Service()
         {
@@ -87,7 +87,7 @@ namespace CloudDriveServiceStandIn
             Store.Add(drives);
             Tasks.AddTaskInstances(drives, TaskActions.RootTaskNames);
             foreach (var provider in Providers.All)
-                Store.Add(new ProviderInfo { ProviderUid = provider.Key, Name = provider.Value });
+                Store.Add(new ProviderInfo { ProviderUid = provider.Key, Name = provider.Value, Visibility = Providers.IsShown(provider) ? ProviderInfo.ProviderVisibility.Default : ProviderInfo.ProviderVisibility.Invisible });
         }
 
         private void Store_ItemChangedWeak(object sender, Store.ItemChangedWeakEventArgs e)

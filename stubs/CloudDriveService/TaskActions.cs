@@ -1,10 +1,13 @@
 // Stand-in for the cloud drive service (a host): what each task does to the service's store, by
 // the task's name and its task state. A task that can't be carried out throws, and its run fails
 // with that message. Nothing is mounted, uploaded or encrypted: a drive is its records in the store.
+// An encrypted drive's key is checked against a hash of the key it was created with.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
 using CloudDriveComm.Info;
+using CloudDriveComm.Info.Performance;
 using CloudDriveComm.Info.ProviderMetadata;
 using CloudDriveComm.Info.ProviderSecret;
 using CloudDriveComm.Info.TaskStates;
@@ -41,6 +44,12 @@ namespace CloudDriveServiceStandIn
 
         /// <summary>The file system each drive stored on a provider was formatted with when it was created.</summary>
         private readonly Dictionary<Guid, CreateCloudPartTaskState.FileSystems> _formatted = new Dictionary<Guid, CreateCloudPartTaskState.FileSystems>();
+
+        /// <summary>The check value (a hash, not the key) of the key each encrypted drive stored on a provider was created with.</summary>
+        private readonly Dictionary<Guid, byte[]> _keyChecks = new Dictionary<Guid, byte[]>();
+
+        /// <summary>The windows, in seconds, of the bandwidth records each drive keeps of each kind.</summary>
+        private static readonly int[] BandwidthWindows = { 2, 10, 30 };
 
         public TaskActions(Service service)
         {
@@ -185,6 +194,8 @@ namespace CloudDriveServiceStandIn
                 Store.Add(stored, credential);
                 if (state.FormatDrive)
                     _formatted[state.CloudPartUid] = state.FileSystem;
+                if (state.EncryptionKey != null)
+                    _keyChecks[state.CloudPartUid] = KeyCheck(state.EncryptionKey);
             }
             stored.Attachment = new AttachmentInfo { ComputerName = Environment.MachineName, AttachedAt = DateTime.UtcNow };
             Store.Save(stored);
@@ -224,6 +235,9 @@ namespace CloudDriveServiceStandIn
             Store.Add(new CloudDriveOptions(), drive);
             Store.Add(new DiskStatisticsInfo(), drive);
             Store.Add(new IoManagerStatisticsInfo(), drive);
+            foreach (BandwidthInfo.BandwidthTypes type in Enum.GetValues(typeof(BandwidthInfo.BandwidthTypes)))
+                foreach (int seconds in BandwidthWindows)
+                    Store.Add(new BandwidthInfo { BandwidthType = type, Duration = TimeSpan.FromSeconds(seconds) }, drive);
             if (encrypted && !locked)
                 Store.Add(new KeyBlob { ShouldPersist = state.SaveEncryptionKey }, drive);
             if (!locked)
@@ -293,11 +307,14 @@ namespace CloudDriveServiceStandIn
                 throw new InvalidOperationException("The drive is attached to this computer. Detach it first.");
             Store.Delete(Store.GetObjectId(stored));
             _formatted.Remove(state.CloudPartUid);
+            _keyChecks.Remove(state.CloudPartUid);
         }
 
         /// <summary>
-        /// A drive waiting for its key is mounted and its key kept as asked. Nothing is encrypted,
-        /// so any key or passphrase given is taken.
+        /// A drive waiting for its key is mounted and its key kept as asked. The key, or the one
+        /// derived from the passphrase with the salt and iterations of the drive's metadata, must
+        /// be the one the drive was created with; another leaves the drive not mounted, with the
+        /// wrong key as the reason.
         /// </summary>
         private void Unlock(UnlockTaskState state)
         {
@@ -306,12 +323,31 @@ namespace CloudDriveServiceStandIn
                 throw new InvalidOperationException("The drive is not locked.");
             if ((state.Key == null || state.Key.Length == 0) && string.IsNullOrEmpty(state.Passphrase))
                 throw new InvalidOperationException("No key or passphrase was given.");
+            byte[] key = state.Key, check;
+            if (key == null || key.Length == 0)
+            {
+                var layout = ProviderMetadataBase.Deserialize(FindStoredDrive(drive.Uid).ProviderMetadataText);
+                using (var kdf = new Rfc2898DeriveBytes(state.Passphrase, layout.EncryptionPhraseSalt, layout.EncryptionPhraseIterations))
+                    key = kdf.GetBytes(32);
+            }
+            if (!_keyChecks.TryGetValue(drive.Uid, out check) || !check.SequenceEqual(KeyCheck(key)))
+            {
+                drive.UnmountableReason = CloudDriveInfo.UnmountableReasons.WrongEncryptionKey;
+                Store.Save(drive);
+                throw new InvalidOperationException("The encryption key is not the drive's.");
+            }
             var keyBlob = Store.GetFirstObject<KeyBlob>(drive);
             if (keyBlob == null)
                 Store.Add(keyBlob = new KeyBlob(), drive);
             keyBlob.ShouldPersist = state.SaveEncryptionKey;
             Store.Save(keyBlob);
             Mount(drive);
+        }
+
+        private static byte[] KeyCheck(byte[] key)
+        {
+            using (var sha = SHA256.Create())
+                return sha.ComputeHash(key);
         }
 
         private void RetryMount(RetryMountTaskState state)

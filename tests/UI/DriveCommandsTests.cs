@@ -13,7 +13,7 @@ using CloudDriveUI.DataInfo;
 using CloudDriveUI.DataInfo.UserFeedback.Actions;
 using CloudDriveUI.My.Resources;
 using Xunit;
-using EncryptionTypes = CloudDriveComm.Info.ProviderMetadata.ProviderMetadataBase.EncryptionTypes;
+using CloudDriveComm.Info.ProviderMetadata;
 
 namespace CloudDrive.Tests.UI
 {
@@ -75,10 +75,18 @@ namespace CloudDrive.Tests.UI
         }
 
         [Fact]
-        public void UnlockWithTheKeyFromTheBackupMountsTheDrive()
+        public void UnlockWithAnotherDrivesKeyIsRefusedAndTheKeyFromTheBackupMountsTheDrive()
         {
-            var drive = Locked("Cmd unlock key", EncryptionTypes.Key);
             var key = Enumerable.Range(1, 32).Select(i => (byte)i).ToArray();
+            var otherKey = Enumerable.Range(2, 32).Select(i => (byte)i).ToArray();
+            var drive = Locked("Cmd unlock key", key: key);
+            Locked("Cmd other key", key: otherKey);
+
+            StartUnlock(drive, new UnlockTaskState { CloudDriveUid = drive.Uid, Key = otherKey, DriveName = drive.Name });
+            Assert.Equal(new object[] { CloudDriveInfo.MountStates.NotMounted, CloudDriveInfo.UnmountableReasons.WrongEncryptionKey },
+                new object[] { Ui.MirrorDrive("Cmd unlock key").MountState, Ui.MirrorDrive("Cmd unlock key").UnmountableReason });
+            Assert.True(Ui.Served.GetObjects<TaskEndedInfo>().Single(t => (t.TaskState as UnlockTaskState)?.CloudDriveUid == drive.Uid).WasError);
+
             string typed = new AccessKey(key).ToShortText();
             StartUnlock(drive, new UnlockTaskState
             {
@@ -90,13 +98,12 @@ namespace CloudDrive.Tests.UI
             var served = Ui.ServedDrive("Cmd unlock key");
             Assert.Equal(CloudDriveInfo.MountStates.Mounted, served.MountState);
             Assert.True(Ui.Served.GetFirstObject<KeyBlob>(served).ShouldPersist);
-            Assert.Equal(key, Ui.Served.GetObjects<TaskEndedInfo>().Select(t => t.TaskState).OfType<UnlockTaskState>().Single(s => s.CloudDriveUid == drive.Uid).Key);
         }
 
         [Fact]
         public void UnlockWithThePassphraseMountsTheDrive()
         {
-            var drive = Locked("Cmd unlock passphrase", EncryptionTypes.Passphrase);
+            var drive = Locked("Cmd unlock passphrase", passphrase: "correct horse");
             StartUnlock(drive, new UnlockTaskState { CloudDriveUid = drive.Uid, Passphrase = "correct horse", SaveEncryptionKey = false, DriveName = drive.Name });
             var served = Ui.ServedDrive("Cmd unlock passphrase");
             Assert.Equal(CloudDriveInfo.MountStates.Mounted, served.MountState);
@@ -256,12 +263,20 @@ namespace CloudDrive.Tests.UI
             return Ui.MirrorDrive(name);
         }
 
-        private static CloudDriveInfo Locked(string name, EncryptionTypes encryption) => Arrange(name, d =>
+        /// <summary>An encrypted drive created, detached and attached again: it waits for its key.</summary>
+        private static CloudDriveInfo Locked(string name, byte[] key = null, string passphrase = null)
         {
-            d.EncryptionType = encryption;
-            d.MountState = CloudDriveInfo.MountStates.NotMounted;
-            d.UnmountableReason = CloudDriveInfo.UnmountableReasons.NeedsEncryptionKey;
-        });
+            var uid = Ui.CreateDrive(name, key: key, passphrase: passphrase).Uid;
+            var login = Ui.Served.GetParent<ProviderCredentialInfo>(Ui.Served.GetObjects<ProviderCloudDriveInfo>().Single(d => d.CloudPartUid == uid));
+            var drives = Ui.Served.GetFirstObject<CloudDrivesInfo>();
+            Ui.RunTask(drives, "Unmount", new UnmountTaskState { CloudPartUid = uid });
+            Ui.RunTask(drives, "CreateCloudPart", new CreateCloudPartTaskState
+            {
+                ProviderUid = Ui.Served.GetParent<ProviderInfo>(login).ProviderUid, ProviderSecretUid = login.CredentialUid, CloudPartUid = uid,
+                ProviderMetadataText = new LocalProviderMetadata().Serialize(),
+            });
+            return Ui.MirrorDrive(name);
+        }
 
         private static CloudDriveInfo Unmountable(string name) => Arrange(name, d =>
         {

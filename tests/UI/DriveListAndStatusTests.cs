@@ -142,6 +142,13 @@ namespace CloudDrive.Tests.UI
         }
 
         [Fact]
+        public void ANewDrivesBandwidthReadsNothingMovedYet()
+        {
+            var bandwidth = new CloudDriveDataInfo(Ui.CreateDrive("Bandwidth")).Bandwidth;
+            Assert.Equal(new[] { "0 bit/s", "0 bit/s" }, new[] { bandwidth.UploadSpeedText, bandwidth.DownloadSpeedText });
+        }
+
+        [Fact]
         public void PausingAllUploadsReachesEveryOnlineDriveOnTheService()
         {
             Ui.CreateDrive("All One");

@@ -74,20 +74,37 @@ namespace CloudDrive.Tests.UI
             return Served.GetObjects<ProviderCredentialInfo>().Single(c => c.Name == name);
         }
 
-        /// <summary>A new formatted drive on a new Local connection, made through the service's CreateCloudPart task.</summary>
-        public static CloudDriveInfo CreateDrive(string name, ulong size = 10UL << 30)
+        /// <summary>
+        /// A new formatted drive on a new Local connection, made through the service's CreateCloudPart
+        /// task; encrypted when given a key, or a passphrase that the key is derived from as
+        /// EncryptionCredentialsLogic.GetState derives it.
+        /// </summary>
+        public static CloudDriveInfo CreateDrive(string name, ulong size = 10UL << 30, byte[] key = null, string passphrase = null)
         {
             var credential = Connect(name + " login");
             var provider = Served.GetParent<ProviderInfo>(credential);
+            var metadata = new LocalProviderMetadata { Name = name, Size = size, ChunkSize = 10 << 20, BlockSize = 4096 };
+            if (key != null)
+                metadata.EncryptionType = ProviderMetadataBase.EncryptionTypes.Key;
+            if (passphrase != null)
+            {
+                metadata.EncryptionType = ProviderMetadataBase.EncryptionTypes.Passphrase;
+                metadata.EncryptionPhraseSalt = new byte[64];
+                metadata.EncryptionPhraseIterations = 1000;
+                using (var kdf = new System.Security.Cryptography.Rfc2898DeriveBytes(passphrase, metadata.EncryptionPhraseSalt, metadata.EncryptionPhraseIterations))
+                    key = kdf.GetBytes(32);
+            }
             RunTask(Served.GetFirstObject<CloudDrivesInfo>(), "CreateCloudPart", new CreateCloudPartTaskState
             {
                 ProviderUid = provider.ProviderUid,
                 ProviderSecretUid = credential.CredentialUid,
                 CloudPartUid = Guid.NewGuid(),
-                ProviderMetadataText = new LocalProviderMetadata { Name = name, Size = size, ChunkSize = 10 << 20, BlockSize = 4096 }.Serialize(),
+                ProviderMetadataText = metadata.Serialize(),
                 Size = size,
                 CacheSize = 1UL << 30,
                 FormatDrive = true,
+                EncryptionKey = key,
+                EncryptionKeyValidationIV = key == null ? null : new byte[16],
             });
             return MirrorDrive(name);
         }

@@ -33,11 +33,15 @@ namespace CoveUtil.DataInfo
         {
         }
 
-        /// <summary>The objects of type T as last read; an object may have left the store since.</summary>
+        /// <summary>
+        /// The objects of type T as last read; an object may have left the store since. The store's
+        /// lock is taken before _itemsLock, the order in which the store's change events take them.
+        /// </summary>
         public IEnumerable<T> Items
         {
             get
             {
+                using (Store.UsingLockContext())
                 lock (_itemsLock)
                     return _items ?? (_items = Store.GetObjects<T>());
             }
