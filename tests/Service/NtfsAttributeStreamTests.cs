@@ -33,10 +33,10 @@ namespace CloudDrive.Tests.Service
         }
 
         // A non-resident $DATA record whose run list starts at 0x40 and whose record is 0x50 bytes.
-        static void NonResident(BinaryWriter w, ulong realSize, params byte[] runs)
+        static void NonResident(BinaryWriter w, ulong lowestVcn, ulong realSize, params byte[] runs)
         {
             w.Write(0x80u); w.Write(0x50u); w.Write((byte)1); w.Write((byte)0); w.Write((ushort)0x40);
-            w.Write((ushort)0); w.Write((ushort)1); w.Write(0UL); w.Write(4UL); w.Write((ushort)0x40);
+            w.Write((ushort)0); w.Write((ushort)1); w.Write(lowestVcn); w.Write(4UL); w.Write((ushort)0x40);
             w.Write(new byte[6]); w.Write(80UL); w.Write(realSize); w.Write(realSize);
             w.Write(runs); w.Write(new byte[16 - runs.Length]);
         }
@@ -55,9 +55,10 @@ namespace CloudDrive.Tests.Service
         public void ReadsResidentDataAndNonResidentDataThroughTheRunList()
         {
             // Runs: 2 clusters at LCN 5, 1 sparse cluster, 2 clusters at LCN 5 - 4 = 1; 70 bytes real.
-            var records = Bytes(w => { Resident(w, new byte[] { 1, 2, 3, 4, 5 }); NonResident(w, 70, 0x11, 2, 5, 0x01, 1, 0x11, 2, 0xFC, 0); });
+            var records = Bytes(w => { Resident(w, new byte[] { 1, 2, 3, 4, 5 }); NonResident(w, 0, 70, 0x11, 2, 5, 0x01, 1, 0x11, 2, 0xFC, 0); w.Write(0xFFFFFFFFu); });
             var resident = MftAttribute.Parse(records);
             var data = MftAttribute.Parse(records);
+            Assert.Equal(MftAttribute.AttributeType2.End, MftAttribute.Parse(records).AttributeType);
             Assert.Equal(records.Length, records.Position);
 
             Assert.Equal(MftAttribute.AttributeType2.Data, resident.AttributeType);
@@ -100,9 +101,20 @@ namespace CloudDrive.Tests.Service
         }
 
         [Fact]
+        public void AValueInTwoExtentsReadsWhole()
+        {
+            // 2 clusters at LCN 5 with the real size 40, then from VCN 2 on 1 cluster at LCN 1 with 0 at 0x30.
+            var reader = new ClusterReader(new MemoryStream(Image), ClusterSize);
+            var first = MftAttribute.Parse(Bytes(w => NonResident(w, 0, 40, 0x11, 2, 5, 0)));
+            var second = MftAttribute.Parse(Bytes(w => NonResident(w, 2, 0, 0x11, 1, 1, 0)));
+            var joined = ConcatenatedStreams.Join(new Stream[] { new MftAttribute.NonResidentDataStream(reader, first), new MftAttribute.NonResidentDataStream(reader, second) }, 40);
+            Assert.Equal(Image.Skip(5 * ClusterSize).Take(32).Concat(Image.Skip(ClusterSize).Take(8)), ReadAll(joined, 7));
+        }
+
+        [Fact]
         public void AClusterOutsideTheVolumeFailsWithItsRun()
         {
-            var data = MftAttribute.Parse(Bytes(w => NonResident(w, 32, 0x11, 1, 2, 0x11, 1, 20, 0)));
+            var data = MftAttribute.Parse(Bytes(w => NonResident(w, 0, 32, 0x11, 1, 2, 0x11, 1, 20, 0)));
             var stream = new MftAttribute.NonResidentDataStream(new ClusterReader(new MemoryStream(Image), ClusterSize), data);
             var buffer = new byte[32];
             Assert.Equal(16, stream.Read(buffer, 0, 16));

@@ -53,7 +53,8 @@ namespace NtfsAttributes
 		public VcnToLcnMap VcnToLcn { get; private set; }
 
 		/// <summary>
-		/// The length of the attribute's value in bytes.
+		/// The length of the attribute's value in bytes; long.MaxValue in a later extent of a
+		/// non-resident value, which does not hold it, so that its stream runs to the end of its runs.
 		/// </summary>
 		public ulong RealSize { get; private set; }
 
@@ -62,14 +63,20 @@ namespace NtfsAttributes
 		}
 
 		/// <summary>
-		/// Reads one attribute record and leaves the stream at its end.
+		/// Reads one attribute record and leaves the stream at its end. At the end marker of a
+		/// record's attributes, which has no length after it, returns an attribute of type End.
 		/// </summary>
 		public static MftAttribute Parse(Stream stream)
 		{
 			var o = new MftAttribute();
 			var record = new byte[8];
-			stream.Read(record, 0, 8);
+			stream.Read(record, 0, 4);
 			o.AttributeType = (AttributeType2)BitConverter.ToUInt32(record, 0);
+			if (o.AttributeType == AttributeType2.End)
+			{
+				return o;
+			}
+			stream.Read(record, 4, 4);
 			o.TotalLength = BitConverter.ToUInt32(record, 4);
 			Array.Resize(ref record, checked((int)o.TotalLength));
 			if (stream.Read(record, 8, record.Length - 8) != record.Length - 8)
@@ -86,8 +93,9 @@ namespace NtfsAttributes
 			}
 			else
 			{
-				// Non-resident: the run list's offset at 0x20 and the value's length at 0x30.
-				o.RealSize = BitConverter.ToUInt64(record, 0x30);
+				// Non-resident: the run list's offset at 0x20. The value's length at 0x30 is filled
+				// only in the first extent, whose lowest VCN at 0x10 is 0.
+				o.RealSize = BitConverter.ToUInt64(record, 0x10) == 0 ? BitConverter.ToUInt64(record, 0x30) : long.MaxValue;
 				o.VcnToLcn = new VcnToLcnMap(ReadRuns(record, BitConverter.ToUInt16(record, 0x20)));
 			}
 			return o;
