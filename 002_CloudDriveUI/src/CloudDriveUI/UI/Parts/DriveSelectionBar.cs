@@ -227,9 +227,10 @@ namespace CloudDriveUI.UI.Parts
                         }
                         break;
 
-                    // These five states share the Retry, Reauthorize and Destroy template. Any
-                    // state not listed uses the orientation-based templates.
-                    case CloudDriveInfo.MountStates.Mounted:
+                    // These four states, in transition or not mounted, share the template with
+                    // the mount progress and the Unlock, Retry, Reauthorize and Destroy buttons.
+                    // Any state not listed, a mounted drive's too, uses the orientation-based
+                    // templates, which hold the drive options menu.
                     case CloudDriveInfo.MountStates.Mounting:
                     case CloudDriveInfo.MountStates.Unloading:
                     case CloudDriveInfo.MountStates.Unmounting:
