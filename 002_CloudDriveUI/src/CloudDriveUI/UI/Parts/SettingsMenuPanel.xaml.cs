@@ -271,6 +271,11 @@ namespace CloudDriveUI.UI.Parts
             }
             if (connectionId == 11)
             {
+                ((MenuItem)target).Click += new RoutedEventHandler(this.StopUploadingOnSpecificHttpErrors_Click);
+                return;
+            }
+            if (connectionId == 12)
+            {
                 this.ButtonSettings = (Controls.FlatToggleButton)target;
                 return;
             }
