@@ -202,7 +202,7 @@ namespace ProviderApis
                 string raw = context.Request.RawUrl;
                 int question = raw.IndexOf('?');
                 Path = question < 0 ? raw : raw.Substring(0, question);
-                Segments = Path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(WebUtility.UrlDecode).ToArray();
+                Segments = Path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
                 Query = ParsePairs(question < 0 ? "" : raw.Substring(question + 1));
                 using (var body = new MemoryStream())
                 {

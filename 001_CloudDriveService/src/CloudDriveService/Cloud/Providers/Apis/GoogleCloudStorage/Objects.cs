@@ -24,7 +24,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.GoogleCloudStorage
         /// </summary>
         public StoredObject GetMetadata(string bucket, string objectName)
         {
-            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}", HttpUtility.UrlEncode(bucket), HttpUtility.UrlEncode(objectName));
+            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}", HttpUtility.UrlEncode(bucket), Uri.EscapeDataString(objectName));
             return RequestBlock(url, request =>
             {
                 request.Method = "GET";
@@ -40,7 +40,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.GoogleCloudStorage
 
         public void Get(string bucket, string objectName, Stream buffer)
         {
-            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}?alt=media", HttpUtility.UrlEncode(bucket), HttpUtility.UrlEncode(objectName));
+            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}?alt=media", HttpUtility.UrlEncode(bucket), Uri.EscapeDataString(objectName));
             RequestBlock(url, request =>
             {
                 request.Method = "GET";
@@ -61,7 +61,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.GoogleCloudStorage
 
         public void Get(string bucket, string objectName, Stream buffer, ulong FirstByte, ulong LastByte)
         {
-            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}?alt=media", HttpUtility.UrlEncode(bucket), HttpUtility.UrlEncode(objectName));
+            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}?alt=media", HttpUtility.UrlEncode(bucket), Uri.EscapeDataString(objectName));
             RequestBlock(url, request =>
             {
                 request.Method = "GET";
@@ -108,7 +108,7 @@ namespace CloudDriveService.Cloud.Providers.Apis.GoogleCloudStorage
 
         public void Delete(string bucket, string objectName)
         {
-            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}", HttpUtility.UrlEncode(bucket), HttpUtility.UrlEncode(objectName));
+            string url = string.Format("https://www.googleapis.com/storage/v1/b/{0}/o/{1}", HttpUtility.UrlEncode(bucket), Uri.EscapeDataString(objectName));
             RequestBlock(url, request =>
             {
                 request.Method = "DELETE";
