@@ -207,10 +207,20 @@ namespace App.Validation2
             }
             set
             {
+                if (this.parentLogic == value)
+                {
+                    return;
+                }
+                if (this.parentLogic != null)
+                {
+                    this.parentLogic.childLogics.Remove(this);
+                }
                 this.parentLogic = value;
-                // Each set appends to the new parent's child list without removing from the old
-                // one, so setting it twice lists the child twice. Setting null throws here.
-                this.Parent.childLogics.Add(this);
+                // Moves the child from the old parent's list to the new one; null detaches it.
+                if (value != null)
+                {
+                    value.childLogics.Add(this);
+                }
             }
         }
 
