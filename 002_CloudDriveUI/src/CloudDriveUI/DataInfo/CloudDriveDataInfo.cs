@@ -1123,7 +1123,7 @@ namespace CloudDriveUI.DataInfo
 				// Both values are unsigned, so the subtraction runs only when WrittenBytes does
 				// not exceed WriteMapAllocated. Otherwise the remaining count stays 0, e.g. 500
 				// allocated and 200 written gives 300, while 600 written gives 0.
-				if (ioManagerStatistics.WrittenBytes <= diskStatistics.WriteMapAllocated)
+				if (ioManagerStatistics != null && ioManagerStatistics.WrittenBytes <= diskStatistics.WriteMapAllocated)
 				{
 					downloadBytesRemaining = checked(diskStatistics.WriteMapAllocated - ioManagerStatistics.WrittenBytes);
 				}
