@@ -97,7 +97,7 @@ namespace CloudDriveUI.DataInfo.Logic
         {
             get
             {
-                if (Operators.CompareString(this.GetValue<string>(CacheTypeSelectedProperty), "Proportional", false) == 0)
+                if (Operators.CompareString(this.GetValue<string>(CacheTypeSelectedProperty), Resources.ResourceUI.CacheTypes_Proportional, false) == 0)
                 {
                     return Visibility.Visible;
                 }
