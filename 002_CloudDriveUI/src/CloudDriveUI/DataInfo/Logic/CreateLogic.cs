@@ -453,9 +453,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				// This compares against a literal rather than the resource string that GetState
-				// uses.
-				if (string.Equals(GetValue<string>(CacheTypeSelectedProperty), "Proportional"))
+				if (string.Equals(GetValue<string>(CacheTypeSelectedProperty), ResourceUI.CacheTypes_Proportional))
 				{
 					return Visibility.Visible;
 				}
@@ -727,7 +725,11 @@ namespace CloudDriveUI.DataInfo.Logic
 				CreateKeyDialog.Owner = UI.MainWindow.Instance;
 			}
 
-			CreateKeyDialog.Logic = GetValue<CreateKeyLogic>(CreateKeyLogicProperty);
+			var StoredKeyLogic = GetValue<CreateKeyLogic>(CreateKeyLogicProperty);
+			if (StoredKeyLogic != null)
+			{
+				CreateKeyDialog.Logic = StoredKeyLogic;
+			}
 			var Result = CreateKeyDialog.ShowDialog();
 			// Cancelling the key dialog unchecks encryption and drops any key logic, so encryption
 			// is never left on without a key.
