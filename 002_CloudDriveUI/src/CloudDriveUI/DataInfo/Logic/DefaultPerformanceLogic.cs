@@ -1185,10 +1185,13 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				diskOptions.OverrideWriteThreshold = true;
 				diskOptions.WriteThreshold = GetValue<ulong> (WriteThresholdSelectedProperty);
-				// ToULong throws on text that is not a number; the minutes validator only guards
-				// this when a threshold above zero is selected, so a zero threshold with
-				// non-numeric minutes reaches here unchecked.
-				diskOptions.WriteThresholdMinutes = Conversions.ToULong(GetValue<string> (WriteThresholdMinutesProperty));
+				// The minutes validator only checks this when a threshold above zero is selected,
+				// so text that is not a number leaves the snapshot's minutes as they were.
+				ulong writeThresholdMinutes;
+				if (ulong.TryParse (GetValue<string> (WriteThresholdMinutesProperty), out writeThresholdMinutes))
+				{
+					diskOptions.WriteThresholdMinutes = writeThresholdMinutes;
+				}
 			}
 			else
 			{
