@@ -121,8 +121,9 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
                 foreach (ccc.Info.BasicVolumeInfo BVI in Volumes)
                 {
                     // Only volumes with a single backing disk are considered; a volume with no
-                    // disk gives null and is skipped.
-                    ccc.Info.BasicDiskInfo BDI = BVI.GetVolumeDisks(Main.Store).SingleOrDefault();
+                    // disk or several disks gives null and is skipped.
+                    var VolumeDisks = BVI.GetVolumeDisks(Main.Store).ToArray();
+                    ccc.Info.BasicDiskInfo BDI = VolumeDisks.Length == 1 ? VolumeDisks[0] : null;
                     if (BDI != null && BDI.Value.DiskProperties2.dwDeviceType == FILE_DEVICE.FILE_DEVICE_DISK)
                     {
                         if (BDI.Value.DiskProperties2.dwMediaType == STORAGE_MEDIA_TYPE.FixedMedia || BDI.Value.DiskProperties2.dwMediaType == STORAGE_MEDIA_TYPE.RemovableMedia)
@@ -196,8 +197,8 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
                     if (LastSelectedDrive != null)
                     {
                         // This re-selection matches paths case-sensitively, unlike Equals, and
-                        // needs at most one entry with that path.
-                        cui.DisplayDataItem<LocalLoginProviderState> NewSelection = DrivesValue.SingleOrDefault(S => MSPackage.Operators.CompareString(S.Item.Path, LastSelectedDrive.Item.Path, false) == 0);
+                        // takes the first entry with that path.
+                        cui.DisplayDataItem<LocalLoginProviderState> NewSelection = DrivesValue.FirstOrDefault(S => MSPackage.Operators.CompareString(S.Item.Path, LastSelectedDrive.Item.Path, false) == 0);
                         if (NewSelection != null)
                         {
                             this.SetValue(SelectedDriveProperty, NewSelection);
