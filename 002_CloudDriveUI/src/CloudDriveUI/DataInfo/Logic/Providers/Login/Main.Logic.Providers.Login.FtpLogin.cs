@@ -105,10 +105,11 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 				if (!System.Object.Equals(this.SelectedServerType, value))
 				{
 					this.SetValue(FtpLoginProviderLogic.SelectedServerTypeProperty, value);
-					// An authentication type is filled in only when none is selected yet. An
-					// existing selection is kept as it is when the server type changes, even if
-					// the new server type's list does not offer it.
-					if (this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty) == null)
+					// An authentication type is filled in when none is selected yet, or when the
+					// new server type's list does not offer the existing selection.
+					var ExistingAuthenticationType = this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty);
+					var OfferedAuthenticationTypes = this.AuthenticationTypes;
+					if (ExistingAuthenticationType == null || (OfferedAuthenticationTypes != null && !OfferedAuthenticationTypes.Any(x => x.Item == ExistingAuthenticationType.Item)))
 					{
 						var CurrentAuthenticationTypes = this.AuthenticationTypes;
 						// The first entry of the new list becomes the default. That is Anonymous
@@ -1391,14 +1392,14 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			J.Password = this.GetValue<string>(FtpLoginProviderLogic.PasswordProperty);
 			J.ClientPrivateKeyPkcs8 = System.IO.File.ReadAllBytes(this.GetValue<string>(FtpLoginProviderLogic.KeyPathProperty));
 			// The key password is saved trimmed, while the key rule checked it untrimmed.
-			J.ClientPrivateKeyPassword = this.GetValue<string>(FtpLoginProviderLogic.KeyPasswordProperty).Trim();
+			J.ClientPrivateKeyPassword = (this.GetValue<string>(FtpLoginProviderLogic.KeyPasswordProperty) ?? "").Trim();
 			J.ConnectionName = J.ConnectionName + " (" + J.UserName + ")";
 							break;
 						case AllAuthenticationTypes.UserNamePrivateKey:
 			J.LoginType = FtpProviderSecret.LoginTypes.SshPrivateKeyNoLogin;
 			J.UserName = this.GetValue<string>(FtpLoginProviderLogic.UserNameProperty);
 			J.ClientPrivateKeyPkcs8 = System.IO.File.ReadAllBytes(this.GetValue<string>(FtpLoginProviderLogic.KeyPathProperty));
-			J.ClientPrivateKeyPassword = this.GetValue<string>(FtpLoginProviderLogic.KeyPasswordProperty).Trim();
+			J.ClientPrivateKeyPassword = (this.GetValue<string>(FtpLoginProviderLogic.KeyPasswordProperty) ?? "").Trim();
 			J.ConnectionName = J.ConnectionName + " (" + J.UserName + ")";
 							break;
 						case AllAuthenticationTypes.UserNamePasswordCertificateKey:
