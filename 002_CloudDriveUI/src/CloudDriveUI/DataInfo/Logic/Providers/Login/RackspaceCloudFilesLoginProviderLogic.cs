@@ -512,9 +512,9 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
         {
             if (_ValidationEnabled)
             {
-                // The user name is required whatever the authentication type, even for Token,
-                // where the field is collapsed.
-                if (string.IsNullOrWhiteSpace(GetValue<string>(UserNameProperty)))
+                // The user name is required only for the methods that show the field, so it is
+                // not checked for Token, where the field is collapsed.
+                if (UserNameVisibility == Visibility.Visible && string.IsNullOrWhiteSpace(GetValue<string>(UserNameProperty)))
                 {
                     e.Result.IsValid = false;
                     e.Result.InvalidReason  = ResourceUI.General_InvalidUserName;
