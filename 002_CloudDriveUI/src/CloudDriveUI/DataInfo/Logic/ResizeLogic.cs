@@ -137,7 +137,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				if (GetValue<string>(CacheTypeSelectedProperty) == "Proportional")
+				if (GetValue<string>(CacheTypeSelectedProperty) == ResourceUI.CacheTypes_Proportional)
 					return Visibility.Visible;
 				else
 					return Visibility.Collapsed;
@@ -340,9 +340,8 @@ namespace CloudDriveUI.DataInfo.Logic
 					case CacheConfiguration.CacheMode.Proportional:
 						AddIfAbsent<string>(CacheTypeSelectedProperty, ResourceUI.CacheTypes_Proportional);
 						// The slider value is the write share of the total cache. For example, 3
-						// GiB write of 10 GiB total gives 0.3. This divides by the total, so a
-						// zero total yields NaN or infinity.
-						AddIfAbsent<double>(ProportionalCacheValueProperty, (double)CloudDrive.WriteCacheSize.Value / (double)CloudDrive.TotalCacheSize.Value);
+						// GiB write of 10 GiB total gives 0.3. A zero total starts at an even 50/50.
+						AddIfAbsent<double>(ProportionalCacheValueProperty, CloudDrive.TotalCacheSize.Value == 0 ? 0.5 : (double)CloudDrive.WriteCacheSize.Value / (double)CloudDrive.TotalCacheSize.Value);
 						AddIfAbsent<ulong>(CacheSizeSelectedProperty, CloudDrive.TotalCacheSize.Value);
 						break;
 				}
