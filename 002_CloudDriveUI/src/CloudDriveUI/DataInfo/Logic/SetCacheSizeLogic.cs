@@ -79,10 +79,8 @@ namespace CloudDriveUI.DataInfo.Logic
         {
             get
             {
-                // The comparison uses a fixed "Proportional" string rather than the localized
-                // resource used in the combo box. The two match only while that resource holds the
-                // same text.
-                if ((Operators.CompareString(GetValue<string>(CacheTypeSelectedProperty), "Proportional", false) == 0))
+                // The comparison uses the same localized resource as the combo box.
+                if ((Operators.CompareString(GetValue<string>(CacheTypeSelectedProperty), My.Resources.ResourceUI.CacheTypes_Proportional, false) == 0))
                 {
                     return Visibility.Visible;
                 }
@@ -272,8 +270,8 @@ namespace CloudDriveUI.DataInfo.Logic
                         {
                             AddIfAbsent(CacheTypeSelectedProperty, My.Resources.ResourceUI.CacheTypes_Proportional);
                             // The slider starts at the saved write fraction of the total. A total
-                            // of zero would give NaN here.
-                            AddIfAbsent(ProportionalCacheValueProperty, (Config.WriteCacheSize.Value / (double)Config.TotalCacheSize.Value));
+                            // of zero starts at an even 50/50 instead.
+                            AddIfAbsent(ProportionalCacheValueProperty, (Config.TotalCacheSize.Value == 0 ? 0.5 : (Config.WriteCacheSize.Value / (double)Config.TotalCacheSize.Value)));
                             AddIfAbsent(CacheSizeSelectedProperty, Config.TotalCacheSize.Value);
                             break;
                         }
