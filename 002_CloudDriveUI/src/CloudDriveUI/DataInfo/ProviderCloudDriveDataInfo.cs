@@ -241,6 +241,7 @@ namespace CloudDriveUI.DataInfo
 
         public void Delete()
         {
+            Action ShowDialog = null;
             using (this.Store.UsingLockContext())
             {
                 if (!this.Store.IsInStore(this.Item)) return;
@@ -260,9 +261,12 @@ namespace CloudDriveUI.DataInfo
                 TaskState.ProviderMetadataText = ProviderMetadataText;
 
                 // The dialog receives the current attachment, so deleting a drive in use can be
-                // handled there; it runs while the store lock is still held.
-                CloudDriveDialogs.DeleteCloudDriveDialogs.ShowDeleteDialog(TaskState, this.Item.Attachment);
+                // handled there; it runs after the store lock is released.
+                var Attachment = this.Item.Attachment;
+                ShowDialog = () => CloudDriveDialogs.DeleteCloudDriveDialogs.ShowDeleteDialog(TaskState, Attachment);
             }
+
+            ShowDialog();
 
             Main.UpdateStore();
         }
