@@ -28,7 +28,8 @@ namespace CloudDriveUI.DataInfo
             {
                 // SingleOrDefault throws if more than one level is checked, so IsChecked setters
                 // must clear the others.
-                var log = LogLevels.SingleOrDefault(l => l.IsChecked);
+                var levels = LogLevels;
+                var log = levels == null ? null : levels.SingleOrDefault(l => l.IsChecked);
                 if (log == null)
                     return (m_Name).ToHumanEnum();
                 // Appends the first letter of the checked level's name, so a checked level shows
