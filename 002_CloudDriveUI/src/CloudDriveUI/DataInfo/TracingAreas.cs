@@ -37,14 +37,14 @@ namespace CloudDriveUI.DataInfo
                     }
                     catch (Exception ex)
                     {
-                        // On failure m_Logs stays null and OrderBy below throws, so a failed load
-                        // surfaces as an exception after the error dialog.
+                        // On failure m_Logs stays null, so an empty list is shown after the error
+                        // dialog and the load is tried again on the next access.
                         CloudDriveDialogs.MessageDialogs.ShowError(ResourceUI.General_ErrorSaving, ex);
                     }
                 }
                 // Sorted by display name, which includes the checked level's letter, so the order
                 // can change when a level is picked.
-                return m_Logs.OrderBy(l => l.Name);
+                return (m_Logs ?? new List<TracingArea>()).OrderBy(l => l.Name);
             }
         }
 
