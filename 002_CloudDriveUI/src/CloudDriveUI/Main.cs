@@ -612,14 +612,26 @@ namespace CloudDriveUI
 			OpenWebsite(TheUrl.ToString());
 		}
 
+		private static System.Reflection.Assembly TryLoadAssembly(string TheName)
+		{
+			try
+			{
+				return System.Reflection.Assembly.Load(TheName);
+			}
+			catch (IOException)
+			{
+				return null;
+			}
+		}
+
 		private static void OpenWebsiteWss(string TheUrl)
 		{
 			// Tries the newest version of the assembly first and falls back to older ones.
-			var Assembly = System.Reflection.Assembly.Load("Common, Version=6.3.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
+			var Assembly = TryLoadAssembly("Common, Version=6.3.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
 			if(Assembly == null)
-				Assembly = System.Reflection.Assembly.Load("Common, Version=6.2.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
+				Assembly = TryLoadAssembly("Common, Version=6.2.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
 			if (Assembly == null)
-				Assembly = System.Reflection.Assembly.Load("Common, Version=6.1.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
+				Assembly = TryLoadAssembly("Common, Version=6.1.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35");
 			if (Assembly != null)
 			{
 				var T = Assembly.GetType("Microsoft.WindowsServerSolutions.Common.VirtualChannelActions");
