@@ -363,6 +363,9 @@ namespace CloudDriveUI.UI.Controls
             UpdateTimer.Interval = TimeSpan.FromSeconds(1).TotalMilliseconds;
             UpdateTimer.AutoReset = false;
             UpdateTimer.Start();
+            // The timer runs only while the card is loaded, so a removed card is not kept alive.
+            Loaded += (s, e) => UpdateTimer.Start();
+            Unloaded += (s, e) => UpdateTimer.Stop();
 
             // The binding is per instance, so commands raised from action links inside this card
             // reach only this card's handlers.
