@@ -154,6 +154,7 @@ namespace CloudDriveUI.UI
 			// Detaching the store accessor here stops further drive-list rebuilds, and disabling
 			// the timer stops refreshes once the window begins closing.
 			StoreCloudDrives = null;
+			SelectedCloudDrive = null;
 			TimerUpdate.Enabled = false;
 		}
 
@@ -1164,11 +1165,13 @@ namespace CloudDriveUI.UI
 		{
 			if (mIsLoaded && SelectedCloudDrive != null)
 			{
-				// A null result (drive no longer in the store) would throw on the next line.
+				// A null result means the drive is no longer in the store, so nothing is saved.
 				var options = GetCloudDriveOptions(SelectedCloudDrive);
-				// The button has already toggled by the time Click runs, so a checked button means
-				// writing was just enabled. After a successful save the check mark is set from the
-				// saved value; after a failure it stays toggled.
+				if (options == null)
+					return;
+				// The button does not check itself on click, so a checked button means writing is
+				// on and is now turned off. After a successful save the check mark is set from the
+				// saved value; after a failure it stays as it was.
 				options.IoManagerWriteDisabled = ToolStripButtonWritingEnabled.Checked;
 				if (SetCloudDriveOptions(SelectedCloudDrive, options))
 					ToolStripButtonWritingEnabled.Checked = !options.IoManagerWriteDisabled;
