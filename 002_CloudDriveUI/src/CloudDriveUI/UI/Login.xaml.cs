@@ -71,8 +71,11 @@ namespace CloudDriveUI.UI
 				PanelHelpLink.Visibility = System.Windows.Visibility.Collapsed;
 			}
 
-			// Provider is dereferenced here without a null check, unlike the help-link test above.
-			ImageProviderLogo1.Source = Main.GetImageSource("Providers/" + LoginProvider.Provider.Name + "-large.png");
+			// Provider is checked for null here, as in the help-link test above.
+			if (LoginProvider.Provider != null)
+			{
+				ImageProviderLogo1.Source = Main.GetImageSource("Providers/" + LoginProvider.Provider.Name + "-large.png");
+			}
 			ImageProviderLogo2.Source = ImageProviderLogo1.Source;
 
 			// The name box is shown only when the provider cannot name the connection itself and
