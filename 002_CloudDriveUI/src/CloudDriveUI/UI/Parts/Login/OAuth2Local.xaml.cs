@@ -181,7 +181,7 @@ namespace CloudDriveUI.UI.Parts.Login
                         HttpListener Listener = new HttpListener();
 
                         ListenPort = StandardHttpPort;
-                        Listener.Prefixes.Add(string.Format("http://*:{0}/authorize/", StandardHttpPort));
+                        Listener.Prefixes.Add(string.Format("http://localhost:{0}/authorize/", StandardHttpPort));
                         try
                         {
                             Listener.Start();
@@ -213,7 +213,7 @@ namespace CloudDriveUI.UI.Parts.Login
                         int NextPort = Random.Next(1024, 49152);
 
                         ListenPort = NextPort;
-                        Listener.Prefixes.Add(string.Format("http://*:{0}/authorize/", NextPort));
+                        Listener.Prefixes.Add(string.Format("http://localhost:{0}/authorize/", NextPort));
                         try
                         {
                             Listener.Start();
@@ -254,6 +254,7 @@ namespace CloudDriveUI.UI.Parts.Login
                     // A completed TaskCompletionSource would return at once on the next await, so
                     // it is replaced before the loop checks the text box again.
                     _ActionClicked = new TaskCompletionSource<bool>();
+                    _ActionControl.EnableAction("_Connect");
                 }
                 else
                 {
