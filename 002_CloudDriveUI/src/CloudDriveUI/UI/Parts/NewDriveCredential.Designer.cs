@@ -53,11 +53,13 @@ namespace CloudDriveUI.UI.Parts
             if (connectionId == 1)
             {
                 this.ButtonLogOut = (CloudDriveUI.UI.Controls.FlatButton)target;
+                this.ButtonLogOut.Click += new RoutedEventHandler(this.ButtonLogOut_Click);
                 return;
             }
             if (connectionId == 2)
             {
                 this.ButtonRefresh = (CloudDriveUI.UI.Controls.FlatButton)target;
+                this.ButtonRefresh.Click += new RoutedEventHandler(this.ButtonRefresh_Click);
                 return;
             }
             if (connectionId == 3)
