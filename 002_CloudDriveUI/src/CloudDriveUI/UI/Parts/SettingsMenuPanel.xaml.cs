@@ -277,6 +277,7 @@ namespace CloudDriveUI.UI.Parts
             if (connectionId == 12)
             {
                 this.ButtonSettings = (Controls.FlatToggleButton)target;
+                this.ButtonSettings.Checked += new RoutedEventHandler(this.ButtonSettings_Checked);
                 return;
             }
             this._contentLoaded = true;
