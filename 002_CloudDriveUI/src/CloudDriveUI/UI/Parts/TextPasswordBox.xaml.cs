@@ -206,11 +206,11 @@ namespace CloudDriveUI.UI.Parts {
             this.TextBoxMain = ((System.Windows.Controls.TextBox)(this.GetTemplateChild("TextBoxMain")));
             this.TextBoxMain.Text = this.Password;
             this.PasswordBoxConfirm = ((System.Windows.Controls.PasswordBox)(this.GetTemplateChild("PasswordBoxConfirm")));
-            // Both confirmation boxes are filled from Password, not PasswordConfirmation; their
-            // change handlers then set PasswordConfirmation to that value.
-            this.PasswordBoxConfirm.Password = this.Password;
+            // Both confirmation boxes are filled from PasswordConfirmation; their change handlers
+            // then find it already equal.
+            this.PasswordBoxConfirm.Password = this.PasswordConfirmation;
             this.TextBoxConfirm = ((System.Windows.Controls.TextBox)(this.GetTemplateChild("TextBoxConfirm")));
-            this.TextBoxConfirm.Text = this.Password;
+            this.TextBoxConfirm.Text = this.PasswordConfirmation;
         }
         /// <summary>
         /// e.Source is used rather than sender; the handler does nothing if the source is not a
