@@ -915,9 +915,13 @@ namespace CloudDriveUI.DataInfo.Logic {
             options.MaximumReadBytesPerSecond = DownloadSpeedBytesPerSecond;
             options.MaximumWriteBytesPerSecond = UploadSpeedBytesPerSecond;
             options.WriteThreshold = GetValue<ulong>(WriteThresholdSelectedProperty);
-            // This reads the raw minutes text, not the WriteThresholdMinutes property, so text
-            // kept while no threshold is selected is still converted.
-            options.WriteThresholdMinutes = Conversions.ToULong(GetValue<string>(WriteThresholdMinutesProperty));
+            // This reads the raw minutes text, not the WriteThresholdMinutes property. The minutes
+            // validator only checks it while a threshold is selected, so text that is not a number
+            // leaves the options' minutes as they were.
+            ulong writeThresholdMinutes;
+            if (ulong.TryParse(GetValue<string>(WriteThresholdMinutesProperty), out writeThresholdMinutes)) {
+                options.WriteThresholdMinutes = writeThresholdMinutes;
+            }
             options.MinimumReadSize = GetValue<ulong>(SelectedMinimumReadUnitSizeProperty);
             options.PrefetchDisabled = !GetValue<bool>(PrefetchEnabledProperty);
             // The prefetch trigger and forward values are entered in MiB and stored in bytes.
