@@ -119,7 +119,7 @@ namespace CloudDrive.Tests.Service
 
             Assert.Equal(3, set.IndexRecords.Length);
             Assert.Null(set.IndexRecords[1]);
-            g.IndexBlock block = null;
+            IndexBlock block = null;
             Assert.True(set.TryGetRecord(2, ref block));
             Assert.Equal(2UL, block.Vnc);
             Assert.Equal("c.txt", block.IndexEntries[0].FileName.Name);

@@ -1,4 +1,4 @@
-namespace g
+namespace NtfsContent
 {
     using System;
     using System.Collections.Generic;

@@ -6,9 +6,9 @@ namespace NtfsContent
 
     internal sealed class IndexRecordSet
     {
-        private g.IndexBlock[] indexRecordsA;
+        private IndexBlock[] indexRecordsA;
 
-        public g.IndexBlock[] IndexRecords
+        public IndexBlock[] IndexRecords
         {
             get
             {
@@ -16,7 +16,7 @@ namespace NtfsContent
             }
         }
 
-        private Dictionary<ulong, g.IndexBlock> indexRecordsDictionary;
+        private Dictionary<ulong, IndexBlock> indexRecordsDictionary;
 
         private IndexRecordSet()
         {
@@ -29,14 +29,14 @@ namespace NtfsContent
             var instance      = new IndexRecordSet();
             checked
             {
-                int recordCount = (int)(dataStream.Length / (long)g.IndexBlock.IndexRecordLength);
-                instance.indexRecordsA          = new g.IndexBlock[recordCount];
-                instance.indexRecordsDictionary = new Dictionary<ulong, g.IndexBlock>(recordCount);
+                int recordCount = (int)(dataStream.Length / (long)IndexBlock.IndexRecordLength);
+                instance.indexRecordsA          = new IndexBlock[recordCount];
+                instance.indexRecordsDictionary = new Dictionary<ulong, IndexBlock>(recordCount);
 
                 int num = recordCount - 1;
                 for (int offset = 0;offset <= num;offset++)
                 {
-                    g.IndexBlock indexRecord = g.IndexBlock.Parse(fileName, dataStream);
+                    IndexBlock indexRecord = IndexBlock.Parse(fileName, dataStream);
                     instance.indexRecordsA[offset] = indexRecord;
                     if (indexRecord != null)
                     {
@@ -48,7 +48,7 @@ namespace NtfsContent
             return instance;
         }
 
-        public bool TryGetRecord(ulong vnc, ref g.IndexBlock indexRecord)
+        public bool TryGetRecord(ulong vnc, ref IndexBlock indexRecord)
         {
             return this.indexRecordsDictionary.TryGetValue(vnc, out indexRecord);
         }

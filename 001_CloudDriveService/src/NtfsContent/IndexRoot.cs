@@ -45,9 +45,9 @@ namespace NtfsContent
             }
         }
 
-        private g.IndexNodeHeader privateIndexHeader;
+        private IndexNodeHeader privateIndexHeader;
 
-        public g.IndexNodeHeader IndexHeader
+        public IndexNodeHeader IndexHeader
         {
             get
             {
@@ -55,9 +55,9 @@ namespace NtfsContent
             }
         }
 
-        private g.IndexEntry[] privateIndexEntries;
+        private IndexEntry[] privateIndexEntries;
 
-        public g.IndexEntry[] IndexEntries
+        public IndexEntry[] IndexEntries
         {
             get
             {
@@ -96,22 +96,22 @@ namespace NtfsContent
 
             long startingPosition = str.Position;
 
-            o.privateIndexHeader = g.IndexNodeHeader.Parse(str);
+            o.privateIndexHeader = IndexNodeHeader.Parse(str);
 
             str.Seek(
                 (long)o.privateIndexHeader.IndexEntryOffset - (str.Position - startingPosition),
                 SeekOrigin.Current);
 
 
-            var entries = new System.Collections.Generic.List<g.IndexEntry>(4);
+            var entries = new System.Collections.Generic.List<IndexEntry>(4);
 
             while (true)
             {
                 // Parse Index Entrries
-                var entry = g.IndexEntry.Parse(fileName, dataStream);
+                var entry = IndexEntry.Parse(fileName, dataStream);
                 entries.Add(entry);
 
-                if ((entry.Flags & g.IndexEntry.IndexEntryFlags.LastEntry) == g.IndexEntry.IndexEntryFlags.LastEntry)
+                if ((entry.Flags & IndexEntry.IndexEntryFlags.LastEntry) == IndexEntry.IndexEntryFlags.LastEntry)
                     break;
 
                 if (str.Position == str.Length)
