@@ -121,7 +121,7 @@ namespace CloudDrive.Tests.Service
             Assert.Null(set.IndexRecords[1]);
             IndexBlock block = null;
             Assert.True(set.TryGetRecord(2, ref block));
-            Assert.Equal(2UL, block.Vnc);
+            Assert.Equal(2UL, block.Vcn);
             Assert.Equal("c.txt", block.IndexEntries[0].FileName.Name);
             Assert.Equal(0x30UL, block.IndexEntries[0].FileReference);
             Assert.Equal(2, block.IndexEntries.Length);

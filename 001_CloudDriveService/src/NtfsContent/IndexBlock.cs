@@ -6,7 +6,7 @@ namespace NtfsContent
     using System.Text;
 
     /// <summary>
-    /// One index record (INDX) of $INDEX_ALLOCATION: the node at VCN Vnc of the index tree.
+    /// One index record (INDX) of $INDEX_ALLOCATION: the node at VCN Vcn of the index tree.
     /// </summary>
     internal sealed class IndexBlock
     {
@@ -17,7 +17,7 @@ namespace NtfsContent
 
         private const int SectorLength = 512;
 
-        public ulong Vnc { get; private set; }
+        public ulong Vcn { get; private set; }
 
         public IndexNodeHeader IndexHeader { get; private set; }
 
@@ -52,7 +52,7 @@ namespace NtfsContent
             }
 
             var o = new IndexBlock();
-            o.Vnc = BitConverter.ToUInt64(record, 0x10);
+            o.Vcn = BitConverter.ToUInt64(record, 0x10);
             var str = new MemoryStream(record);
             str.Position = 0x18;
             o.IndexHeader = IndexNodeHeader.Parse(str);

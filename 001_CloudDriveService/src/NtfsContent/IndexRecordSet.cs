@@ -40,7 +40,7 @@ namespace NtfsContent
                     instance.indexRecordsA[offset] = indexRecord;
                     if (indexRecord != null)
                     {
-                        instance.indexRecordsDictionary.Add(indexRecord.Vnc, indexRecord);
+                        instance.indexRecordsDictionary.Add(indexRecord.Vcn, indexRecord);
                     }
                 }
             }
@@ -48,9 +48,9 @@ namespace NtfsContent
             return instance;
         }
 
-        public bool TryGetRecord(ulong vnc, ref IndexBlock indexRecord)
+        public bool TryGetRecord(ulong vcn, ref IndexBlock indexRecord)
         {
-            return this.indexRecordsDictionary.TryGetValue(vnc, out indexRecord);
+            return this.indexRecordsDictionary.TryGetValue(vcn, out indexRecord);
         }
     }
 }
