@@ -58,10 +58,10 @@ namespace CloudDrive.Tests.Service
             var records = Bytes(w => { Resident(w, new byte[] { 1, 2, 3, 4, 5 }); NonResident(w, 0, 70, 0x11, 2, 5, 0x01, 1, 0x11, 2, 0xFC, 0); w.Write(0xFFFFFFFFu); });
             var resident = MftAttribute.Parse(records);
             var data = MftAttribute.Parse(records);
-            Assert.Equal(MftAttribute.AttributeType2.End, MftAttribute.Parse(records).AttributeType);
+            Assert.Equal(MftAttribute.AttributeTypeCode.End, MftAttribute.Parse(records).AttributeType);
             Assert.Equal(records.Length, records.Position);
 
-            Assert.Equal(MftAttribute.AttributeType2.Data, resident.AttributeType);
+            Assert.Equal(MftAttribute.AttributeTypeCode.Data, resident.AttributeType);
             Assert.Equal(0x20u, resident.TotalLength);
             var small = new MftAttribute.ResidentDataStream(resident);
             Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, ReadAll(small, 3));

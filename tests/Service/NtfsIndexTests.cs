@@ -49,7 +49,7 @@ namespace CloudDrive.Tests.Service
                 w.Write(0x0001000000000020UL); w.Write((ushort)0); w.Write(new byte[6]);
             });
             var first = AttributeListEntry.Parse(list);
-            Assert.Equal(MftAttribute.AttributeType2.IndexAllocation, first.AttributeType);
+            Assert.Equal(MftAttribute.AttributeTypeCode.IndexAllocation, first.AttributeType);
             Assert.Equal("$I30", first.Name);
             Assert.Equal(7UL, first.StartingVcn);
             Assert.Equal(0x0001000000000020UL, first.BaseFileReference);
@@ -57,7 +57,7 @@ namespace CloudDrive.Tests.Service
             Assert.Equal(40L, list.Position);
 
             var second = AttributeListEntry.Parse(list);
-            Assert.Equal(MftAttribute.AttributeType2.StandardInformation, second.AttributeType);
+            Assert.Equal(MftAttribute.AttributeTypeCode.StandardInformation, second.AttributeType);
             Assert.Null(second.Name);
             Assert.Equal(72L, list.Position);
         }

@@ -15,7 +15,7 @@ namespace NtfsAttributes
 		/// <summary>
 		/// The NTFS attribute type codes.
 		/// </summary>
-		public enum AttributeType2 : uint
+		public enum AttributeTypeCode : uint
 		{
 			StandardInformation = 0x10,
 			AttributeList = 0x20,
@@ -35,7 +35,7 @@ namespace NtfsAttributes
 			End = 0xFFFFFFFF,
 		}
 
-		public AttributeType2 AttributeType { get; private set; }
+		public AttributeTypeCode AttributeType { get; private set; }
 
 		/// <summary>
 		/// The length of the whole attribute record, header included.
@@ -71,8 +71,8 @@ namespace NtfsAttributes
 			var o = new MftAttribute();
 			var record = new byte[8];
 			stream.Read(record, 0, 4);
-			o.AttributeType = (AttributeType2)BitConverter.ToUInt32(record, 0);
-			if (o.AttributeType == AttributeType2.End)
+			o.AttributeType = (AttributeTypeCode)BitConverter.ToUInt32(record, 0);
+			if (o.AttributeType == AttributeTypeCode.End)
 			{
 				return o;
 			}

@@ -6,9 +6,9 @@ namespace NtfsLib.Mft.AttributeList
 
     internal sealed class AttributeListEntry
     {
-        private NtfsAttributes.MftAttribute.AttributeType2 privateAttributeType;
+        private NtfsAttributes.MftAttribute.AttributeTypeCode privateAttributeType;
 
-        public NtfsAttributes.MftAttribute.AttributeType2 AttributeType
+        public NtfsAttributes.MftAttribute.AttributeTypeCode AttributeType
         {
             get
             {
@@ -99,7 +99,7 @@ namespace NtfsLib.Mft.AttributeList
             Stream str = stream;
 
             str.Read(buffer2, 0, 4);
-            o.privateAttributeType = (NtfsAttributes.MftAttribute.AttributeType2)BitConverter.ToUInt32(buffer2, 0);
+            o.privateAttributeType = (NtfsAttributes.MftAttribute.AttributeTypeCode)BitConverter.ToUInt32(buffer2, 0);
 
             str.Read(buffer3, 0, 2);
             o.privateRecordLength = BitConverter.ToUInt16(buffer3, 0);
