@@ -78,28 +78,26 @@ namespace NtfsContent
             var buffer  = new byte[4];
             var buffer2 = new byte[1];
 
-            var str = dataStream;
-
-            str.Read(buffer, 0, 4);
+            dataStream.Read(buffer, 0, 4);
             o.privateAttributeType = BitConverter.ToUInt32(buffer, 0);
 
-            str.Read(buffer, 0, 4);
+            dataStream.Read(buffer, 0, 4);
             o.privateCollationRule = BitConverter.ToUInt32(buffer, 0);
 
-            str.Read(buffer, 0, 4);
+            dataStream.Read(buffer, 0, 4);
             o.privateIndexAllocationEntryLength = BitConverter.ToUInt32(buffer, 0);
 
-            str.Read(buffer2, 0, 1);
+            dataStream.Read(buffer2, 0, 1);
             o.privateClustersPerIndexEntry = buffer2[0];
 
-            str.Read(buffer, 0, 3);
+            dataStream.Read(buffer, 0, 3);
 
-            long startingPosition = str.Position;
+            long startingPosition = dataStream.Position;
 
-            o.privateIndexHeader = IndexNodeHeader.Parse(str);
+            o.privateIndexHeader = IndexNodeHeader.Parse(dataStream);
 
-            str.Seek(
-                (long)o.privateIndexHeader.IndexEntryOffset - (str.Position - startingPosition),
+            dataStream.Seek(
+                (long)o.privateIndexHeader.IndexEntryOffset - (dataStream.Position - startingPosition),
                 SeekOrigin.Current);
 
 
@@ -114,13 +112,11 @@ namespace NtfsContent
                 if ((entry.Flags & IndexEntry.IndexEntryFlags.LastEntry) == IndexEntry.IndexEntryFlags.LastEntry)
                     break;
 
-                if (str.Position == str.Length)
+                if (dataStream.Position == dataStream.Length)
                     break;
             }
 
             o.privateIndexEntries = entries.ToArray();
-
-            str = null;
 
             return o;
         }

@@ -241,18 +241,16 @@ namespace NtfsContent
                             if (o.privateReparseTag == ReparseTagKind.SymbolicLink)
                             {
                                 var src = new SymbolicLinkData();
-                                var tmp4 = src;
-                                tmp4.flags = flags;
-                                tmp4.substituteName = SubstituteName;
-                                tmp4.printName = PrintName;
+                                src.flags = flags;
+                                src.substituteName = SubstituteName;
+                                src.printName = PrintName;
                                 o.privateSymbolicLinkReparse = src;
                             }
                             else
                             {
                                 var src = new MountPointData();
-                                var tmp4 = src;
-                                tmp4.substituteName = SubstituteName;
-                                tmp4.printName = PrintName;
+                                src.substituteName = SubstituteName;
+                                src.printName = PrintName;
                                 o.privateMountPointReparse = src;
                             }
                         }

@@ -140,9 +140,7 @@ namespace NtfsContent
             // 32 bit buffer
             var buffer2 = new byte[4];
 
-            var str = stream;
-
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateFileCreation = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -152,7 +150,7 @@ namespace NtfsContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateFileAltered = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -162,7 +160,7 @@ namespace NtfsContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateMftChanged = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -172,7 +170,7 @@ namespace NtfsContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateFileRead = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -182,34 +180,33 @@ namespace NtfsContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateDosFilePermissions = (FileAttributeFlags)BitConverter.ToInt32(buffer2, 0);
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateMaximumNumberOfVersions = BitConverter.ToUInt32(buffer2, 0);
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateVersionNumber = BitConverter.ToUInt32(buffer2, 0);
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateClassId = BitConverter.ToUInt32(buffer2, 0);
 
             if (stream.Position != stream.Length)
             {
-                str.Read(buffer2, 0, 4);
+                stream.Read(buffer2, 0, 4);
                 o.privateOwnerId = BitConverter.ToUInt32(buffer2, 0);
 
-                str.Read(buffer2, 0, 4);
+                stream.Read(buffer2, 0, 4);
                 o.privateSecurityId = BitConverter.ToUInt32(buffer2, 0);
 
-                str.Read(buffer, 0, 8);
+                stream.Read(buffer, 0, 8);
                 o.privateQuotaCharged = BitConverter.ToUInt64(buffer, 0);
 
-                str.Read(buffer, 0, 8);
+                stream.Read(buffer, 0, 8);
                 o.privateUpdateSequenceNumber = BitConverter.ToUInt64(buffer, 0);
             }
 
-            str = null;
             return o;
         }
 

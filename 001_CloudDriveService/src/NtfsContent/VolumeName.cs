@@ -28,12 +28,10 @@ namespace NtfsContent
         {
             var o = new VolumeName();
 
-            var str = stream;
-            var volNameBuffer = new byte[checked((int)(str.Length - str.Position - 1L) + 1)];
-            str.Read(volNameBuffer, 0, volNameBuffer.Length);
+            var volNameBuffer = new byte[checked((int)(stream.Length - stream.Position - 1L) + 1)];
+            stream.Read(volNameBuffer, 0, volNameBuffer.Length);
             o.privateName = System.Text.Encoding.Unicode.GetString(volNameBuffer);
 
-            str = null;
             return o;
         }
     }

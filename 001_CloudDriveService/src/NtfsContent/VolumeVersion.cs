@@ -67,15 +67,13 @@ namespace NtfsContent
 
             var buffer = new byte[2];
 
-            var str = stream;
-            str.Seek(8, SeekOrigin.Current);
-            o.privateMajorVersion = checked((byte)str.ReadByte());
-            o.privateMinorVersion = checked((byte)str.ReadByte());
+            stream.Seek(8, SeekOrigin.Current);
+            o.privateMajorVersion = checked((byte)stream.ReadByte());
+            o.privateMinorVersion = checked((byte)stream.ReadByte());
 
-            str.Read(buffer, 0, 2);
+            stream.Read(buffer, 0, 2);
             o.privateFlags = (VolumeFlags)BitConverter.ToUInt16(buffer, 0);
 
-            str = null;
             return o;
         }
 

@@ -168,12 +168,10 @@ namespace NtfsLib.Mft.AttributeContent
             var buffer2 = new byte[4];
             var buffer3 = new byte[1];
 
-            var str = stream;
-
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             o.privateParentFileReference = BitConverter.ToUInt64(buffer, 0);
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateFileCreationTime = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -183,7 +181,7 @@ namespace NtfsLib.Mft.AttributeContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateFileAlteredTime = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -193,7 +191,7 @@ namespace NtfsLib.Mft.AttributeContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateMftChangedTime = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -203,7 +201,7 @@ namespace NtfsLib.Mft.AttributeContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             try
             {
                 o.privateFileReadTime = System.DateTime.FromFileTimeUtc(BitConverter.ToInt64(buffer, 0));
@@ -213,33 +211,31 @@ namespace NtfsLib.Mft.AttributeContent
                 // Ignore invalid time stamps.
             }
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             o.privateAllocatedFileSize = BitConverter.ToUInt64(buffer, 0);
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             o.privateRealFileSize = BitConverter.ToUInt64(buffer, 0);
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateFileFlag = (FileNameFlags)BitConverter.ToInt32(buffer2, 0);
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateReparseValue = BitConverter.ToUInt32(buffer2, 0);
 
-            str.Read(buffer3, 0, 1);
+            stream.Read(buffer3, 0, 1);
             o.privateFileNameLength = buffer3[0];
 
-            str.Read(buffer3, 0, 1);
+            stream.Read(buffer3, 0, 1);
             o.privateFileNameNamespace = (FileNameKind)buffer3[0];
 
             // Due to the nature of FileName Unicode strings, we have to multiple by 2 to get the correct number.
             int oLength = o.privateFileNameLength * 2;
 
             var filenameBuffer = new byte[oLength];
-            if (str.Read(filenameBuffer, 0, oLength) != oLength)
+            if (stream.Read(filenameBuffer, 0, oLength) != oLength)
                 throw new System.Exception("Error parsing file name.");
             o.privateFileName = System.Text.Encoding.Unicode.GetString(filenameBuffer);
-
-            str = null;
 
             return o;
         }

@@ -96,43 +96,40 @@ namespace NtfsLib.Mft.AttributeList
             // 16 bit buffer used 4 times
             var buffer3 = new byte[2];
             long num = stream.Position;
-            Stream str = stream;
 
-            str.Read(buffer2, 0, 4);
+            stream.Read(buffer2, 0, 4);
             o.privateAttributeType = (NtfsAttributes.MftAttribute.AttributeTypeCode)BitConverter.ToUInt32(buffer2, 0);
 
-            str.Read(buffer3, 0, 2);
+            stream.Read(buffer3, 0, 2);
             o.privateRecordLength = BitConverter.ToUInt16(buffer3, 0);
 
-            str.Read(buffer3, 0, 1);
+            stream.Read(buffer3, 0, 1);
             byte num2 = buffer3[0];
 
-            str.Read(buffer3, 0, 1);
+            stream.Read(buffer3, 0, 1);
             byte num3 = buffer3[0];
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             o.privateStartingVcn = BitConverter.ToUInt64(buffer, 0);
 
-            str.Read(buffer, 0, 8);
+            stream.Read(buffer, 0, 8);
             o.privateBaseFileReference = BitConverter.ToUInt64(buffer, 0);
 
-            str.Read(buffer3, 0, 2);
+            stream.Read(buffer3, 0, 2);
             o.privateAttributeId = BitConverter.ToUInt16(buffer3, 0);
 
-            str.Seek(checked((long)(int)num3 - (str.Position - num)), SeekOrigin.Current);
+            stream.Seek(checked((long)(int)num3 - (stream.Position - num)), SeekOrigin.Current);
 
             if (num2 > 0)
             {
                 var nameBuffer = new byte[checked(num2 * 2)];
-                str.Read(nameBuffer, 0, num2 * 2);
+                stream.Read(nameBuffer, 0, num2 * 2);
                 o.privateName = Encoding.Unicode.GetString(nameBuffer);
             }
 
-            int f = checked(8 - (int)str.Position % 8);
+            int f = checked(8 - (int)stream.Position % 8);
             if (f != 8)
-                str.Read(buffer, 0, f);
-
-            str = null;
+                stream.Read(buffer, 0, f);
 
             return o;
         }
