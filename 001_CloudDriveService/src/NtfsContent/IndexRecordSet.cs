@@ -6,13 +6,13 @@ namespace NtfsContent
 
     internal sealed class IndexRecordSet
     {
-        private IndexBlock[] indexRecordsA;
+        private IndexBlock[] indexRecords;
 
         public IndexBlock[] IndexRecords
         {
             get
             {
-                return this.indexRecordsA;
+                return this.indexRecords;
             }
         }
 
@@ -30,14 +30,14 @@ namespace NtfsContent
             checked
             {
                 int recordCount = (int)(dataStream.Length / (long)IndexBlock.IndexRecordLength);
-                instance.indexRecordsA          = new IndexBlock[recordCount];
+                instance.indexRecords           = new IndexBlock[recordCount];
                 instance.indexRecordsDictionary = new Dictionary<ulong, IndexBlock>(recordCount);
 
-                int num = recordCount - 1;
-                for (int offset = 0;offset <= num;offset++)
+                int lastIndex = recordCount - 1;
+                for (int index = 0;index <= lastIndex;index++)
                 {
                     IndexBlock indexRecord = IndexBlock.Parse(fileName, dataStream);
-                    instance.indexRecordsA[offset] = indexRecord;
+                    instance.indexRecords[index] = indexRecord;
                     if (indexRecord != null)
                     {
                         instance.indexRecordsDictionary.Add(indexRecord.Vcn, indexRecord);

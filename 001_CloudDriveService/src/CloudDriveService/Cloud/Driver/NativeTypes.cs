@@ -451,11 +451,11 @@ namespace CloudDriveService.Cloud.Driver {
                 RangeSetHeader header = (RangeSetHeader)Marshal.PtrToStructure(output, typeof(RangeSetHeader));
                 this.Total = header.Count;
                 output = HexFormatter.Add(output, Marshal.SizeOf(typeof(RangeSetHeader)));
-                long num = Marshal.ReadInt64(output);
+                long count = Marshal.ReadInt64(output);
                 output = HexFormatter.Add(output, 8);
                 var list = new List<USER_RANGE>();
                 // A count of zero or less gives an empty list.
-                for (int i = 0; i < num; i++) {
+                for (int i = 0; i < count; i++) {
                     var range = new USER_RANGE();
                     range.Read(output);
                     list.Add(range);

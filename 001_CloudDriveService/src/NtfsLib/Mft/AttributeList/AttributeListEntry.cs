@@ -95,7 +95,7 @@ namespace NtfsLib.Mft.AttributeList
 
             // 16 bit buffer used 4 times
             var buffer3 = new byte[2];
-            long num = stream.Position;
+            long start = stream.Position;
 
             stream.Read(buffer2, 0, 4);
             o.privateAttributeType = (NtfsAttributes.MftAttribute.AttributeTypeCode)BitConverter.ToUInt32(buffer2, 0);
@@ -104,10 +104,10 @@ namespace NtfsLib.Mft.AttributeList
             o.privateRecordLength = BitConverter.ToUInt16(buffer3, 0);
 
             stream.Read(buffer3, 0, 1);
-            byte num2 = buffer3[0];
+            byte nameLength = buffer3[0];
 
             stream.Read(buffer3, 0, 1);
-            byte num3 = buffer3[0];
+            byte nameOffset = buffer3[0];
 
             stream.Read(buffer, 0, 8);
             o.privateStartingVcn = BitConverter.ToUInt64(buffer, 0);
@@ -118,18 +118,18 @@ namespace NtfsLib.Mft.AttributeList
             stream.Read(buffer3, 0, 2);
             o.privateAttributeId = BitConverter.ToUInt16(buffer3, 0);
 
-            stream.Seek(checked((long)(int)num3 - (stream.Position - num)), SeekOrigin.Current);
+            stream.Seek(checked((long)(int)nameOffset - (stream.Position - start)), SeekOrigin.Current);
 
-            if (num2 > 0)
+            if (nameLength > 0)
             {
-                var nameBuffer = new byte[checked(num2 * 2)];
-                stream.Read(nameBuffer, 0, num2 * 2);
+                var nameBuffer = new byte[checked(nameLength * 2)];
+                stream.Read(nameBuffer, 0, nameLength * 2);
                 o.privateName = Encoding.Unicode.GetString(nameBuffer);
             }
 
-            int f = checked(8 - (int)stream.Position % 8);
-            if (f != 8)
-                stream.Read(buffer, 0, f);
+            int padding = checked(8 - (int)stream.Position % 8);
+            if (padding != 8)
+                stream.Read(buffer, 0, padding);
 
             return o;
         }

@@ -20,8 +20,8 @@ namespace NtfsLib.Mft.UpCase
 
             var buffer = new byte[2];
 
-            int num = checked((int)(dataStream.Length / 2L) - 1);
-            for (int p = 0; p <= num;p++)
+            int lastIndex = checked((int)(dataStream.Length / 2L) - 1);
+            for (int p = 0; p <= lastIndex;p++)
             {
                 if (dataStream.Read(buffer, 0, 2) != 2)
                     throw new System.Exception("Cannot read UpCase character.");
