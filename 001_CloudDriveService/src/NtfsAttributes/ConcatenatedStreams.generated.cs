@@ -60,8 +60,8 @@ namespace NtfsAttributes
 						Stream stream = streams[location.streamIndex];
 						// A step never crosses a stream boundary or the total length. Later parts
 						// come in following loop passes.
-						toRead = checked((int)Math.Min((long)count, stream.Length - location.streamOffset));
-						toRead = checked((int)Math.Min((long)toRead, streamLength - position));
+						toRead = checked((int)Math.Min(count, stream.Length - location.streamOffset));
+						toRead = checked((int)Math.Min(toRead, streamLength - position));
 						// Child streams are seeked only when needed, because they may have been
 						// moved by other reads.
 						if (stream.Position != location.streamOffset)

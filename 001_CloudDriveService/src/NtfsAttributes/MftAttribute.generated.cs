@@ -39,7 +39,7 @@ namespace NtfsAttributes
 			{
 				// Reads are capped at the bytes left, so a count past the end returns fewer bytes
 				// and a read at the end returns 0.
-				count = checked((int)Math.Min((long)count, residentData.Length - Position));
+				count = checked((int)Math.Min(count, residentData.Length - Position));
 				Buffer.BlockCopy(residentData, checked((int)position), buffer, offset, count);
 				position = checked(position + count);
 				return count;
@@ -65,7 +65,7 @@ namespace NtfsAttributes
 					break;
 				}
 				newPosition = Math.Max(0L, newPosition);
-				newPosition = Math.Min((long)residentData.Length, newPosition);
+				newPosition = Math.Min(residentData.Length, newPosition);
 				position = newPosition;
 				return newPosition;
 			}
@@ -108,7 +108,7 @@ namespace NtfsAttributes
 				clusterReader = TheClusterReader;
 				vcnToLcnMap = TheAttribute.VcnToLcn;
 				// The buffer holds exactly one cluster; only one cluster is cached at a time.
-				clusterBuffer = new byte[checked(TheClusterReader.BytesPerCluster - 1 + 1)];
+				clusterBuffer = new byte[TheClusterReader.BytesPerCluster];
 				// The length is the smaller of the mapped cluster span and RealSize. For example,
 				// 3 clusters of 4096 bytes with RealSize 10000 gives 10000, not 12288.
 				streamLength = checked(Math.Min(vcnToLcnMap.LongLength * clusterReader.BytesPerCluster, (long)TheAttribute.RealSize));
@@ -120,7 +120,7 @@ namespace NtfsAttributes
 				{
 					return 0;
 				}
-				count = checked((int)Math.Min((long)count, streamLength - position));
+				count = checked((int)Math.Min(count, streamLength - position));
 				int totalRead = 0;
 				while (true)
 				{
@@ -161,8 +161,8 @@ namespace NtfsAttributes
 					// Each step copies at most up to the end of the current cluster. For example,
 					// with 4096-byte clusters, position 4000 and 500 bytes wanted, 96 bytes come
 					// from this cluster and 404 from the next.
-					int chunk = checked((int)Math.Min((long)(count - totalRead), clusterReader.BytesPerCluster - offsetInCluster));
-					Array.Copy(clusterBuffer, offsetInCluster, buffer, (long)offset, (long)chunk);
+					int chunk = checked((int)Math.Min(count - totalRead, clusterReader.BytesPerCluster - offsetInCluster));
+					Array.Copy(clusterBuffer, offsetInCluster, buffer, offset, chunk);
 					// This goes through the Position setter so that Seek recomputes currentVcn and
 					// clusterStart for the next step.
 					Position = checked(Position + chunk);

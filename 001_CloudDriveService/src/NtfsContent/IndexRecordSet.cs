@@ -29,7 +29,7 @@ namespace NtfsContent
             var instance      = new IndexRecordSet();
             checked
             {
-                int recordCount = (int)(dataStream.Length / (long)IndexBlock.IndexRecordLength);
+                int recordCount = (int)(dataStream.Length / IndexBlock.IndexRecordLength);
                 instance.indexRecords           = new IndexBlock[recordCount];
                 instance.indexRecordsDictionary = new Dictionary<ulong, IndexBlock>(recordCount);
 

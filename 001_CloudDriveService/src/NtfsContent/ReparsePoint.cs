@@ -228,13 +228,13 @@ namespace NtfsContent
 
                             stream.Seek(offset + substituteNameOffset, SeekOrigin.Begin);
 
-                            var buffer3 = new byte[checked(substituteNameLength - 1 + 1)];
+                            var buffer3 = new byte[substituteNameLength];
                             stream.Read(buffer3, 0, buffer3.Length);
                             var SubstituteName = Encoding.Unicode.GetString(buffer3);
 
                             stream.Seek(offset + printNameOffset, SeekOrigin.Begin);
 
-                            buffer3 = new byte[checked(printNameLength - 1 + 1)];
+                            buffer3 = new byte[printNameLength];
                             stream.Read(buffer3, 0, buffer3.Length);
                             var PrintName = Encoding.Unicode.GetString(buffer3);
 
@@ -259,7 +259,7 @@ namespace NtfsContent
                     default:
                         {
                             o.privateGenericReparse = new GenericReparseData();
-                            var buffer3 = new byte[checked((int)(stream.Length - stream.Position) - 1 + 1)];
+                            var buffer3 = new byte[checked((int)(stream.Length - stream.Position))];
                             stream.Read(buffer3, 0, buffer3.Length);
                             o.privateGenericReparse.data = buffer3;
                         }
@@ -273,7 +273,7 @@ namespace NtfsContent
                 stream.Read(guidBuffer, 0, 16);
                 o.privateGuidReparse.ReparseGuid = new Guid(guidBuffer);
 
-                var buffer3 = new byte[checked((int)(stream.Length - stream.Position) - 1 + 1)];
+                var buffer3 = new byte[checked((int)(stream.Length - stream.Position))];
                 stream.Read(buffer3, 0, buffer3.Length);
                 o.privateGuidReparse.data = buffer3;
             }

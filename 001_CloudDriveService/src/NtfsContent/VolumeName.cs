@@ -28,7 +28,7 @@ namespace NtfsContent
         {
             var o = new VolumeName();
 
-            var volNameBuffer = new byte[checked((int)(stream.Length - stream.Position - 1L) + 1)];
+            var volNameBuffer = new byte[checked((int)(stream.Length - stream.Position))];
             stream.Read(volNameBuffer, 0, volNameBuffer.Length);
             o.privateName = System.Text.Encoding.Unicode.GetString(volNameBuffer);
 

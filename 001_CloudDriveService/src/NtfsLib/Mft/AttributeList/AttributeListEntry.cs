@@ -118,7 +118,7 @@ namespace NtfsLib.Mft.AttributeList
             stream.Read(buffer3, 0, 2);
             o.privateAttributeId = BitConverter.ToUInt16(buffer3, 0);
 
-            stream.Seek(checked((long)(int)nameOffset - (stream.Position - start)), SeekOrigin.Current);
+            stream.Seek(checked((long)nameOffset - (stream.Position - start)), SeekOrigin.Current);
 
             if (nameLength > 0)
             {

@@ -25,7 +25,7 @@ namespace NtfsLib.Mft.UpCase
             {
                 if (dataStream.Read(buffer, 0, 2) != 2)
                     throw new System.Exception("Cannot read UpCase character.");
-                o.privateUpCaseDictionary.Add(Strings.ChrW(p), Strings.ChrW((int)BitConverter.ToUInt16(buffer, 0)));
+                o.privateUpCaseDictionary.Add(Strings.ChrW(p), Strings.ChrW(BitConverter.ToUInt16(buffer, 0)));
             }
 
             return o;
