@@ -47,8 +47,8 @@ namespace CloudDriveService.Cloud.Driver {
             /// Assigning to this replaces every field in one step, so no value left over from an
             /// earlier read can survive.
             /// </summary>
-            public void Read(IntPtr output) {
-                this = (FlagBlock)Marshal.PtrToStructure(output, typeof(FlagBlock));
+            public void Read(IntPtr input) {
+                this = (FlagBlock)Marshal.PtrToStructure(input, typeof(FlagBlock));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(FlagBlock));
         }
@@ -72,8 +72,8 @@ namespace CloudDriveService.Cloud.Driver {
             public int GetSize(
             ) => Marshal.SizeOf(typeof(ResourceInfo));
 
-            public void Read(IntPtr output) {
-                this = (ResourceInfo)Marshal.PtrToStructure(output, typeof(ResourceInfo));
+            public void Read(IntPtr input) {
+                this = (ResourceInfo)Marshal.PtrToStructure(input, typeof(ResourceInfo));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(ResourceInfo));
         }
@@ -84,8 +84,8 @@ namespace CloudDriveService.Cloud.Driver {
             public Guid ShareGuid;
             public ulong Token;
 
-            public void Read(IntPtr output) {
-                this = (IdentifiedEntry)Marshal.PtrToStructure(output, typeof(IdentifiedEntry));
+            public void Read(IntPtr input) {
+                this = (IdentifiedEntry)Marshal.PtrToStructure(input, typeof(IdentifiedEntry));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(IdentifiedEntry));
         }
@@ -294,8 +294,8 @@ namespace CloudDriveService.Cloud.Driver {
             [MarshalAs(UnmanagedType.U1)]
             public bool IsDirty;
 
-            public void Read(IntPtr output) {
-                this = (SyncStateRecord)Marshal.PtrToStructure(output, typeof(SyncStateRecord));
+            public void Read(IntPtr input) {
+                this = (SyncStateRecord)Marshal.PtrToStructure(input, typeof(SyncStateRecord));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(SyncStateRecord));
         }
@@ -326,8 +326,8 @@ namespace CloudDriveService.Cloud.Driver {
         public struct CounterRecord : INativeWritable, INativeReadable {
             public int Value;
 
-            public void Read(IntPtr output) {
-                this = (CounterRecord)Marshal.PtrToStructure(output, typeof(CounterRecord));
+            public void Read(IntPtr input) {
+                this = (CounterRecord)Marshal.PtrToStructure(input, typeof(CounterRecord));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(CounterRecord));
 
@@ -351,8 +351,8 @@ namespace CloudDriveService.Cloud.Driver {
             public int GetSize(
             ) => Marshal.SizeOf(typeof(USER_RANGE));
 
-            public void Read(IntPtr output) {
-                this = (USER_RANGE)Marshal.PtrToStructure(output,
+            public void Read(IntPtr input) {
+                this = (USER_RANGE)Marshal.PtrToStructure(input,
                     typeof(USER_RANGE));
             }
 
@@ -445,21 +445,21 @@ namespace CloudDriveService.Cloud.Driver {
                     .SizeOf(typeof(USER_RANGE));
             }
 
-            public void Read(IntPtr output) {
+            public void Read(IntPtr input) {
                 // Mirrors Write: the header first, then the 8-byte count at offset 4, then the
                 // ranges.
-                RangeSetHeader header = (RangeSetHeader)Marshal.PtrToStructure(output, typeof(RangeSetHeader));
+                RangeSetHeader header = (RangeSetHeader)Marshal.PtrToStructure(input, typeof(RangeSetHeader));
                 this.Total = header.Count;
-                output = HexFormatter.Add(output, Marshal.SizeOf(typeof(RangeSetHeader)));
-                long count = Marshal.ReadInt64(output);
-                output = HexFormatter.Add(output, 8);
+                input = HexFormatter.Add(input, Marshal.SizeOf(typeof(RangeSetHeader)));
+                long count = Marshal.ReadInt64(input);
+                input = HexFormatter.Add(input, 8);
                 var list = new List<USER_RANGE>();
                 // A count of zero or less gives an empty list.
                 for (int i = 0; i < count; i++) {
                     var range = new USER_RANGE();
-                    range.Read(output);
+                    range.Read(input);
                     list.Add(range);
-                    output = HexFormatter.Add(output, range.GetMarshalSize());
+                    input = HexFormatter.Add(input, range.GetMarshalSize());
                 }
 
                 this.Ranges = list;
@@ -473,8 +473,8 @@ namespace CloudDriveService.Cloud.Driver {
         public struct SizeRecord : INativeReadable {
             public uint Code;
 
-            public void Read(IntPtr output) {
-                this = (SizeRecord)Marshal.PtrToStructure(output, typeof(SizeRecord));
+            public void Read(IntPtr input) {
+                this = (SizeRecord)Marshal.PtrToStructure(input, typeof(SizeRecord));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(SizeRecord));
         }
@@ -488,8 +488,8 @@ namespace CloudDriveService.Cloud.Driver {
             public uint Attributes;
             public uint Revision;
 
-            public void Read(IntPtr output) {
-                this = (ExtentRecord)Marshal.PtrToStructure(output, typeof(ExtentRecord));
+            public void Read(IntPtr input) {
+                this = (ExtentRecord)Marshal.PtrToStructure(input, typeof(ExtentRecord));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(ExtentRecord));
         }
@@ -626,8 +626,8 @@ namespace CloudDriveService.Cloud.Driver {
             [MarshalAs(UnmanagedType.U1)]
             public bool IsEnabled;
 
-            public void Read(IntPtr output) {
-                this = (FlagRecord)Marshal.PtrToStructure(output, typeof(FlagRecord));
+            public void Read(IntPtr input) {
+                this = (FlagRecord)Marshal.PtrToStructure(input, typeof(FlagRecord));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(FlagRecord));
         }
@@ -662,8 +662,8 @@ namespace CloudDriveService.Cloud.Driver {
             public uint Index;
             public IntPtr Handle;
 
-            public void Read(IntPtr output) {
-                this = (PointerRecord)Marshal.PtrToStructure(output, typeof(PointerRecord));
+            public void Read(IntPtr input) {
+                this = (PointerRecord)Marshal.PtrToStructure(input, typeof(PointerRecord));
             }
             public int GetMarshalSize() => Marshal.SizeOf(typeof(PointerRecord));
         }

@@ -458,11 +458,11 @@ namespace DrivePoolService.Pool.CoveFsDriver
                 return typeSplit[1].ToUpperInvariant();
             }
 
-            public void Load(nint source, nint dest)
+            public void Load(nint source, nint recordPointer)
             {
-                // Only the record is read from dest; its embedded NativeString offsets are
+                // Only the record is read from recordPointer; its embedded NativeString offsets are
                 // resolved against source, the buffer start.
-                PoolPartRecord part = (PoolPartRecord)Marshal.PtrToStructure(dest, typeof(PoolPartRecord));
+                PoolPartRecord part = (PoolPartRecord)Marshal.PtrToStructure(recordPointer, typeof(PoolPartRecord));
 
                 this.Handle = part.Handle;
                 this.IsOpen = part.IsOpen;
@@ -628,9 +628,9 @@ namespace DrivePoolService.Pool.CoveFsDriver
             public bool IsLink;
             public string Name;
 
-            public void Load(nint pointer, nint dest)
+            public void Load(nint pointer, nint recordPointer)
             {
-                var record = (FileInfoRecord)Marshal.PtrToStructure(dest, typeof(FileInfoRecord));
+                var record = (FileInfoRecord)Marshal.PtrToStructure(recordPointer, typeof(FileInfoRecord));
                 this.Handle = record.Handle;
                 this.Token = record.Token;
                 this.IsDirectory = record.IsDirectory;
@@ -724,9 +724,9 @@ namespace DrivePoolService.Pool.CoveFsDriver
             public ulong Size;
             public ulong Timestamp;
 
-            public void Load(nint pointer, nint dest)
+            public void Load(nint pointer, nint recordPointer)
             {
-                FindFileRecord find = (FindFileRecord)Marshal.PtrToStructure(dest, typeof(FindFileRecord));
+                FindFileRecord find = (FindFileRecord)Marshal.PtrToStructure(recordPointer, typeof(FindFileRecord));
                 if (find.Name.Length > 0 && find.Name.Offset > 0)
                     this.Name = find.Name.GetString(pointer);
 
@@ -765,16 +765,16 @@ namespace DrivePoolService.Pool.CoveFsDriver
 
             public unsafe void Read(nint pointer)
             {
-                FindFileListHeader output = (FindFileListHeader)Marshal.PtrToStructure(pointer, typeof(FindFileListHeader));
+                FindFileListHeader header = (FindFileListHeader)Marshal.PtrToStructure(pointer, typeof(FindFileListHeader));
 
                 // Size carries the byte size of one FindFileRecord; a mismatch would misalign
                 // every record after the first.
-                if (output.Size != Marshal.SizeOf(typeof(FindFileRecord)))
+                if (header.Size != Marshal.SizeOf(typeof(FindFileRecord)))
                     throw new ArgumentException("Incorrect find file size.");
 
-                this.IsValid = output.IsValid;
-                this.IsComplete = output.IsComplete;
-                this.HasMore = output.HasMore;
+                this.IsValid = header.IsValid;
+                this.IsComplete = header.IsComplete;
+                this.HasMore = header.HasMore;
 
                 byte* finds = (byte*)pointer;
                 finds = finds + Marshal.SizeOf(typeof(FindFileListHeader));
@@ -783,7 +783,7 @@ namespace DrivePoolService.Pool.CoveFsDriver
                 finds = finds - Marshal.SizeOf(typeof(FindFileRecord));
 
                 var foundFiles = new List<FoundFile>();
-                for (int i = 0; i < output.Count; i++)
+                for (int i = 0; i < header.Count; i++)
                 {
                     FoundFile find = default(FoundFile);
                     find.Load(pointer, (IntPtr)finds);
