@@ -20,7 +20,6 @@ namespace Codec
     /// </summary>
     public static DecodedCode Decode(uint code)
     {
-      DecodedCode decoded;
       // The flag is true only when bit 31 (0x80000000) is clear. The uint is widened to ulong for
       // the comparison, which does not change the result.
       bool isPositive = (code & 2147483648u) == 0UL;
@@ -32,8 +31,7 @@ namespace Codec
       // with no named member, such as 65000, still stores that number, and ToString prints it as
       // digits.
       CodeValue value = (CodeValue) ((ushort) (code & 65535U));
-      decoded = new DecodedCode(isPositive, category, value);
-      return decoded;
+      return new DecodedCode(isPositive, category, value);
     }
 
     /// <summary>
@@ -44,8 +42,7 @@ namespace Codec
     /// </summary>
     public static DecodedCode DecodeSigned(int code)
     {
-      DecodedCode decoded = Decode(BitConverter.ToUInt32(BitConverter.GetBytes(code), 0));
-      return decoded;
+      return Decode(BitConverter.ToUInt32(BitConverter.GetBytes(code), 0));
     }
 
     /// <summary>
