@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Media;
 using Microsoft.VisualBasic.CompilerServices;
-using am;
 using CloudDriveComm;
 using CloudDriveUI;
 using CoveUtil;

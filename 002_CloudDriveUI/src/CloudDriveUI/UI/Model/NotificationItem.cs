@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 
-using am;
+using CloudDriveUI.DataInfo.UserFeedback.Actions;
 
 namespace CloudDriveUI.UI.Model
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using CloudDriveComm;
 using CloudDriveComm.Info;
 using CloudDriveDialogs;
-using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

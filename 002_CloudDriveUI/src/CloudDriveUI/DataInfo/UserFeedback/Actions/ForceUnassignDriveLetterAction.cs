@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using am;
 using CoveUtil.OmniStore;
 using CloudDriveComm.Info;
 using CloudDriveComm.Info.TaskStates;

@@ -7,7 +7,6 @@ using CoveUtil.OmniStore;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

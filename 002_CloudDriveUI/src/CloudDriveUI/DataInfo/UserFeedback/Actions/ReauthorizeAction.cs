@@ -12,7 +12,6 @@ using CloudDriveUI.UI.Providers.Login;
 using System.Windows;
 using CloudDriveUI.Extensions.Tasks;
 using CloudDriveUI.My;
-using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

@@ -1,6 +1,5 @@
 using TeldeToCloudClientLibrary.UI;
 using System.Windows;
-using am;
 
 namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace am
+namespace CloudDriveUI.DataInfo.UserFeedback.Actions
 {
     /// <summary>
     /// Base for the actions a drive problem offers; the UI binds to IsEnabled and ActionName and
