@@ -14,7 +14,7 @@ namespace ProviderCatalog
         /// literals compare by value. Returns null for any identifier not listed, including
         /// Guid.Empty, so callers must check the result before use.
         /// </summary>
-        public static bo.ProviderFactory CreateProvider(Guid ProviderId)
+        public static App.Validation2.ProviderFactory CreateProvider(Guid ProviderId)
         {
             // Each comparison builds a new Guid from its string on every call; a malformed literal
             // would throw FormatException here rather than at startup.

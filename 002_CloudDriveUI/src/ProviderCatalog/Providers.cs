@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace ProviderCatalog
 {
-    internal sealed class AmazonCloudDriveProvider : bo.ProviderFactory
+    internal sealed class AmazonCloudDriveProvider : App.Validation2.ProviderFactory
     {
         /// <summary>
         /// Every provider in this file returns null from CreateSettingsView, so any caller showing
@@ -24,7 +24,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class AmazonS3Provider : bo.ProviderFactory
+    internal sealed class AmazonS3Provider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -41,7 +41,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class OpenDriveProvider : bo.ProviderFactory
+    internal sealed class OpenDriveProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -61,7 +61,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class RackspaceCloudFilesProvider : bo.ProviderFactory
+    internal sealed class RackspaceCloudFilesProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -76,7 +76,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class BackblazeB2Provider : bo.ProviderFactory
+    internal sealed class BackblazeB2Provider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -91,7 +91,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class FtpProvider : bo.ProviderFactory
+    internal sealed class FtpProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -110,7 +110,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class GoogleDriveProvider : bo.ProviderFactory
+    internal sealed class GoogleDriveProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -131,7 +131,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class MediaFireProvider : bo.ProviderFactory
+    internal sealed class MediaFireProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -150,7 +150,7 @@ namespace ProviderCatalog
     /// This factory creates the same metadata type as AmazonS3Provider. Defaults changed in one
     /// must be matched in the other to keep them alike.
     /// </summary>
-    internal sealed class AmazonS3ProviderAlt : bo.ProviderFactory
+    internal sealed class AmazonS3ProviderAlt : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -169,7 +169,7 @@ namespace ProviderCatalog
     /// This factory creates the same metadata type as AmazonCloudDriveProvider, so the two stay
     /// interchangeable only while both leave the defaults untouched.
     /// </summary>
-    internal sealed class AmazonCloudDriveProviderAlt : bo.ProviderFactory
+    internal sealed class AmazonCloudDriveProviderAlt : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -184,7 +184,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class FileShareProvider : bo.ProviderFactory
+    internal sealed class FileShareProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -199,7 +199,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class LocalProvider : bo.ProviderFactory
+    internal sealed class LocalProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -214,7 +214,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class DropboxProvider : bo.ProviderFactory
+    internal sealed class DropboxProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -229,7 +229,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class BoxProvider : bo.ProviderFactory
+    internal sealed class BoxProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -252,7 +252,7 @@ namespace ProviderCatalog
     /// DefaultProvider serves the second OneDrive provider, so its metadata is
     /// MicrosoftOneDrive2ProviderMetadata, as that provider's sign-in builds it.
     /// </summary>
-    internal sealed class DefaultProvider : bo.ProviderFactory
+    internal sealed class DefaultProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -267,7 +267,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class MicrosoftOneDriveBusinessProvider : bo.ProviderFactory
+    internal sealed class MicrosoftOneDriveBusinessProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -282,7 +282,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class MicrosoftOneDriveProvider : bo.ProviderFactory
+    internal sealed class MicrosoftOneDriveProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -297,7 +297,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class MicrosoftAzureStorageProvider : bo.ProviderFactory
+    internal sealed class MicrosoftAzureStorageProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
@@ -312,7 +312,7 @@ namespace ProviderCatalog
         }
     }
 
-    internal sealed class GoogleStorageProvider : bo.ProviderFactory
+    internal sealed class GoogleStorageProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {

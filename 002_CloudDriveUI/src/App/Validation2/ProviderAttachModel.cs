@@ -8,7 +8,7 @@ namespace App.Validation2
 	/// </summary>
 	internal sealed class ProviderAttachModel
 	{
-		public bo.ProviderFactory CreateProvider { get; set; }
+		public ProviderFactory CreateProvider { get; set; }
 		public ProviderInfo Provider { get; set; }
 		public ProviderCloudDriveInfo ProviderCloudDrive { get; set; }
 		public ProviderCredentialInfo Credential { get; set; }

@@ -9,7 +9,7 @@ namespace App.Validation2
 	/// </summary>
 	internal sealed class ProviderState
 	{
-		public bo.ProviderFactory CreateProvider { get; set; }
+		public ProviderFactory CreateProvider { get; set; }
 		public ProviderInfo Provider { get; set; }
 		public Guid ProviderSecretUid { get; set; }
 	}

@@ -166,7 +166,7 @@ namespace CloudDriveUI.DataInfo
                 var Provider = Store.GetParent<ProviderInfo>(Item);
                 var ProviderUid = Provider.ProviderUid;
 
-                CreateState.CreateProvider = ProviderFactory.CreateProvider(ProviderUid);
+                CreateState.CreateProvider = ProviderCatalog.ProviderFactory.CreateProvider(ProviderUid);
                 CreateState.Provider = Provider;
                 CreateState.ProviderSecretUid = Item.CredentialUid;
             }

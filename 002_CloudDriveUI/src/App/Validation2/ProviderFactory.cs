@@ -1,7 +1,7 @@
 using CloudDriveComm.Info.ProviderMetadata;
 using System.Windows.Controls;
 
-namespace bo
+namespace App.Validation2
 {
     /// <summary>
     /// Per-provider defaults for creating or attaching a drive, as ProviderCatalog.ProviderFactory
