@@ -35,13 +35,13 @@ namespace CloudDriveUI.DataInfo
 {
 	public sealed class CloudDriveDataInfo : BaseSpecificItemDataInfo<CloudDriveInfo>, UI.Model.IDrive
 	{
-		private ProviderDataInfo abs;
-		private DiskStatisticsDataInfo abt;
-		private DriveStatusDataInfo abu;
-		private CloudDriveStatusInfo abv;
-		private CloudDriveStatusItem abw;
-		private BandwidthDataInfo abx;
-		private bool aby;
+		private ProviderDataInfo _provider;
+		private DiskStatisticsDataInfo _diskStatistics;
+		private DriveStatusDataInfo _driveStatus;
+		private CloudDriveStatusInfo _mounting;
+		private CloudDriveStatusItem _unmountable;
+		private BandwidthDataInfo _bandwidth;
+		private bool _isSelected;
 
 		public string Title
 		{
@@ -172,9 +172,9 @@ namespace CloudDriveUI.DataInfo
 
 				using (store.UsingLockContext())
 				{
-					if (abs != null)
+					if (_provider != null)
 					{
-						return abs;
+						return _provider;
 					}
 					if (!Store.IsInStore(Item))
 					{
@@ -567,7 +567,7 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				if (abt == null)
+				if (_diskStatistics == null)
 				{
 					Store store = Store;
 
@@ -577,10 +577,10 @@ namespace CloudDriveUI.DataInfo
 						{
 							return null;
 						}
-						abt = new DiskStatisticsDataInfo(Item);
+						_diskStatistics = new DiskStatisticsDataInfo(Item);
 					}
 				}
-				return abt;
+				return _diskStatistics;
 			}
 		}
 
@@ -588,7 +588,7 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				return abu;
+				return _driveStatus;
 			}
 			// Synchronized so that two threads creating the status object at once cannot both
 			// subscribe. The old handler is removed before the new one is attached, so one status
@@ -597,14 +597,14 @@ namespace CloudDriveUI.DataInfo
 			set
 			{
 				PropertyChangedEventHandler handler = OnDriveStatusChanged;
-				if (abu != null)
+				if (_driveStatus != null)
 				{
-					abu.PropertyChanged -= handler;
+					_driveStatus.PropertyChanged -= handler;
 				}
-				abu = value;
-				if (abu != null)
+				_driveStatus = value;
+				if (_driveStatus != null)
 				{
-					abu.PropertyChanged += handler;
+					_driveStatus.PropertyChanged += handler;
 				}
 			}
 		}
@@ -627,11 +627,11 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				if (abv == null)
+				if (_mounting == null)
 				{
-					abv = new CloudDriveStatusInfo(Item);
+					_mounting = new CloudDriveStatusInfo(Item);
 				}
-				return abv;
+				return _mounting;
 			}
 		}
 
@@ -639,11 +639,11 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				if (abw == null)
+				if (_unmountable == null)
 				{
-					abw = new CloudDriveStatusItem(this);
+					_unmountable = new CloudDriveStatusItem(this);
 				}
-				return abw;
+				return _unmountable;
 			}
 		}
 
@@ -651,11 +651,11 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				if (abx == null)
+				if (_bandwidth == null)
 				{
-					abx = new BandwidthDataInfo(Item);
+					_bandwidth = new BandwidthDataInfo(Item);
 				}
-				return abx;
+				return _bandwidth;
 			}
 		}
 
@@ -1033,14 +1033,14 @@ namespace CloudDriveUI.DataInfo
 		{
 			get
 			{
-				return aby;
+				return _isSelected;
 			}
 			set
 			{
 				// The change is raised only when the value actually changes.
-				if (value != aby)
+				if (value != _isSelected)
 				{
-					aby = value;
+					_isSelected = value;
 					RaiseChanged(new string[1]
 					{
 						"IsSelected"
