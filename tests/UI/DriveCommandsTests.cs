@@ -33,7 +33,7 @@ namespace CloudDrive.Tests.UI
         public void DetachGoesThroughTheDialog()
         {
             var info = new CloudDriveDataInfo(Ui.CreateDrive("Cmd detach"));
-            Ui.Answer(() => info.ReportStatistics(), "Detach");
+            Ui.Answer(() => info.Unmount(), "Detach");
             Ui.Sync();
             Assert.Null(Ui.ServedDrive("Cmd detach"));
             Assert.Null(Ui.MirrorDrive("Cmd detach"));
@@ -48,7 +48,7 @@ namespace CloudDrive.Tests.UI
                 statistics.WriteMapAllocated = 20 << 20;
                 Ui.Served.Save(statistics);
             });
-            Ui.Answer(() => new CloudDriveDataInfo(drive).ReportStatistics(), "Detach", "No");
+            Ui.Answer(() => new CloudDriveDataInfo(drive).Unmount(), "Detach", "No");
             Ui.Sync();
             Assert.NotNull(Ui.ServedDrive("Cmd detach pending"));
         }

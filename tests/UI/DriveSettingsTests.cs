@@ -115,7 +115,7 @@ namespace CloudDrive.Tests.UI
             Ui.Served.Add(new NeedsCleanupInfo { CloudDriveUid = Ui.ServedDrive("Cleanup").Uid });
             Ui.Sync();
 
-            Ui.Answer(info.DismissDrive, ResourceUI.Cleanup_ButtonCleanup);
+            Ui.Answer(info.Cleanup, ResourceUI.Cleanup_ButtonCleanup);
             Ui.Sync();
 
             Assert.False(Ui.ServedDrive("Cleanup").NeedsCleanup);
@@ -128,11 +128,11 @@ namespace CloudDrive.Tests.UI
         {
             var info = NewDrive("ReadOnly");
 
-            Ui.Answer(info.Unmount, "Enable");
+            Ui.Answer(info.SetReadOnly, "Enable");
             Ui.Sync();
             Assert.True(Ui.ServedDrive("ReadOnly").IsReadOnly);
 
-            Ui.Answer(info.Unmount, "Disable");
+            Ui.Answer(info.SetReadOnly, "Disable");
             Ui.Sync();
             Assert.False(Ui.ServedDrive("ReadOnly").IsReadOnly);
         }
@@ -182,7 +182,7 @@ namespace CloudDrive.Tests.UI
         {
             var info = NewDrive("Remount", d => d.IsNoProvider = true);
 
-            Ui.Answer(info.ForgetDisk, "Unmount and remount");
+            Ui.Answer(info.Remount, "Unmount and remount");
             Ui.Sync();
 
             Assert.False(Ui.ServedDrive("Remount").IsNoProvider);
@@ -206,12 +206,12 @@ namespace CloudDrive.Tests.UI
 
         public static IEnumerable<object[]> Declines => new[]
         {
-            new object[] { "read-only", (Action<CloudDriveDataInfo>)(i => i.Unmount()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
+            new object[] { "read-only", (Action<CloudDriveDataInfo>)(i => i.SetReadOnly()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
             new object[] { "drive letter", (Action<CloudDriveDataInfo>)(i => i.SetDriveLetterEnabled()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
             new object[] { "duplication", (Action<CloudDriveDataInfo>)(i => i.SetDataDuplication()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
             new object[] { "duplication off", (Action<CloudDriveDataInfo>)(i => { Arrange(i.Item.Uid, d => d.ChunkDuplicationCount = 2); i.SetDataDuplication(); }), new object[] { "Disable", "No" } },
-            new object[] { "remount", (Action<CloudDriveDataInfo>)(i => i.ForgetDisk()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
-            new object[] { "cleanup", (Action<CloudDriveDataInfo>)(i => i.DismissDrive()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
+            new object[] { "remount", (Action<CloudDriveDataInfo>)(i => i.Remount()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
+            new object[] { "cleanup", (Action<CloudDriveDataInfo>)(i => i.Cleanup()), new object[] { ResourceUI.DeleteCloudDrive_ButtonCancel } },
         };
 
         [Theory]
@@ -228,11 +228,11 @@ namespace CloudDrive.Tests.UI
 
         public static IEnumerable<object[]> Confirmations => new[]
         {
-            new object[] { "SetReadOnly", (Action<CloudDriveDataInfo>)(i => i.Unmount()), "Enable" },
+            new object[] { "SetReadOnly", (Action<CloudDriveDataInfo>)(i => i.SetReadOnly()), "Enable" },
             new object[] { "ModifyDrive", (Action<CloudDriveDataInfo>)(i => i.SetDriveLetterEnabled()), "Remove" },
             new object[] { "SetDuplication", (Action<CloudDriveDataInfo>)(i => i.SetDataDuplication()), "Enable" },
-            new object[] { "Remount", (Action<CloudDriveDataInfo>)(i => i.ForgetDisk()), "Unmount and remount" },
-            new object[] { "Cleanup", (Action<CloudDriveDataInfo>)(i => i.DismissDrive()), ResourceUI.Cleanup_ButtonCleanup },
+            new object[] { "Remount", (Action<CloudDriveDataInfo>)(i => i.Remount()), "Unmount and remount" },
+            new object[] { "Cleanup", (Action<CloudDriveDataInfo>)(i => i.Cleanup()), ResourceUI.Cleanup_ButtonCleanup },
         };
 
         [Theory]
@@ -261,7 +261,7 @@ namespace CloudDrive.Tests.UI
 
             info.ClearCache();
             Assert.False(info.ReadOnlyIsEnabled);
-            Ui.Answer(info.Unmount, "Enable", Press("OK", texts));
+            Ui.Answer(info.SetReadOnly, "Enable", Press("OK", texts));
             Ui.Sync();
 
             Assert.Contains(ResourceUI.DataInfo_CantStartTask, texts);
@@ -274,10 +274,10 @@ namespace CloudDrive.Tests.UI
             var info = NewDrive("Beside");
             Service.Local.Tasks.RunTime = TimeSpan.FromSeconds(2);
 
-            Ui.Answer(info.DismissDrive, ResourceUI.Cleanup_ButtonCleanup);
+            Ui.Answer(info.Cleanup, ResourceUI.Cleanup_ButtonCleanup);
             Assert.True(info.ReadOnlyIsEnabled);
             Assert.False(info.CleanupIsEnabled);
-            Ui.Answer(info.Unmount, "Enable");
+            Ui.Answer(info.SetReadOnly, "Enable");
             Ui.Sync();
 
             Assert.True(Ui.ServedDrive("Beside").IsReadOnly);

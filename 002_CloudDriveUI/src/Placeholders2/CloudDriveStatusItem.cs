@@ -238,7 +238,7 @@ namespace Placeholders2
 
         public void InvokeDriveAction1()
         {
-            m_CloudDrive.ReportStatistics();
+            m_CloudDrive.Unmount();
         }
 
         public void InvokeDriveAction2()

@@ -1100,7 +1100,7 @@ namespace CloudDriveUI.DataInfo
 			}
 		}
 
-		public void ReportStatistics()
+		public void Unmount()
 		{
 			ProviderInfo provider;
 			ulong downloadBytesRemaining = 0uL;
@@ -1289,7 +1289,7 @@ namespace CloudDriveUI.DataInfo
 			}
 		}
 
-		public void DismissDrive()
+		public void Cleanup()
 		{
 			Store store = Store;
 
@@ -1305,7 +1305,7 @@ namespace CloudDriveUI.DataInfo
 			DriveDismisser.Cleanup(driveId);
 		}
 
-		internal void Unmount()
+		internal void SetReadOnly()
 		{
 			Store store = Store;
 
@@ -1366,7 +1366,7 @@ namespace CloudDriveUI.DataInfo
 			DataDuplicationDialogs.ChangeDataDuplication(driveId, duplicate);
 		}
 
-		internal void ForgetDisk()
+		internal void Remount()
 		{
 			Store store = Store;
 

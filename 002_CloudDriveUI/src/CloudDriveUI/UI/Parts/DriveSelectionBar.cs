@@ -370,7 +370,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.ReportStatistics();
+                        dataInfo.Unmount();
                     }
                     catch (Exception ex)
                     {
@@ -562,7 +562,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.DismissDrive();
+                        dataInfo.Cleanup();
                     }
                     catch (Exception ex)
                     {
@@ -602,7 +602,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.Unmount();
+                        dataInfo.SetReadOnly();
                     }
                     catch (Exception ex)
                     {
@@ -642,7 +642,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.ForgetDisk();
+                        dataInfo.Remount();
                     }
                     catch (Exception ex)
                     {
