@@ -236,27 +236,27 @@ namespace Placeholders2
             DriveStatusValue = new DriveStatusDataInfo(CloudDrive.Item);
         }
 
-        public void InvokeDriveAction1()
+        public void Unmount()
         {
             m_CloudDrive.Unmount();
         }
 
-        public void InvokeDriveAction2()
+        public void Destroy()
         {
             m_CloudDrive.Destroy();
         }
 
-        public void InvokeDriveAction3()
+        public void PromptUnlock()
         {
             m_CloudDrive.PromptUnlock();
         }
 
-        public void InvokeDriveAction4()
+        public void RetryMount()
         {
             m_CloudDrive.RetryMount();
         }
 
-        public void InvokeDriveAction5()
+        public void ReauthorizeMount()
         {
             m_CloudDrive.ReauthorizeMount();
         }

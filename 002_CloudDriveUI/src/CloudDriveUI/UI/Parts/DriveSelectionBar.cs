@@ -666,7 +666,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction2();
+                        dataInfo.Destroy();
                     }
                     catch (Exception ex)
                     {
@@ -686,7 +686,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction3();
+                        dataInfo.PromptUnlock();
                     }
                     catch (Exception ex)
                     {
@@ -706,7 +706,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction4();
+                        dataInfo.RetryMount();
                     }
                     catch (Exception ex)
                     {
@@ -729,7 +729,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction5();
+                        dataInfo.ReauthorizeMount();
                     }
                     catch (Exception ex)
                     {
