@@ -67,7 +67,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 
 		private bool _ValidationEnabled;
 		private bool _ValidationPathLogicEnabled;
-		private ValidationLogic[] _ValicationLogics;
+		private ValidationLogic[] _ValidationLogics;
 
 		private Button _ButtonBrowseCertificate;
 		private Button _ButtonBrowseKey;

@@ -316,7 +316,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			get
 			{
 				var ReturnValue = default(bool);
-				if (this._ValicationLogics != null && this._ValicationLogics.Any())
+				if (this._ValidationLogics != null && this._ValidationLogics.Any())
 				{
 					// Before validation is switched on, browsing is allowed. The browse click then
 					// runs the full check itself.
@@ -327,7 +327,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 					else
 					{
 						ReturnValue = true;
-						foreach (var ValidationLogic in this._ValicationLogics)
+						foreach (var ValidationLogic in this._ValidationLogics)
 						{
 							ValidationLogic.Validate();
 							if (ValidationLogic != this._ValidationPathLogic && !ValidationLogic.IsValid)
@@ -1147,9 +1147,9 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			// The rules run in list order, and only the first failing reason is reported. The
 			// order of the list built in InitializeUI decides which message the user sees.
-			if (this._ValidationEnabled && this._ValicationLogics != null)
+			if (this._ValidationEnabled && this._ValidationLogics != null)
 			{
-				foreach (var ValidationLogic in this._ValicationLogics)
+				foreach (var ValidationLogic in this._ValidationLogics)
 				{
 					// An empty slot means a rule control was not found, and that makes the form
 					// invalid without a reason.
@@ -1183,7 +1183,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			{
 				// Every rule is rerun on each change, so error markers follow edits as they
 				// happen. A null check is needed because slots may be empty.
-				foreach (var ValidationLogic in this._ValicationLogics)
+				foreach (var ValidationLogic in this._ValidationLogics)
 				{
 					if (ValidationLogic != null)
 					{
@@ -1228,7 +1228,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			this._ValidationPathLogic = this.Control.ValidationPath.Logic;
 			// Order matters: authentication is checked first and the path last, which decides
 			// which single message the form-level check reports.
-			this._ValicationLogics = new [] { this._ValidationAuthenticationLogic, this._ValidationHostLogic, this._ValidationPortLogic, this._ValidationDataPortMaximumLogic, this._ValidationDataPortMinimumLogic, this._ValidationDomainLogic, this._ValidationUserNameLogic, this._ValidationPasswordLogic, this._ValidationCertificatePathLogic, this._ValidationCertificatePasswordLogic, this._ValidationKeyPathLogic, this._ValidationPathLogic };
+			this._ValidationLogics = new [] { this._ValidationAuthenticationLogic, this._ValidationHostLogic, this._ValidationPortLogic, this._ValidationDataPortMaximumLogic, this._ValidationDataPortMinimumLogic, this._ValidationDomainLogic, this._ValidationUserNameLogic, this._ValidationPasswordLogic, this._ValidationCertificatePathLogic, this._ValidationCertificatePasswordLogic, this._ValidationKeyPathLogic, this._ValidationPathLogic };
 			// This runs the rules once up front. They are skipped until validation is switched on.
 			this.OnChanged();
 		}
