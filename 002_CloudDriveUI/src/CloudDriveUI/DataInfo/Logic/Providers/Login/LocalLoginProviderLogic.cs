@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
-using MSPackage = Microsoft.VisualBasic.CompilerServices;
+using Microsoft.VisualBasic.CompilerServices;
 using ccc = CloudDriveComm;
 using cu = CoveUtil;
 using cui = CoveUtil.DataInfo;
@@ -30,7 +30,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
             {
                 // Paths compare case-insensitively by upper-casing both sides before an ordinal
                 // compare, so "d:\x" equals "D:\X".
-                return (obj as LocalLoginProviderState != null) ? (MSPackage.Operators.CompareString(Path.ToUpperInvariant(), (obj as LocalLoginProviderState).Path.ToUpperInvariant(), false) == 0) : false;
+                return (obj as LocalLoginProviderState != null) ? (Operators.CompareString(Path.ToUpperInvariant(), (obj as LocalLoginProviderState).Path.ToUpperInvariant(), false) == 0) : false;
             }
 
             public override int GetHashCode()
@@ -198,7 +198,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
                     {
                         // This re-selection matches paths case-sensitively, unlike Equals, and
                         // takes the first entry with that path.
-                        cui.DisplayDataItem<LocalLoginProviderState> NewSelection = DrivesValue.FirstOrDefault(S => MSPackage.Operators.CompareString(S.Item.Path, LastSelectedDrive.Item.Path, false) == 0);
+                        cui.DisplayDataItem<LocalLoginProviderState> NewSelection = DrivesValue.FirstOrDefault(S => Operators.CompareString(S.Item.Path, LastSelectedDrive.Item.Path, false) == 0);
                         if (NewSelection != null)
                         {
                             this.SetValue(SelectedDriveProperty, NewSelection);
@@ -368,7 +368,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
                 // custom path.
                 foreach (var drive in Drives)
                 {
-                    if (MSPackage.Operators.CompareString(drive.Item.Path, DrivePath, false) == 0)
+                    if (Operators.CompareString(drive.Item.Path, DrivePath, false) == 0)
                     {
                         this.SetValue(SelectedDriveProperty, drive);
                         SelectedDrive = true;
@@ -392,7 +392,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
                         // Select the custom path among the refreshed drives.
                         foreach (var drive in Drives)
                         {
-                            if (MSPackage.Operators.CompareString(drive.Item.Path, DrivePath, false) == 0)
+                            if (Operators.CompareString(drive.Item.Path, DrivePath, false) == 0)
                             {
                                 this.SetValue(SelectedDriveProperty, drive);
                                 break;
