@@ -11,16 +11,14 @@ namespace ProviderCatalog
         /// </summary>
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
             // This returns a new AmazonCloudDriveProviderMetadata with its own defaults untouched.
             // AmazonCloudDriveProviderAlt builds the same type the same way.
-            ProviderMetadataBase returnTemp = new AmazonCloudDriveProviderMetadata();
-            return returnTemp;
+            return new AmazonCloudDriveProviderMetadata();
         }
     }
 
@@ -28,16 +26,14 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
             // This returns a new AmazonS3ProviderMetadata with no overrides. AmazonS3ProviderAlt
             // returns the same type, so both give identical defaults.
-            ProviderMetadataBase returnTemp = new AmazonS3ProviderMetadata();
-            return returnTemp;
+            return new AmazonS3ProviderMetadata();
         }
     }
 
@@ -45,8 +41,7 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -56,8 +51,7 @@ namespace ProviderCatalog
             // not alter the next.
             OpenDriveProviderMetadata m = new OpenDriveProviderMetadata();
             m.ChunkOrganization = OpenDriveProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
@@ -65,14 +59,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new RackspaceCloudFilesProviderMetadata();
-            return returnTemp;
+            return new RackspaceCloudFilesProviderMetadata();
         }
     }
 
@@ -80,14 +72,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new BackblazeB2ProviderMetadata();
-            return returnTemp;
+            return new BackblazeB2ProviderMetadata();
         }
     }
 
@@ -95,8 +85,7 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -105,8 +94,7 @@ namespace ProviderCatalog
             // Google Drive do. The other providers keep whatever their metadata type starts with.
             FtpProviderMetadata m = new FtpProviderMetadata();
             m.ChunkOrganization = FtpProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
@@ -114,8 +102,7 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -126,8 +113,7 @@ namespace ProviderCatalog
             GoogleDriveProviderMetadata m = new GoogleDriveProviderMetadata();
             m.EncodingFormat = GoogleDriveProviderMetadata.EncodingFormats.UrlSafeBase64;
             m.ChunkOrganization = GoogleDriveProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
@@ -135,14 +121,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MediaFireProviderMetadata();
-            return returnTemp;
+            return new MediaFireProviderMetadata();
         }
     }
 
@@ -154,14 +138,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new AmazonS3ProviderMetadata();
-            return returnTemp;
+            return new AmazonS3ProviderMetadata();
         }
     }
 
@@ -173,14 +155,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new AmazonCloudDriveProviderMetadata();
-            return returnTemp;
+            return new AmazonCloudDriveProviderMetadata();
         }
     }
 
@@ -188,14 +168,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new FileShareProviderMetadata();
-            return returnTemp;
+            return new FileShareProviderMetadata();
         }
     }
 
@@ -203,14 +181,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new LocalProviderMetadata();
-            return returnTemp;
+            return new LocalProviderMetadata();
         }
     }
 
@@ -218,14 +194,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new DropboxProviderMetadata();
-            return returnTemp;
+            return new DropboxProviderMetadata();
         }
     }
 
@@ -233,8 +207,7 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -243,8 +216,7 @@ namespace ProviderCatalog
             // instance each call.
             BoxProviderMetadata m = new BoxProviderMetadata();
             m.ChunkOrganization = BoxProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
@@ -256,14 +228,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftOneDrive2ProviderMetadata();
-            return returnTemp;
+            return new MicrosoftOneDrive2ProviderMetadata();
         }
     }
 
@@ -271,14 +241,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftOneDriveBusinessProviderMetadata();
-            return returnTemp;
+            return new MicrosoftOneDriveBusinessProviderMetadata();
         }
     }
 
@@ -286,14 +254,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftOneDriveProviderMetadata();
-            return returnTemp;
+            return new MicrosoftOneDriveProviderMetadata();
         }
     }
 
@@ -301,14 +267,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftAzureStorageProviderMetadata();
-            return returnTemp;
+            return new MicrosoftAzureStorageProviderMetadata();
         }
     }
 
@@ -316,14 +280,12 @@ namespace ProviderCatalog
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new GoogleStorageProviderMetadata();
-            return returnTemp;
+            return new GoogleStorageProviderMetadata();
         }
     }
 }
