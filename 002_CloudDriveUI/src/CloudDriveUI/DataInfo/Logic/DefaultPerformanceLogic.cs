@@ -1138,14 +1138,11 @@ namespace CloudDriveUI.DataInfo.Logic
 			// size when not overridden) keep their snapshot contents.
 			defaultPerformanceState.DiskOptions = InitialState.Options;
 			CloudDriveOptions diskOptions = defaultPerformanceState.DiskOptions;
-			int? num2;
 			if (GetValue<bool> (OverrideIoManagerReadThreadsProperty))
 			{
-				CloudDriveOptions cloudDriveOptions = diskOptions;
-				num2 = GetValue<int?> (IoManagerReadThreadsProperty);
 				// Value throws when override is on but the field is empty; GetState expects the
 				// read-threads validator to have passed first.
-				cloudDriveOptions.IoManagerReadThreads = num2.Value;
+				diskOptions.IoManagerReadThreads = GetValue<int?> (IoManagerReadThreadsProperty).Value;
 			}
 			else
 			{
@@ -1155,10 +1152,8 @@ namespace CloudDriveUI.DataInfo.Logic
 			}
 			if (GetValue<bool> (OverrideIoManagerWriteThreadsProperty))
 			{
-				CloudDriveOptions cloudDriveOptions2 = diskOptions;
-				num2 = GetValue<int?> (IoManagerWriteThreadsProperty);
 				// Same rule as download threads: an empty field with the override on throws here.
-				cloudDriveOptions2.IoManagerWriteThreads = num2.Value;
+				diskOptions.IoManagerWriteThreads = GetValue<int?> (IoManagerWriteThreadsProperty).Value;
 				diskOptions.IoManagerWriteThreadBackgroundIo = GetValue<bool> (IoManagerWriteThreadsBackgroundIoProperty);
 			}
 			else
@@ -1174,9 +1169,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			}
 			else
 			{
-				CloudDriveOptions cloudDriveOptions3 = diskOptions;
-				num2 = null;
-				cloudDriveOptions3.IoManagerMaximumConnectionCount = num2;
+				diskOptions.IoManagerMaximumConnectionCount = null;
 			}
 			// These getters return null when throttling is off, so null means no bandwidth limit.
 			diskOptions.MaximumReadBytesPerSecond = DownloadSpeedBytesPerSecond;
@@ -1207,7 +1200,6 @@ namespace CloudDriveUI.DataInfo.Logic
 				diskOptions.OverrideMinimumReadSize = false;
 			}
 			bool? prefetchOverrideEnabled = GetValue<bool?> (PrefetchOverrideEnabledProperty);
-			ulong? num;
 			// Null means "use defaults" and clears the override; true and false both override,
 			// with false turning prefetch off.
 			if (prefetchOverrideEnabled != null)
@@ -1216,20 +1208,14 @@ namespace CloudDriveUI.DataInfo.Logic
 				if (prefetchOverrideEnabled.Value)
 				{
 					diskOptions.PrefetchDisabled = false;
-					CloudDriveOptions cloudDriveOptions4 = diskOptions;
-					num = GetValue<ulong?> (PrefetchTriggerProperty);
 					// Trigger and forward are held in MB and stored in bytes (×1048576), so a
 					// trigger of 4 becomes 4194304 bytes; Value throws if the field is empty, so
 					// this relies on validation having passed first.
-					cloudDriveOptions4.PrefetchSequentialBytes = checked (num.Value * 1048576uL);
-					CloudDriveOptions cloudDriveOptions5 = diskOptions;
-					num = GetValue<ulong?> (PrefetchForwardProperty);
-					cloudDriveOptions5.PrefetchBytes = checked (num.Value * 1048576uL);
-					CloudDriveOptions cloudDriveOptions6 = diskOptions;
-					num = GetValue<ulong?> (PrefetchTimeWindowProperty);
+					diskOptions.PrefetchSequentialBytes = checked (GetValue<ulong?> (PrefetchTriggerProperty).Value * 1048576uL);
+					diskOptions.PrefetchBytes = checked (GetValue<ulong?> (PrefetchForwardProperty).Value * 1048576uL);
 					// The time window is held in seconds and stored in milliseconds, so 30 becomes
 					// 30000.
-					cloudDriveOptions6.PrefetchTimeWindowMs = checked (num.Value * 1000uL);
+					diskOptions.PrefetchTimeWindowMs = checked (GetValue<ulong?> (PrefetchTimeWindowProperty).Value * 1000uL);
 				}
 				else
 				{
@@ -1240,7 +1226,6 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				diskOptions.OverridePrefetch = false;
 			}
-			diskOptions = null;
 			return defaultPerformanceState;
 		}
 
