@@ -31,20 +31,17 @@ namespace CacheModels
 
         public string ToShortText()
         {
-            string str = "L" + new BaseConverter(BaseConverter.CharacterSets.Full, true).ToAlphabet(_Value);
-            return str;
+            return "L" + new BaseConverter(BaseConverter.CharacterSets.Full, true).ToAlphabet(_Value);
         }
 
         public override string ToString()
         {
-            string str = ToText();
-            return str;
+            return ToText();
         }
 
         public byte[] CopyKeyBytes()
         {
-            byte[] array = _Data.ToArray();
-            return array;
+            return _Data.ToArray();
         }
 
         public static bool TryParse(string KeyText, out AccessKey Result)

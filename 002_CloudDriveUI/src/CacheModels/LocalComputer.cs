@@ -13,8 +13,7 @@ namespace CacheModels
     {
         public string GetComputerName()
         {
-            string hostName = Dns.GetHostName();
-            return hostName;
+            return Dns.GetHostName();
         }
 
         public bool IsDirectConnection()
@@ -42,8 +41,7 @@ namespace CacheModels
         {
             get
             {
-                string str = "LocalComputer_" + this.Name;
-                return str;
+                return "LocalComputer_" + this.Name;
             }
         }
 
@@ -51,15 +49,13 @@ namespace CacheModels
         {
             get
             {
-                string hostName = Dns.GetHostName();
-                return hostName;
+                return Dns.GetHostName();
             }
         }
 
         public string GetDisplayName()
         {
-            string str = Dns.GetHostName() + " (local)";
-            return str;
+            return Dns.GetHostName() + " (local)";
         }
 
         public string GetDescription()

@@ -134,8 +134,7 @@ namespace CloudDriveDialogs {
 			yesnodialog.StandardButtons = TaskDialogStandardButtons.Yes | TaskDialogStandardButtons.No;
 			// Not cancelable, so the result is always Yes or No and Escape cannot dismiss it.
 			yesnodialog.Cancelable = false;
-			TaskDialogResult result = yesnodialog.Show();
-			return result;
+			return yesnodialog.Show();
 		}
 
 		/// <summary>

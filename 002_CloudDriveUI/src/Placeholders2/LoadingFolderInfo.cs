@@ -19,8 +19,7 @@ namespace Placeholders2
         {
             get
             {
-                ImageSource Result = null;
-                return Result;
+                return null;
             }
         }
 
@@ -28,8 +27,7 @@ namespace Placeholders2
         {
             get
             {
-                bool Result = false;
-                return Result;
+                return false;
             }
         }
 

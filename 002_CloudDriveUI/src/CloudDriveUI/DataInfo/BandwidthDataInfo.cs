@@ -248,8 +248,7 @@ public sealed class BandwidthDataInfo : BaseSpecificItemDataInfo<CloudDriveInfo>
                 return Brushes.Gray;
             }
             int connectionCount = instantaneousReadBandwidth.ConnectionCount;
-            Brush result = ((connectionCount > 0) ? StaticStyles.ReadMapSliceBrush : StaticStyles.PrefetchedSliceBrush);
-            return result;
+            return ((connectionCount > 0) ? StaticStyles.ReadMapSliceBrush : StaticStyles.PrefetchedSliceBrush);
         }
     }
 

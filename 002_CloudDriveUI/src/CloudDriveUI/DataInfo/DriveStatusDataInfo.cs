@@ -69,8 +69,7 @@ namespace CloudDriveUI.DataInfo
 						CloudDrivesInfo firstObject = base.Store.GetFirstObject<CloudDrivesInfo>(false);
 						if (firstObject == null)
 						{
-							TaskStatus taskStatus = null;
-							return taskStatus;
+							return null;
 						}
 						IList<TaskStatus> objects = Main.Store.GetObjects<TaskStatus>(firstObject);
 						TaskStatus taskStatus2 = objects.Where<TaskStatus>((TaskStatus a) => a.TaskRunState == TaskStatus.TaskRunStates.Running).FirstOrDefault<TaskStatus>();
@@ -102,8 +101,7 @@ namespace CloudDriveUI.DataInfo
 						// task rather than querying a stale object.
 						if (!Main.Store.IsInStore(base.Item))
 						{
-							TaskStatus taskStatus = null;
-							return taskStatus;
+							return null;
 						}
 						IList<TaskStatus> objects2 = Main.Store.GetObjects<TaskStatus>(base.Item);
 						TaskStatus taskStatus3 = objects2.Where<TaskStatus>((TaskStatus a) => a.TaskRunState == TaskStatus.TaskRunStates.Running).FirstOrDefault<TaskStatus>();

@@ -28,8 +28,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                string Result = _pathSeparator;
-                return Result;
+                return _pathSeparator;
             }
         }
 
@@ -39,8 +38,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                string Result = _name;
-                return Result;
+                return _name;
             }
 
             protected set
@@ -80,8 +78,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = _isExpanded;
-                return Result;
+                return _isExpanded;
             }
 
             set
@@ -109,8 +106,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = _isSelected;
-                return Result;
+                return _isSelected;
             }
 
             set
@@ -134,8 +130,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = Parent == null;
-                return Result;
+                return Parent == null;
             }
         }
 
@@ -145,8 +140,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                FolderDataInfo Result = _parent;
-                return Result;
+                return _parent;
             }
         }
 
@@ -192,8 +186,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = _itemsLoaded;
-                return Result;
+                return _itemsLoaded;
             }
         }
 

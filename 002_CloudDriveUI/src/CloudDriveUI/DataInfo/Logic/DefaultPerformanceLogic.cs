@@ -58,8 +58,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				int? T = GetValue<bool> (OverrideIoManagerReadThreadsProperty) ? GetValue<int?> (IoManagerReadThreadsProperty) : default(int?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerReadThreadsProperty) ? GetValue<int?> (IoManagerReadThreadsProperty) : default(int?);
 			}
 			set
 			{
@@ -76,8 +75,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				int? T = GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? GetValue<int?> (IoManagerWriteThreadsProperty) : default(int?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? GetValue<int?> (IoManagerWriteThreadsProperty) : default(int?);
 			}
 			set
 			{
@@ -94,8 +92,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				// Background I/O follows the upload-threads override, as it has no override of its
 				// own.
-				bool? T = GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? new bool? (GetValue<bool> (IoManagerWriteThreadsBackgroundIoProperty)) : default(bool?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? new bool? (GetValue<bool> (IoManagerWriteThreadsBackgroundIoProperty)) : default(bool?);
 			}
 			set
 			{
@@ -110,8 +107,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				int? T = GetValue<bool> (OverrideIoManagerMaximumConnectionsProperty) ? GetValue<int?> (IoManagerMaximumConnectionsProperty) : default(int?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerMaximumConnectionsProperty) ? GetValue<int?> (IoManagerMaximumConnectionsProperty) : default(int?);
 			}
 			set
 			{
@@ -123,8 +119,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = GetValue<bool> (OverrideIoManagerDownloadThrottlingProperty) ? GetValue<ulong?> (IoManagerDownloadSpeedProperty) : default(ulong?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerDownloadThrottlingProperty) ? GetValue<ulong?> (IoManagerDownloadSpeedProperty) : default(ulong?);
 			}
 			set
 			{
@@ -136,8 +131,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = GetValue<bool> (OverrideIoManagerUploadThrottlingProperty) ? GetValue<ulong?> (IoManagerUploadSpeedProperty) : default(ulong?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerUploadThrottlingProperty) ? GetValue<ulong?> (IoManagerUploadSpeedProperty) : default(ulong?);
 			}
 			set
 			{
@@ -269,8 +263,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				// Any selected threshold above zero counts as enabled; zero means no size
 				// threshold.
-				bool T = (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) > 0m);
-				return T;
+				return (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) > 0m);
 			}
 		}
 
@@ -280,8 +273,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				// With no size threshold selected the minutes read as empty text, whatever is
 				// stored.
-				string T = (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) == 0m) ? "" : GetValue<string> (WriteThresholdMinutesProperty);
-				return T;
+				return (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) == 0m) ? "" : GetValue<string> (WriteThresholdMinutesProperty);
 			}
 			set
 			{
@@ -329,8 +321,7 @@ namespace CloudDriveUI.DataInfo.Logic
 					while (num3 <= 100);
 					MinimumReadUnitSizesValue = list;
 				}
-				IEnumerable<ulong> T = MinimumReadUnitSizesValue;
-				return T;
+				return MinimumReadUnitSizesValue;
 			}
 		}
 
@@ -357,8 +348,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerReadThreadsValidationLogic = __IoManagerReadThreadsValidationLogic;
-				return _IoManagerReadThreadsValidationLogic;
+				return __IoManagerReadThreadsValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -385,8 +375,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerWriteThreadsValidationLogic = __IoManagerWriteThreadsValidationLogic;
-				return _IoManagerWriteThreadsValidationLogic;
+				return __IoManagerWriteThreadsValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -410,8 +399,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerMaximumConnectionsValidationLogic = __IoManagerMaximumConnectionsValidationLogic;
-				return _IoManagerMaximumConnectionsValidationLogic;
+				return __IoManagerMaximumConnectionsValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -481,8 +469,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerDownloadSpeedValidationLogic = __IoManagerDownloadSpeedValidationLogic;
-				return _IoManagerDownloadSpeedValidationLogic;
+				return __IoManagerDownloadSpeedValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -506,8 +493,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerUploadSpeedValidationLogic = __IoManagerUploadSpeedValidationLogic;
-				return _IoManagerUploadSpeedValidationLogic;
+				return __IoManagerUploadSpeedValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -560,8 +546,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong T = MaximumWriteThresholdCeiling;
-				return T;
+				return MaximumWriteThresholdCeiling;
 			}
 		}
 
@@ -569,8 +554,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				SizePickerLogic _IoManagerWriteThresholdValidationLogic = __IoManagerWriteThresholdValidationLogic;
-				return _IoManagerWriteThresholdValidationLogic;
+				return __IoManagerWriteThresholdValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -619,8 +603,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerWriteThresholdMinutesValidationLogic = __IoManagerWriteThresholdMinutesValidationLogic;
-				return _IoManagerWriteThresholdMinutesValidationLogic;
+				return __IoManagerWriteThresholdMinutesValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -689,8 +672,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				SizePickerLogic _IoManagerMinimumReadUnitSizeLogic = __IoManagerMinimumReadUnitSizeLogic;
-				return _IoManagerMinimumReadUnitSizeLogic;
+				return __IoManagerMinimumReadUnitSizeLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -738,8 +720,7 @@ namespace CloudDriveUI.DataInfo.Logic
 				bool? prefetchOverrideEnabled = GetValue<bool?> (PrefetchOverrideEnabledProperty);
 				// Null ("use defaults") and false both read as disabled here; PrefetchStatusText
 				// tells them apart.
-				bool T = prefetchOverrideEnabled.GetValueOrDefault ();
-				return T;
+				return prefetchOverrideEnabled.GetValueOrDefault ();
 			}
 		}
 
@@ -747,8 +728,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				Visibility T = PrefetchEnabled ? Visibility.Visible : Visibility.Collapsed;
-				return T;
+				return PrefetchEnabled ? Visibility.Visible : Visibility.Collapsed;
 			}
 		}
 
@@ -756,8 +736,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				Visibility T = PrefetchEnabled ? Visibility.Collapsed : Visibility.Visible;
-				return T;
+				return PrefetchEnabled ? Visibility.Collapsed : Visibility.Visible;
 			}
 		}
 
@@ -783,8 +762,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = PrefetchEnabled ? GetValue<ulong?> (PrefetchTriggerProperty) : default(ulong?);
-				return T;
+				return PrefetchEnabled ? GetValue<ulong?> (PrefetchTriggerProperty) : default(ulong?);
 			}
 			set
 			{
@@ -796,8 +774,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = PrefetchEnabled ? GetValue<ulong?> (PrefetchForwardProperty) : default(ulong?);
-				return T;
+				return PrefetchEnabled ? GetValue<ulong?> (PrefetchForwardProperty) : default(ulong?);
 			}
 			set
 			{
@@ -809,8 +786,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = PrefetchEnabled ? GetValue<ulong?> (PrefetchTimeWindowProperty) : default(ulong?);
-				return T;
+				return PrefetchEnabled ? GetValue<ulong?> (PrefetchTimeWindowProperty) : default(ulong?);
 			}
 			set
 			{
@@ -822,8 +798,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _PrefetchTriggerValidationLogic = __PrefetchTriggerValidationLogic;
-				return _PrefetchTriggerValidationLogic;
+				return __PrefetchTriggerValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -847,8 +822,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _PrefetchForwardValidationLogic = __PrefetchForwardValidationLogic;
-				return _PrefetchForwardValidationLogic;
+				return __PrefetchForwardValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -872,8 +846,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _PrefetchTimeWindowValidationLogic = __PrefetchTimeWindowValidationLogic;
-				return _PrefetchTimeWindowValidationLogic;
+				return __PrefetchTimeWindowValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -971,8 +944,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				Visibility T = Visibility.Collapsed;
-				return T;
+				return Visibility.Collapsed;
 			}
 		}
 

@@ -25,8 +25,7 @@ namespace CloudDriveUI.DataInfo.Spawners
 		protected override bool OnPropertyChanged(string propertyName)
 		{
 			CheckFirstDriveCreated();
-			bool result = base.OnPropertyChanged(propertyName);
-			return result;
+			return base.OnPropertyChanged(propertyName);
 		}
 
 		private void Main_ServiceStateChangedWeak(object sender, Main.ServiceStateChangedEventArgs e)

@@ -94,8 +94,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = this.GetValue<DisplayDataItem<AllServerTypes>>(FtpLoginProviderLogic.SelectedServerTypeProperty);
-				return ReturnValue;
+				return this.GetValue<DisplayDataItem<AllServerTypes>>(FtpLoginProviderLogic.SelectedServerTypeProperty);
 				;
 			}
 			set
@@ -164,8 +163,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty);
-				return ReturnValue;
+				return this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty);
 				;
 			}
 			set
@@ -394,8 +392,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = _ButtonBrowseCertificate;
-				return ReturnValue;
+				return _ButtonBrowseCertificate;
 				;
 			}
 			// The setter first unhooks the click handler from the old button, then hooks it to the
@@ -420,8 +417,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = _ButtonBrowseKey;
-				return ReturnValue;
+				return _ButtonBrowseKey;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -443,8 +439,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = _ButtonBrowsePath;
-				return ReturnValue;
+				return _ButtonBrowsePath;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -554,8 +549,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationHostLogic;
-				return ReturnValue;
+				return __ValidationHostLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -577,8 +571,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationPortLogic;
-				return ReturnValue;
+				return __ValidationPortLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -600,8 +593,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationDataPortMinimumLogic;
-				return ReturnValue;
+				return __ValidationDataPortMinimumLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -623,8 +615,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationDataPortMaximumLogic;
-				return ReturnValue;
+				return __ValidationDataPortMaximumLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -646,8 +637,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationAuthenticationLogic;
-				return ReturnValue;
+				return __ValidationAuthenticationLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -672,8 +662,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationDomainLogic;
-				return ReturnValue;
+				return __ValidationDomainLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -686,8 +675,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationUserNameLogic;
-				return ReturnValue;
+				return __ValidationUserNameLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -709,8 +697,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationPasswordLogic;
-				return ReturnValue;
+				return __ValidationPasswordLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -732,8 +719,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationCertificatePathLogic;
-				return ReturnValue;
+				return __ValidationCertificatePathLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -755,8 +741,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationCertificatePasswordLogic;
-				return ReturnValue;
+				return __ValidationCertificatePasswordLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -778,8 +763,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationKeyPathLogic;
-				return ReturnValue;
+				return __ValidationKeyPathLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -801,8 +785,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationPathLogic;
-				return ReturnValue;
+				return __ValidationPathLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
