@@ -258,7 +258,6 @@ namespace CloudDriveUI.DataInfo
                     // On failure the node is marked loaded with no children, so a later expand
                     // does not retry and the placeholder disappears.
                     ProjectData.SetProjectError(ex);
-                    Exception exc = ex;
                     object objectValue2 = RuntimeHelpers.GetObjectValue(_itemsLock);
                     ObjectFlowControl.CheckForSyncLockOnValueType(objectValue2);
                     bool lockTaken = false;
@@ -279,7 +278,7 @@ namespace CloudDriveUI.DataInfo
                     OnChanged("");
                     // The error dialog is shown after the lock is released and after the empty
                     // list is published.
-                    CloudDriveDialogs.MessageDialogs.ShowError("Unable to enumerate folders.", exc);
+                    CloudDriveDialogs.MessageDialogs.ShowError("Unable to enumerate folders.", ex);
                     ProjectData.ClearProjectError();
                 }
             }

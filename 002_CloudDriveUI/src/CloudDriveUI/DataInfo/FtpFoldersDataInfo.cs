@@ -128,10 +128,9 @@ namespace CloudDriveUI.DataInfo
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
                 // Storing the error switches the icon to the error image and makes the node
                 // unselectable.
-                _error = ex2;
+                _error = ex;
                 OnChanged("");
                 throw;
             }

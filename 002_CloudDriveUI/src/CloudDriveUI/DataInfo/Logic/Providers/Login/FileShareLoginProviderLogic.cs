@@ -56,15 +56,15 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
                 // The handler is detached from the previous button before the field is replaced,
                 // so a button that is assigned twice never fires the click handler twice and a
                 // discarded button does not keep this object alive.
-                Button tWeak61_L = _ButtonBrowse;
-                if (tWeak61_L != null)
-                    tWeak61_L.Click -= val;
+                Button button = _ButtonBrowse;
+                if (button != null)
+                    button.Click -= val;
 
                 _ButtonBrowse = value;
 
-                tWeak61_L = _ButtonBrowse;
-                if (tWeak61_L != null)
-                    tWeak61_L.Click += val;
+                button = _ButtonBrowse;
+                if (button != null)
+                    button.Click += val;
             }
         }
 
@@ -96,15 +96,15 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 
                 // The detach, store, attach order is the same as for ButtonBrowse: reassigning the
                 // logic moves the handler rather than duplicating it.
-                var tWeak62_L = __UserNameValidationLogic;
-                if (tWeak62_L != null)
-                    tWeak62_L.ValidateWeak -= val;
+                var logic = __UserNameValidationLogic;
+                if (logic != null)
+                    logic.ValidateWeak -= val;
 
                 __UserNameValidationLogic = value;
 
-                tWeak62_L = __UserNameValidationLogic;
-                if (tWeak62_L != null)
-                    tWeak62_L.ValidateWeak += val;
+                logic = __UserNameValidationLogic;
+                if (logic != null)
+                    logic.ValidateWeak += val;
             }
         }
 
@@ -118,15 +118,15 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
             {
                 EventHandler<ValidatedControlLogic<Validation, object>.ValidateEventArgs> val = _PasswordValidationLogic_ValidateWeak;
 
-                var tWeak64_L = __PasswordValidationLogic;
-                if (tWeak64_L != null)
-                    tWeak64_L.ValidateWeak -= val;
+                var logic = __PasswordValidationLogic;
+                if (logic != null)
+                    logic.ValidateWeak -= val;
 
                 __PasswordValidationLogic = value;
 
-                tWeak64_L = __PasswordValidationLogic;
-                if (tWeak64_L != null)
-                    tWeak64_L.ValidateWeak += val;
+                logic = __PasswordValidationLogic;
+                if (logic != null)
+                    logic.ValidateWeak += val;
             }
         }
 
@@ -140,15 +140,15 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
             {
                 EventHandler<ValidatedControlLogic<Validation, object>.ValidateEventArgs> val = _PathValidationLogic_ValidateWeak;
 
-                var tWeak66_L = __PathValidationLogic;
-                if (tWeak66_L != null)
-                    tWeak66_L.ValidateWeak -= val;
+                var logic = __PathValidationLogic;
+                if (logic != null)
+                    logic.ValidateWeak -= val;
 
                 __PathValidationLogic = value;
 
-                tWeak66_L = __PathValidationLogic;
-                if (tWeak66_L != null)
-                    tWeak66_L.ValidateWeak += val;
+                logic = __PathValidationLogic;
+                if (logic != null)
+                    logic.ValidateWeak += val;
             }
         }
 

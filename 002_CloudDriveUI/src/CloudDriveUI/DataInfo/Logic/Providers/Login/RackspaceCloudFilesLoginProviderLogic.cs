@@ -627,9 +627,8 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
             // panel is left in whatever state the base class gives it.
             if (ValidationLogics is not null)
             {
-                foreach (ValidationLogic loopTempme in ValidationLogics)
+                foreach (ValidationLogic validationLogic in ValidationLogics)
                 {
-                    ValidationLogic validationLogic = loopTempme;
                     if (validationLogic is null)
                     {
                         e.Result.IsValid = false;
@@ -668,9 +667,8 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
             {
                 // The order matches Me_ValidateWeak, but every validator runs here, so each field
                 // can show its own error at once.
-                foreach (ValidationLogic loopTempm in ValidationLogics)
+                foreach (ValidationLogic VlogicToValidate in ValidationLogics)
                 {
-                    ValidationLogic VlogicToValidate = loopTempm;
                     if (VlogicToValidate is not null)
                     {
                         VlogicToValidate.Validate();
