@@ -17,11 +17,11 @@ namespace CloudDriveDialogs
     /// </summary>
     internal sealed class UnmountDialog
     {
-        public static void ShowUnmountDialog(Guid cloudDriveUid, ulong cloudDriveSize, ProviderInfo providerInfo)
+        public static void ShowUnmountDialog(Guid cloudDriveUid, ulong uploadBytesRemaining, ProviderInfo providerInfo)
         {
             // Set only by the Detach handler after confirmation. The lambda passes this captured
             // local by ref, so the handler's assignment is visible here after Show returns.
-            bool forceLinkUnmount = false;
+            bool confirmed = false;
 
             var taskDialog = new TaskDialog();
 
@@ -43,7 +43,7 @@ namespace CloudDriveDialogs
             taskDialog.Cancelable = true;
 
             var buttonDetach = new TaskDialogButton("ButtonDetach", "&Detach");
-            { buttonDetach.Default = false; buttonDetach.Click += (sender, e) => OnDetatch(cloudDriveSize, providerInfo, taskDialog, ref forceLinkUnmount); };
+            { buttonDetach.Default = false; buttonDetach.Click += (sender, e) => OnDetach(uploadBytesRemaining, providerInfo, taskDialog, ref confirmed); };
             taskDialog.Controls.Add(buttonDetach);
 
             var buttonCancel = new TaskDialogButton("ButtonCancel", CloudDriveUI.My.Resources.ResourceUI.DeleteCloudDrive_ButtonCancel);
@@ -55,16 +55,16 @@ namespace CloudDriveDialogs
 
             // The check box is read after the dialog closes, so the choice made at that moment is
             // the one sent.
-            if (forceLinkUnmount) CloudDriveUnmountByUid(cloudDriveUid, taskDialog.FooterCheckBoxChecked.Value);
+            if (confirmed) CloudDriveUnmountByUid(cloudDriveUid, taskDialog.FooterCheckBoxChecked.Value);
         }
 
         /// <summary>
-        /// Drives under 10 MiB (10 * 1024 * 1024 = 10,485,760 bytes) return Yes without asking.
-        /// Larger drives get a second Yes/No prompt showing the size and provider name.
+        /// Under 10 MiB (10 * 1024 * 1024 = 10,485,760 bytes) still to upload returns Yes without
+        /// asking. More gets a second Yes/No prompt showing that amount and the provider name.
         /// </summary>
-        private static TaskDialogResult ShowConfirmUnmount(ulong driveSize, ProviderInfo providerInfo)
+        private static TaskDialogResult ShowConfirmUnmount(ulong uploadBytesRemaining, ProviderInfo providerInfo)
         {
-            if (driveSize < 10 * 1024 * 1024) return TaskDialogResult.Yes;
+            if (uploadBytesRemaining < 10 * 1024 * 1024) return TaskDialogResult.Yes;
             else
             {
                 var taskDialog = new TaskDialog();
@@ -74,7 +74,7 @@ namespace CloudDriveDialogs
                 taskDialog.Icon = TaskDialogStandardIcon.Warning;
                 taskDialog.ExpansionMode = TaskDialogExpandedDetailsLocation.Hide;
                 taskDialog.InstructionText = CloudDriveUI.My.Resources.ResourceUI.Unmount_InstructionText;
-                taskDialog.Text = string.Format(CloudDriveUI.My.Resources.ResourceUI.UnmountConfirm_Text, CoveUtil.Str.ToHumanSize(driveSize, false), providerInfo.Name);
+                taskDialog.Text = string.Format(CloudDriveUI.My.Resources.ResourceUI.UnmountConfirm_Text, CoveUtil.Str.ToHumanSize(uploadBytesRemaining, false), providerInfo.Name);
                 taskDialog.StandardButtons = TaskDialogStandardButtons.Yes | TaskDialogStandardButtons.No;
                 // Not cancelable, so the only results are Yes and No.
                 taskDialog.Cancelable = false;
@@ -82,11 +82,11 @@ namespace CloudDriveDialogs
             }
         }
 
-        private static void OnDetatch(ulong driveSize, ProviderInfo providerInfo, TaskDialog taskDialog, ref bool forceLinkUnmount)
+        private static void OnDetach(ulong uploadBytesRemaining, ProviderInfo providerInfo, TaskDialog taskDialog, ref bool confirmed)
         {
             // Any answer other than Yes leaves the flag unchanged, and the main dialog still
             // closes.
-            if (ShowConfirmUnmount(driveSize, providerInfo) == TaskDialogResult.Yes) forceLinkUnmount = true;
+            if (ShowConfirmUnmount(uploadBytesRemaining, providerInfo) == TaskDialogResult.Yes) confirmed = true;
             taskDialog.Close();
         }
 

@@ -1103,7 +1103,7 @@ namespace CloudDriveUI.DataInfo
 		public void Unmount()
 		{
 			ProviderInfo provider;
-			ulong downloadBytesRemaining = 0uL;
+			ulong uploadBytesRemaining = 0uL;
 			Store store = Store;
 
 			Guid driveId;
@@ -1125,13 +1125,13 @@ namespace CloudDriveUI.DataInfo
 				// allocated and 200 written gives 300, while 600 written gives 0.
 				if (ioManagerStatistics != null && ioManagerStatistics.WrittenBytes <= diskStatistics.WriteMapAllocated)
 				{
-					downloadBytesRemaining = checked(diskStatistics.WriteMapAllocated - ioManagerStatistics.WrittenBytes);
+					uploadBytesRemaining = checked(diskStatistics.WriteMapAllocated - ioManagerStatistics.WrittenBytes);
 				}
 				provider = Store.GetObjects<ProviderInfo>(false).FirstOrDefault(a => a.ProviderUid == Item.ProviderUid);
 			}
 			// The values are captured under the lock and the modal dialog opens after it is
 			// released, so the store lock is not held while the user decides.
-			UnmountDialog.ShowUnmountDialog(driveId, downloadBytesRemaining, provider);
+			UnmountDialog.ShowUnmountDialog(driveId, uploadBytesRemaining, provider);
 		}
 
 		public void Reauthorize()
