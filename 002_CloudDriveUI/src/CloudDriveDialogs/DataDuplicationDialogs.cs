@@ -37,7 +37,7 @@ namespace CloudDriveDialogs {
 		private static void EnableDataDuplicationTaskDialog(Guid cloudDriveId) {
 			// Set only by the Enable button; closing or cancelling leaves it false so no task
 			// starts.
-			var footerCheckbox = false;
+			var confirmed = false;
 
 			var dialog = new TaskDialog();
 			dialog.OwnerWindowHandle = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
@@ -61,7 +61,7 @@ namespace CloudDriveDialogs {
 				tdButton.Default = true;
 				// The flag must be set before Close, because Show returns once the dialog closes
 				// and the flag is read right after.
-				tdButton.Click += (object sender, EventArgs args) => { footerCheckbox = true; dialog.Close(); };
+				tdButton.Click += (object sender, EventArgs args) => { confirmed = true; dialog.Close(); };
 				dialog.Controls.Add(tdButton);
 				tdButton = null;
 
@@ -75,7 +75,7 @@ namespace CloudDriveDialogs {
 			// Show blocks until the dialog closes, so the checkbox state is final when read below.
 			dialog.Show();
 
-			if (footerCheckbox) {
+			if (confirmed) {
 				// Enabling asks for a duplication count of 2; the footer checkbox decides whether
 				// only pinned data is duplicated, and an unset checkbox counts as false.
 				SetDataDuplication(cloudDriveId, 2, dialog.FooterCheckBoxChecked.GetValueOrDefault());

@@ -23,14 +23,14 @@ namespace CloudDriveDialogs {
 			if (cloudDrive == null)
 				return;
 
-			// isReadOnly means "the drive should be made writable", and the dialog that is shown
-			// depends on it.
-			bool isReadOnly = cloudDrive.IsReadOnly;
+			// makeWritable picks the dialog: true offers to turn read-only off, false to turn it
+			// on.
+			bool makeWritable = cloudDrive.IsReadOnly;
 
 			if (setReadOnly.HasValue)
-				isReadOnly = !setReadOnly.Value;
+				makeWritable = !setReadOnly.Value;
 
-			if (isReadOnly)
+			if (makeWritable)
 				SetReadOnlyFalseTaskDialog(cloudDriveId, force);
 			else
 				SetReadOnlyTrueTaskDialog(cloudDriveId, force);

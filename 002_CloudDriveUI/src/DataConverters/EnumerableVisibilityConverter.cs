@@ -7,7 +7,7 @@ namespace DataConverters
 {
     /// <summary>
     /// Maps whether a sequence has any item to visibility; the parameter "true" or "false" sets
-    /// ShowOnZero.
+    /// ShowWhenAny.
     /// </summary>
     internal sealed class EnumerableVisibilityConverter : IValueConverter
     {
@@ -20,12 +20,12 @@ namespace DataConverters
             try
             {
                 IEnumerable enumerable = (IEnumerable)value;
-                bool ShowOnZero = true;
+                bool ShowWhenAny = true;
                 if (parameter != null)
                 {
-                    // Text that is not a boolean makes TryParse set ShowOnZero to false, which
+                    // Text that is not a boolean makes TryParse set ShowWhenAny to false, which
                     // reverses the mapping.
-                    bool.TryParse(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(parameter), out ShowOnZero);
+                    bool.TryParse(Microsoft.VisualBasic.CompilerServices.Conversions.ToString(parameter), out ShowWhenAny);
                 }
                 IEnumerator enumerator = null;
                 try
@@ -34,8 +34,8 @@ namespace DataConverters
                     if (enumerator.MoveNext())
                     {
                         var current = enumerator.Current;
-                        // A non-empty sequence is visible only when ShowOnZero is true.
-                        return !ShowOnZero ? Visibility.Collapsed : Visibility.Visible;
+                        // A non-empty sequence is visible only when ShowWhenAny is true.
+                        return !ShowWhenAny ? Visibility.Collapsed : Visibility.Visible;
                     }
                 }
                 finally
@@ -47,7 +47,7 @@ namespace DataConverters
                         (enumerator as IDisposable).Dispose();
                     }
                 }
-                return ShowOnZero ? Visibility.Collapsed : Visibility.Visible;
+                return ShowWhenAny ? Visibility.Collapsed : Visibility.Visible;
             }
             catch (Exception)
             {
