@@ -331,7 +331,7 @@ namespace CloudDriveUI.DataInfo.Logic
             }
         }
 
-        private void CreateLogic_ValidateWeak(object sender, ValidatedControlLogic<CloudDriveUI.UI.AttachWindow, ProviderAttachModel>.ValidateEventArgs e)
+        private void AttachLogic_ValidateWeak(object sender, ValidatedControlLogic<CloudDriveUI.UI.AttachWindow, ProviderAttachModel>.ValidateEventArgs e)
         {
             // We must always have a local cache location chosen
             if (this.GetValue<BasicVolumeDataInfo>(SelectedCacheDriveProperty) is null)
@@ -372,12 +372,12 @@ namespace CloudDriveUI.DataInfo.Logic
 
         public AttachLogic()
         {
-            ValidateWeak += CreateLogic_ValidateWeak;
+            ValidateWeak += AttachLogic_ValidateWeak;
         }
 
         public AttachLogic(ProviderAttachModel InitialState) : base(InitialState)
         {
-            ValidateWeak += CreateLogic_ValidateWeak;
+            ValidateWeak += AttachLogic_ValidateWeak;
         }
 
         protected override void InitializeUI()

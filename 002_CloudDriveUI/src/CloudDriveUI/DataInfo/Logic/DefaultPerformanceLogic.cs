@@ -952,7 +952,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		/// Validators run in a fixed order and the first failure's reason is reported; read threads
 		/// come before connections, so only one reason shows at a time.
 		/// </summary>
-		private void PerformanceLogic_ValidateWeak (object sender, ValidateEventArgs e)
+		private void DefaultPerformanceLogic_ValidateWeak (object sender, ValidateEventArgs e)
 		{
 			if (_ValidationEnabled)
 			{
@@ -1068,7 +1068,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			// Both constructors hook the page validator and build the unit-label factory the same
 			// way; a change to one must be copied to the other.
-			ValidateWeak += new EventHandler<ValidateEventArgs>(PerformanceLogic_ValidateWeak);
+			ValidateWeak += new EventHandler<ValidateEventArgs>(DefaultPerformanceLogic_ValidateWeak);
 			SpeedTypesFactory = new DisplayDataItemFactory<SpeedTypes> ((SpeedTypes ST) =>
 			{
 				switch (ST)
@@ -1086,7 +1086,7 @@ namespace CloudDriveUI.DataInfo.Logic
 
 		public DefaultPerformanceLogic (DriveSnapshot InitialState) : base (InitialState)
 		{
-			ValidateWeak += new EventHandler<ValidateEventArgs>(PerformanceLogic_ValidateWeak);
+			ValidateWeak += new EventHandler<ValidateEventArgs>(DefaultPerformanceLogic_ValidateWeak);
 			SpeedTypesFactory = new DisplayDataItemFactory<SpeedTypes> ((SpeedTypes ST) =>
 			{
 				switch (ST)

@@ -294,13 +294,13 @@ namespace CloudDriveUI.DataInfo.Logic
 
 		public ResizeLogic()
 		{
-			ValidateWeak += CreateLogic_ValidateWeak;
+			ValidateWeak += ResizeLogic_ValidateWeak;
 		}
 
 		public ResizeLogic(MountSettings InitialState)
 			: base(InitialState)
 		{
-			ValidateWeak += CreateLogic_ValidateWeak;
+			ValidateWeak += ResizeLogic_ValidateWeak;
 		}
 
 		protected override void InitializeUI()
@@ -416,7 +416,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			}
 		}
 
-		private void CreateLogic_ValidateWeak(object sender, ValidatedControlLogic<ResizeWindow, MountSettings>.ValidateEventArgs e)
+		private void ResizeLogic_ValidateWeak(object sender, ValidatedControlLogic<ResizeWindow, MountSettings>.ValidateEventArgs e)
 		{
 			// Until both pickers are attached, the window reports invalid.
 			if (_CacheSizeLogic != null && _DriveSizeLogic != null)

@@ -197,7 +197,7 @@ namespace CloudDriveUI.DataInfo.Logic
         /// The dialog stays invalid until the picker logic has been attached in InitializeUI. After
         /// that, the picker's failure reason is passed on.
         /// </summary>
-        void CreateLogic_ValidateWeak(object sender, ValidateEventArgs e)
+        void SetCacheSizeLogic_ValidateWeak(object sender, ValidateEventArgs e)
         {
             if ((_CacheSizeLogic == null))
             {
@@ -217,12 +217,12 @@ namespace CloudDriveUI.DataInfo.Logic
 
         public SetCacheSizeLogic()
         {
-            ValidateWeak += CreateLogic_ValidateWeak;
+            ValidateWeak += SetCacheSizeLogic_ValidateWeak;
         }
 
         public SetCacheSizeLogic(MountedDriveModel InitialState) : base(InitialState)
         {
-            ValidateWeak += CreateLogic_ValidateWeak;
+            ValidateWeak += SetCacheSizeLogic_ValidateWeak;
         }
 
         #endregion

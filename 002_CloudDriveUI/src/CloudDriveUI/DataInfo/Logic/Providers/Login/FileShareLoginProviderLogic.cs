@@ -36,7 +36,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
         /// </summary>
         public FileShareLoginProviderLogic()
         {
-            ValidateWeak += LocalLoginProviderLogic_ValidateWeak;
+            ValidateWeak += FileShareLoginProviderLogic_ValidateWeak;
 
             // Validation stays off until EnableValidation is called, so an empty form is not
             // flagged as invalid before the user has had a chance to fill it in.
@@ -201,7 +201,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The event data.</param>
-        private void LocalLoginProviderLogic_ValidateWeak(object sender,
+        private void FileShareLoginProviderLogic_ValidateWeak(object sender,
             ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs e)
         {
             // Path is checked first, then user name, then password; only the first failing check's

@@ -75,7 +75,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			// The form-level check goes through the field rules, so the form as a whole is valid
 			// only when every field rule is.
-			this.ValidateWeak += new EventHandler<ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs>(this.LocalLoginProviderLogic_ValidateWeak);
+			this.ValidateWeak += new EventHandler<ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs>(this.FtpLoginProviderLogic_ValidateWeak);
 			this._ValidationPathLogicEnabled = true;
 			this._ValidationEnabled = false;
 		}
@@ -1126,7 +1126,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 				e.Result.InvalidReason = "Specify a path.";
 			}
 		}
-		private void LocalLoginProviderLogic_ValidateWeak(object sender, ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs e)
+		private void FtpLoginProviderLogic_ValidateWeak(object sender, ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs e)
 		{
 			// The rules run in list order, and only the first failing reason is reported. The
 			// order of the list built in InitializeUI decides which message the user sees.
