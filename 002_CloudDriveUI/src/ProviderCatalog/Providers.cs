@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace ProviderCatalog
 {
-    internal sealed class AmazonCloudDriveProvider : bo.ProviderFactory
+    internal sealed class AmazonCloudDriveProvider : App.Validation2.ProviderFactory
     {
         /// <summary>
         /// Every provider in this file returns null from CreateSettingsView, so any caller showing
@@ -11,42 +11,37 @@ namespace ProviderCatalog
         /// </summary>
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
             // This returns a new AmazonCloudDriveProviderMetadata with its own defaults untouched.
             // AmazonCloudDriveProviderAlt builds the same type the same way.
-            ProviderMetadataBase returnTemp = new AmazonCloudDriveProviderMetadata();
-            return returnTemp;
+            return new AmazonCloudDriveProviderMetadata();
         }
     }
 
-    internal sealed class AmazonS3Provider : bo.ProviderFactory
+    internal sealed class AmazonS3Provider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
             // This returns a new AmazonS3ProviderMetadata with no overrides. AmazonS3ProviderAlt
             // returns the same type, so both give identical defaults.
-            ProviderMetadataBase returnTemp = new AmazonS3ProviderMetadata();
-            return returnTemp;
+            return new AmazonS3ProviderMetadata();
         }
     }
 
-    internal sealed class OpenDriveProvider : bo.ProviderFactory
+    internal sealed class OpenDriveProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -56,47 +51,41 @@ namespace ProviderCatalog
             // not alter the next.
             OpenDriveProviderMetadata m = new OpenDriveProviderMetadata();
             m.ChunkOrganization = OpenDriveProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
-    internal sealed class RackspaceCloudFilesProvider : bo.ProviderFactory
+    internal sealed class RackspaceCloudFilesProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new RackspaceCloudFilesProviderMetadata();
-            return returnTemp;
+            return new RackspaceCloudFilesProviderMetadata();
         }
     }
 
-    internal sealed class BackblazeB2Provider : bo.ProviderFactory
+    internal sealed class BackblazeB2Provider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new BackblazeB2ProviderMetadata();
-            return returnTemp;
+            return new BackblazeB2ProviderMetadata();
         }
     }
 
-    internal sealed class FtpProvider : bo.ProviderFactory
+    internal sealed class FtpProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -105,17 +94,15 @@ namespace ProviderCatalog
             // Google Drive do. The other providers keep whatever their metadata type starts with.
             FtpProviderMetadata m = new FtpProviderMetadata();
             m.ChunkOrganization = FtpProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
-    internal sealed class GoogleDriveProvider : bo.ProviderFactory
+    internal sealed class GoogleDriveProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -126,23 +113,20 @@ namespace ProviderCatalog
             GoogleDriveProviderMetadata m = new GoogleDriveProviderMetadata();
             m.EncodingFormat = GoogleDriveProviderMetadata.EncodingFormats.UrlSafeBase64;
             m.ChunkOrganization = GoogleDriveProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
-    internal sealed class MediaFireProvider : bo.ProviderFactory
+    internal sealed class MediaFireProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MediaFireProviderMetadata();
-            return returnTemp;
+            return new MediaFireProviderMetadata();
         }
     }
 
@@ -150,18 +134,16 @@ namespace ProviderCatalog
     /// This factory creates the same metadata type as AmazonS3Provider. Defaults changed in one
     /// must be matched in the other to keep them alike.
     /// </summary>
-    internal sealed class AmazonS3ProviderAlt : bo.ProviderFactory
+    internal sealed class AmazonS3ProviderAlt : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new AmazonS3ProviderMetadata();
-            return returnTemp;
+            return new AmazonS3ProviderMetadata();
         }
     }
 
@@ -169,72 +151,63 @@ namespace ProviderCatalog
     /// This factory creates the same metadata type as AmazonCloudDriveProvider, so the two stay
     /// interchangeable only while both leave the defaults untouched.
     /// </summary>
-    internal sealed class AmazonCloudDriveProviderAlt : bo.ProviderFactory
+    internal sealed class AmazonCloudDriveProviderAlt : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new AmazonCloudDriveProviderMetadata();
-            return returnTemp;
+            return new AmazonCloudDriveProviderMetadata();
         }
     }
 
-    internal sealed class FileShareProvider : bo.ProviderFactory
+    internal sealed class FileShareProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new FileShareProviderMetadata();
-            return returnTemp;
+            return new FileShareProviderMetadata();
         }
     }
 
-    internal sealed class LocalProvider : bo.ProviderFactory
+    internal sealed class LocalProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new LocalProviderMetadata();
-            return returnTemp;
+            return new LocalProviderMetadata();
         }
     }
 
-    internal sealed class DropboxProvider : bo.ProviderFactory
+    internal sealed class DropboxProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new DropboxProviderMetadata();
-            return returnTemp;
+            return new DropboxProviderMetadata();
         }
     }
 
-    internal sealed class BoxProvider : bo.ProviderFactory
+    internal sealed class BoxProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
@@ -243,8 +216,7 @@ namespace ProviderCatalog
             // instance each call.
             BoxProviderMetadata m = new BoxProviderMetadata();
             m.ChunkOrganization = BoxProviderMetadata.ChunkOrganizations.MultiFolder;
-            ProviderMetadataBase returnTemp = m;
-            return returnTemp;
+            return m;
         }
     }
 
@@ -252,78 +224,68 @@ namespace ProviderCatalog
     /// DefaultProvider serves the second OneDrive provider, so its metadata is
     /// MicrosoftOneDrive2ProviderMetadata, as that provider's sign-in builds it.
     /// </summary>
-    internal sealed class DefaultProvider : bo.ProviderFactory
+    internal sealed class DefaultProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftOneDrive2ProviderMetadata();
-            return returnTemp;
+            return new MicrosoftOneDrive2ProviderMetadata();
         }
     }
 
-    internal sealed class MicrosoftOneDriveBusinessProvider : bo.ProviderFactory
+    internal sealed class MicrosoftOneDriveBusinessProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftOneDriveBusinessProviderMetadata();
-            return returnTemp;
+            return new MicrosoftOneDriveBusinessProviderMetadata();
         }
     }
 
-    internal sealed class MicrosoftOneDriveProvider : bo.ProviderFactory
+    internal sealed class MicrosoftOneDriveProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftOneDriveProviderMetadata();
-            return returnTemp;
+            return new MicrosoftOneDriveProviderMetadata();
         }
     }
 
-    internal sealed class MicrosoftAzureStorageProvider : bo.ProviderFactory
+    internal sealed class MicrosoftAzureStorageProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new MicrosoftAzureStorageProviderMetadata();
-            return returnTemp;
+            return new MicrosoftAzureStorageProviderMetadata();
         }
     }
 
-    internal sealed class GoogleStorageProvider : bo.ProviderFactory
+    internal sealed class GoogleStorageProvider : App.Validation2.ProviderFactory
     {
         public UserControl CreateSettingsView()
         {
-            UserControl returnTemp = null;
-            return returnTemp;
+            return null;
         }
 
         public ProviderMetadataBase CreateMetadata()
         {
-            ProviderMetadataBase returnTemp = new GoogleStorageProviderMetadata();
-            return returnTemp;
+            return new GoogleStorageProviderMetadata();
         }
     }
 }

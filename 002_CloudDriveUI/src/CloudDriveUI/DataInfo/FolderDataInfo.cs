@@ -28,8 +28,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                string Result = _pathSeparator;
-                return Result;
+                return _pathSeparator;
             }
         }
 
@@ -39,8 +38,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                string Result = _name;
-                return Result;
+                return _name;
             }
 
             protected set
@@ -80,8 +78,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = _isExpanded;
-                return Result;
+                return _isExpanded;
             }
 
             set
@@ -109,8 +106,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = _isSelected;
-                return Result;
+                return _isSelected;
             }
 
             set
@@ -134,8 +130,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = Parent == null;
-                return Result;
+                return Parent == null;
             }
         }
 
@@ -145,8 +140,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                FolderDataInfo Result = _parent;
-                return Result;
+                return _parent;
             }
         }
 
@@ -192,8 +186,7 @@ namespace CloudDriveUI.DataInfo
         {
             get
             {
-                bool Result = _itemsLoaded;
-                return Result;
+                return _itemsLoaded;
             }
         }
 
@@ -265,7 +258,6 @@ namespace CloudDriveUI.DataInfo
                     // On failure the node is marked loaded with no children, so a later expand
                     // does not retry and the placeholder disappears.
                     ProjectData.SetProjectError(ex);
-                    Exception exc = ex;
                     object objectValue2 = RuntimeHelpers.GetObjectValue(_itemsLock);
                     ObjectFlowControl.CheckForSyncLockOnValueType(objectValue2);
                     bool lockTaken = false;
@@ -286,7 +278,7 @@ namespace CloudDriveUI.DataInfo
                     OnChanged("");
                     // The error dialog is shown after the lock is released and after the empty
                     // list is published.
-                    CloudDriveDialogs.MessageDialogs.ShowError("Unable to enumerate folders.", exc);
+                    CloudDriveDialogs.MessageDialogs.ShowError("Unable to enumerate folders.", ex);
                     ProjectData.ClearProjectError();
                 }
             }

@@ -58,8 +58,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				int? T = GetValue<bool> (OverrideIoManagerReadThreadsProperty) ? GetValue<int?> (IoManagerReadThreadsProperty) : default(int?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerReadThreadsProperty) ? GetValue<int?> (IoManagerReadThreadsProperty) : default(int?);
 			}
 			set
 			{
@@ -76,8 +75,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				int? T = GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? GetValue<int?> (IoManagerWriteThreadsProperty) : default(int?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? GetValue<int?> (IoManagerWriteThreadsProperty) : default(int?);
 			}
 			set
 			{
@@ -94,8 +92,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				// Background I/O follows the upload-threads override, as it has no override of its
 				// own.
-				bool? T = GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? new bool? (GetValue<bool> (IoManagerWriteThreadsBackgroundIoProperty)) : default(bool?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerWriteThreadsProperty) ? new bool? (GetValue<bool> (IoManagerWriteThreadsBackgroundIoProperty)) : default(bool?);
 			}
 			set
 			{
@@ -110,8 +107,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				int? T = GetValue<bool> (OverrideIoManagerMaximumConnectionsProperty) ? GetValue<int?> (IoManagerMaximumConnectionsProperty) : default(int?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerMaximumConnectionsProperty) ? GetValue<int?> (IoManagerMaximumConnectionsProperty) : default(int?);
 			}
 			set
 			{
@@ -123,8 +119,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = GetValue<bool> (OverrideIoManagerDownloadThrottlingProperty) ? GetValue<ulong?> (IoManagerDownloadSpeedProperty) : default(ulong?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerDownloadThrottlingProperty) ? GetValue<ulong?> (IoManagerDownloadSpeedProperty) : default(ulong?);
 			}
 			set
 			{
@@ -136,8 +131,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = GetValue<bool> (OverrideIoManagerUploadThrottlingProperty) ? GetValue<ulong?> (IoManagerUploadSpeedProperty) : default(ulong?);
-				return T;
+				return GetValue<bool> (OverrideIoManagerUploadThrottlingProperty) ? GetValue<ulong?> (IoManagerUploadSpeedProperty) : default(ulong?);
 			}
 			set
 			{
@@ -269,8 +263,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				// Any selected threshold above zero counts as enabled; zero means no size
 				// threshold.
-				bool T = (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) > 0m);
-				return T;
+				return (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) > 0m);
 			}
 		}
 
@@ -280,8 +273,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				// With no size threshold selected the minutes read as empty text, whatever is
 				// stored.
-				string T = (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) == 0m) ? "" : GetValue<string> (WriteThresholdMinutesProperty);
-				return T;
+				return (Conversions.ToDecimal(GetValue<ulong> (WriteThresholdSelectedProperty)) == 0m) ? "" : GetValue<string> (WriteThresholdMinutesProperty);
 			}
 			set
 			{
@@ -329,8 +321,7 @@ namespace CloudDriveUI.DataInfo.Logic
 					while (num3 <= 100);
 					MinimumReadUnitSizesValue = list;
 				}
-				IEnumerable<ulong> T = MinimumReadUnitSizesValue;
-				return T;
+				return MinimumReadUnitSizesValue;
 			}
 		}
 
@@ -357,8 +348,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerReadThreadsValidationLogic = __IoManagerReadThreadsValidationLogic;
-				return _IoManagerReadThreadsValidationLogic;
+				return __IoManagerReadThreadsValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -385,8 +375,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerWriteThreadsValidationLogic = __IoManagerWriteThreadsValidationLogic;
-				return _IoManagerWriteThreadsValidationLogic;
+				return __IoManagerWriteThreadsValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -410,8 +399,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerMaximumConnectionsValidationLogic = __IoManagerMaximumConnectionsValidationLogic;
-				return _IoManagerMaximumConnectionsValidationLogic;
+				return __IoManagerMaximumConnectionsValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -481,8 +469,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerDownloadSpeedValidationLogic = __IoManagerDownloadSpeedValidationLogic;
-				return _IoManagerDownloadSpeedValidationLogic;
+				return __IoManagerDownloadSpeedValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -506,8 +493,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerUploadSpeedValidationLogic = __IoManagerUploadSpeedValidationLogic;
-				return _IoManagerUploadSpeedValidationLogic;
+				return __IoManagerUploadSpeedValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -560,8 +546,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong T = MaximumWriteThresholdCeiling;
-				return T;
+				return MaximumWriteThresholdCeiling;
 			}
 		}
 
@@ -569,8 +554,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				SizePickerLogic _IoManagerWriteThresholdValidationLogic = __IoManagerWriteThresholdValidationLogic;
-				return _IoManagerWriteThresholdValidationLogic;
+				return __IoManagerWriteThresholdValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -619,8 +603,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _IoManagerWriteThresholdMinutesValidationLogic = __IoManagerWriteThresholdMinutesValidationLogic;
-				return _IoManagerWriteThresholdMinutesValidationLogic;
+				return __IoManagerWriteThresholdMinutesValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -689,8 +672,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				SizePickerLogic _IoManagerMinimumReadUnitSizeLogic = __IoManagerMinimumReadUnitSizeLogic;
-				return _IoManagerMinimumReadUnitSizeLogic;
+				return __IoManagerMinimumReadUnitSizeLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -738,8 +720,7 @@ namespace CloudDriveUI.DataInfo.Logic
 				bool? prefetchOverrideEnabled = GetValue<bool?> (PrefetchOverrideEnabledProperty);
 				// Null ("use defaults") and false both read as disabled here; PrefetchStatusText
 				// tells them apart.
-				bool T = prefetchOverrideEnabled.GetValueOrDefault ();
-				return T;
+				return prefetchOverrideEnabled.GetValueOrDefault ();
 			}
 		}
 
@@ -747,8 +728,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				Visibility T = PrefetchEnabled ? Visibility.Visible : Visibility.Collapsed;
-				return T;
+				return PrefetchEnabled ? Visibility.Visible : Visibility.Collapsed;
 			}
 		}
 
@@ -756,8 +736,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				Visibility T = PrefetchEnabled ? Visibility.Collapsed : Visibility.Visible;
-				return T;
+				return PrefetchEnabled ? Visibility.Collapsed : Visibility.Visible;
 			}
 		}
 
@@ -783,8 +762,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = PrefetchEnabled ? GetValue<ulong?> (PrefetchTriggerProperty) : default(ulong?);
-				return T;
+				return PrefetchEnabled ? GetValue<ulong?> (PrefetchTriggerProperty) : default(ulong?);
 			}
 			set
 			{
@@ -796,8 +774,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = PrefetchEnabled ? GetValue<ulong?> (PrefetchForwardProperty) : default(ulong?);
-				return T;
+				return PrefetchEnabled ? GetValue<ulong?> (PrefetchForwardProperty) : default(ulong?);
 			}
 			set
 			{
@@ -809,8 +786,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ulong? T = PrefetchEnabled ? GetValue<ulong?> (PrefetchTimeWindowProperty) : default(ulong?);
-				return T;
+				return PrefetchEnabled ? GetValue<ulong?> (PrefetchTimeWindowProperty) : default(ulong?);
 			}
 			set
 			{
@@ -822,8 +798,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _PrefetchTriggerValidationLogic = __PrefetchTriggerValidationLogic;
-				return _PrefetchTriggerValidationLogic;
+				return __PrefetchTriggerValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -847,8 +822,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _PrefetchForwardValidationLogic = __PrefetchForwardValidationLogic;
-				return _PrefetchForwardValidationLogic;
+				return __PrefetchForwardValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -872,8 +846,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				ValidationLogic _PrefetchTimeWindowValidationLogic = __PrefetchTimeWindowValidationLogic;
-				return _PrefetchTimeWindowValidationLogic;
+				return __PrefetchTimeWindowValidationLogic;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
@@ -971,8 +944,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			get
 			{
-				Visibility T = Visibility.Collapsed;
-				return T;
+				return Visibility.Collapsed;
 			}
 		}
 
@@ -980,7 +952,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		/// Validators run in a fixed order and the first failure's reason is reported; read threads
 		/// come before connections, so only one reason shows at a time.
 		/// </summary>
-		private void PerformanceLogic_ValidateWeak (object sender, ValidateEventArgs e)
+		private void DefaultPerformanceLogic_ValidateWeak (object sender, ValidateEventArgs e)
 		{
 			if (_ValidationEnabled)
 			{
@@ -1096,7 +1068,7 @@ namespace CloudDriveUI.DataInfo.Logic
 		{
 			// Both constructors hook the page validator and build the unit-label factory the same
 			// way; a change to one must be copied to the other.
-			ValidateWeak += new EventHandler<ValidateEventArgs>(PerformanceLogic_ValidateWeak);
+			ValidateWeak += new EventHandler<ValidateEventArgs>(DefaultPerformanceLogic_ValidateWeak);
 			SpeedTypesFactory = new DisplayDataItemFactory<SpeedTypes> ((SpeedTypes ST) =>
 			{
 				switch (ST)
@@ -1114,7 +1086,7 @@ namespace CloudDriveUI.DataInfo.Logic
 
 		public DefaultPerformanceLogic (DriveSnapshot InitialState) : base (InitialState)
 		{
-			ValidateWeak += new EventHandler<ValidateEventArgs>(PerformanceLogic_ValidateWeak);
+			ValidateWeak += new EventHandler<ValidateEventArgs>(DefaultPerformanceLogic_ValidateWeak);
 			SpeedTypesFactory = new DisplayDataItemFactory<SpeedTypes> ((SpeedTypes ST) =>
 			{
 				switch (ST)
@@ -1138,14 +1110,11 @@ namespace CloudDriveUI.DataInfo.Logic
 			// size when not overridden) keep their snapshot contents.
 			defaultPerformanceState.DiskOptions = InitialState.Options;
 			CloudDriveOptions diskOptions = defaultPerformanceState.DiskOptions;
-			int? num2;
 			if (GetValue<bool> (OverrideIoManagerReadThreadsProperty))
 			{
-				CloudDriveOptions cloudDriveOptions = diskOptions;
-				num2 = GetValue<int?> (IoManagerReadThreadsProperty);
 				// Value throws when override is on but the field is empty; GetState expects the
 				// read-threads validator to have passed first.
-				cloudDriveOptions.IoManagerReadThreads = num2.Value;
+				diskOptions.IoManagerReadThreads = GetValue<int?> (IoManagerReadThreadsProperty).Value;
 			}
 			else
 			{
@@ -1155,10 +1124,8 @@ namespace CloudDriveUI.DataInfo.Logic
 			}
 			if (GetValue<bool> (OverrideIoManagerWriteThreadsProperty))
 			{
-				CloudDriveOptions cloudDriveOptions2 = diskOptions;
-				num2 = GetValue<int?> (IoManagerWriteThreadsProperty);
 				// Same rule as download threads: an empty field with the override on throws here.
-				cloudDriveOptions2.IoManagerWriteThreads = num2.Value;
+				diskOptions.IoManagerWriteThreads = GetValue<int?> (IoManagerWriteThreadsProperty).Value;
 				diskOptions.IoManagerWriteThreadBackgroundIo = GetValue<bool> (IoManagerWriteThreadsBackgroundIoProperty);
 			}
 			else
@@ -1174,9 +1141,7 @@ namespace CloudDriveUI.DataInfo.Logic
 			}
 			else
 			{
-				CloudDriveOptions cloudDriveOptions3 = diskOptions;
-				num2 = null;
-				cloudDriveOptions3.IoManagerMaximumConnectionCount = num2;
+				diskOptions.IoManagerMaximumConnectionCount = null;
 			}
 			// These getters return null when throttling is off, so null means no bandwidth limit.
 			diskOptions.MaximumReadBytesPerSecond = DownloadSpeedBytesPerSecond;
@@ -1207,7 +1172,6 @@ namespace CloudDriveUI.DataInfo.Logic
 				diskOptions.OverrideMinimumReadSize = false;
 			}
 			bool? prefetchOverrideEnabled = GetValue<bool?> (PrefetchOverrideEnabledProperty);
-			ulong? num;
 			// Null means "use defaults" and clears the override; true and false both override,
 			// with false turning prefetch off.
 			if (prefetchOverrideEnabled != null)
@@ -1216,20 +1180,14 @@ namespace CloudDriveUI.DataInfo.Logic
 				if (prefetchOverrideEnabled.Value)
 				{
 					diskOptions.PrefetchDisabled = false;
-					CloudDriveOptions cloudDriveOptions4 = diskOptions;
-					num = GetValue<ulong?> (PrefetchTriggerProperty);
 					// Trigger and forward are held in MB and stored in bytes (×1048576), so a
 					// trigger of 4 becomes 4194304 bytes; Value throws if the field is empty, so
 					// this relies on validation having passed first.
-					cloudDriveOptions4.PrefetchSequentialBytes = checked (num.Value * 1048576uL);
-					CloudDriveOptions cloudDriveOptions5 = diskOptions;
-					num = GetValue<ulong?> (PrefetchForwardProperty);
-					cloudDriveOptions5.PrefetchBytes = checked (num.Value * 1048576uL);
-					CloudDriveOptions cloudDriveOptions6 = diskOptions;
-					num = GetValue<ulong?> (PrefetchTimeWindowProperty);
+					diskOptions.PrefetchSequentialBytes = checked (GetValue<ulong?> (PrefetchTriggerProperty).Value * 1048576uL);
+					diskOptions.PrefetchBytes = checked (GetValue<ulong?> (PrefetchForwardProperty).Value * 1048576uL);
 					// The time window is held in seconds and stored in milliseconds, so 30 becomes
 					// 30000.
-					cloudDriveOptions6.PrefetchTimeWindowMs = checked (num.Value * 1000uL);
+					diskOptions.PrefetchTimeWindowMs = checked (GetValue<ulong?> (PrefetchTimeWindowProperty).Value * 1000uL);
 				}
 				else
 				{
@@ -1240,7 +1198,6 @@ namespace CloudDriveUI.DataInfo.Logic
 			{
 				diskOptions.OverridePrefetch = false;
 			}
-			diskOptions = null;
 			return defaultPerformanceState;
 		}
 

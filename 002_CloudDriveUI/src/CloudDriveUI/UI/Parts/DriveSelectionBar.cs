@@ -370,7 +370,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.ReportStatistics();
+                        dataInfo.Unmount();
                     }
                     catch (Exception ex)
                     {
@@ -562,7 +562,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.DismissDrive();
+                        dataInfo.Cleanup();
                     }
                     catch (Exception ex)
                     {
@@ -602,7 +602,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.Unmount();
+                        dataInfo.SetReadOnly();
                     }
                     catch (Exception ex)
                     {
@@ -642,7 +642,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.ForgetDisk();
+                        dataInfo.Remount();
                     }
                     catch (Exception ex)
                     {
@@ -666,7 +666,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction2();
+                        dataInfo.Destroy();
                     }
                     catch (Exception ex)
                     {
@@ -686,7 +686,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction3();
+                        dataInfo.PromptUnlock();
                     }
                     catch (Exception ex)
                     {
@@ -706,7 +706,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction4();
+                        dataInfo.RetryMount();
                     }
                     catch (Exception ex)
                     {
@@ -729,7 +729,7 @@ namespace CloudDriveUI.UI.Parts
                 {
                     try
                     {
-                        dataInfo.InvokeDriveAction5();
+                        dataInfo.ReauthorizeMount();
                     }
                     catch (Exception ex)
                     {

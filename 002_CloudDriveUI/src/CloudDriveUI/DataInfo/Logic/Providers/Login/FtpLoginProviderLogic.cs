@@ -75,7 +75,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			// The form-level check goes through the field rules, so the form as a whole is valid
 			// only when every field rule is.
-			this.ValidateWeak += new EventHandler<ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs>(this.LocalLoginProviderLogic_ValidateWeak);
+			this.ValidateWeak += new EventHandler<ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs>(this.FtpLoginProviderLogic_ValidateWeak);
 			this._ValidationPathLogicEnabled = true;
 			this._ValidationEnabled = false;
 		}
@@ -94,8 +94,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = this.GetValue<DisplayDataItem<AllServerTypes>>(FtpLoginProviderLogic.SelectedServerTypeProperty);
-				return ReturnValue;
+				return this.GetValue<DisplayDataItem<AllServerTypes>>(FtpLoginProviderLogic.SelectedServerTypeProperty);
 				;
 			}
 			set
@@ -164,8 +163,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty);
-				return ReturnValue;
+				return this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty);
 				;
 			}
 			set
@@ -316,7 +314,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			get
 			{
 				var ReturnValue = default(bool);
-				if (this._ValicationLogics != null && this._ValicationLogics.Any())
+				if (this._ValidationLogics != null && this._ValidationLogics.Any())
 				{
 					// Before validation is switched on, browsing is allowed. The browse click then
 					// runs the full check itself.
@@ -327,7 +325,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 					else
 					{
 						ReturnValue = true;
-						foreach (var ValidationLogic in this._ValicationLogics)
+						foreach (var ValidationLogic in this._ValidationLogics)
 						{
 							ValidationLogic.Validate();
 							if (ValidationLogic != this._ValidationPathLogic && !ValidationLogic.IsValid)
@@ -394,8 +392,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = _ButtonBrowseCertificate;
-				return ReturnValue;
+				return _ButtonBrowseCertificate;
 				;
 			}
 			// The setter first unhooks the click handler from the old button, then hooks it to the
@@ -420,8 +417,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = _ButtonBrowseKey;
-				return ReturnValue;
+				return _ButtonBrowseKey;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -443,8 +439,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = _ButtonBrowsePath;
-				return ReturnValue;
+				return _ButtonBrowsePath;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -554,8 +549,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationHostLogic;
-				return ReturnValue;
+				return __ValidationHostLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -577,8 +571,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationPortLogic;
-				return ReturnValue;
+				return __ValidationPortLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -600,8 +593,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationDataPortMinimumLogic;
-				return ReturnValue;
+				return __ValidationDataPortMinimumLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -623,8 +615,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationDataPortMaximumLogic;
-				return ReturnValue;
+				return __ValidationDataPortMaximumLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -646,8 +637,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationAuthenticationLogic;
-				return ReturnValue;
+				return __ValidationAuthenticationLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -672,8 +662,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationDomainLogic;
-				return ReturnValue;
+				return __ValidationDomainLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -686,8 +675,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationUserNameLogic;
-				return ReturnValue;
+				return __ValidationUserNameLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -709,8 +697,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationPasswordLogic;
-				return ReturnValue;
+				return __ValidationPasswordLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -732,8 +719,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationCertificatePathLogic;
-				return ReturnValue;
+				return __ValidationCertificatePathLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -755,8 +741,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationCertificatePasswordLogic;
-				return ReturnValue;
+				return __ValidationCertificatePasswordLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -778,8 +763,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationKeyPathLogic;
-				return ReturnValue;
+				return __ValidationKeyPathLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -801,8 +785,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 		{
 			get
 			{
-				var ReturnValue = __ValidationPathLogic;
-				return ReturnValue;
+				return __ValidationPathLogic;
 				;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
@@ -1143,13 +1126,13 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 				e.Result.InvalidReason = "Specify a path.";
 			}
 		}
-		private void LocalLoginProviderLogic_ValidateWeak(object sender, ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs e)
+		private void FtpLoginProviderLogic_ValidateWeak(object sender, ValidatedControlLogic<LoginProviderUI, object>.ValidateEventArgs e)
 		{
 			// The rules run in list order, and only the first failing reason is reported. The
 			// order of the list built in InitializeUI decides which message the user sees.
-			if (this._ValidationEnabled && this._ValicationLogics != null)
+			if (this._ValidationEnabled && this._ValidationLogics != null)
 			{
-				foreach (var ValidationLogic in this._ValicationLogics)
+				foreach (var ValidationLogic in this._ValidationLogics)
 				{
 					// An empty slot means a rule control was not found, and that makes the form
 					// invalid without a reason.
@@ -1183,7 +1166,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			{
 				// Every rule is rerun on each change, so error markers follow edits as they
 				// happen. A null check is needed because slots may be empty.
-				foreach (var ValidationLogic in this._ValicationLogics)
+				foreach (var ValidationLogic in this._ValidationLogics)
 				{
 					if (ValidationLogic != null)
 					{
@@ -1228,7 +1211,7 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 			this._ValidationPathLogic = this.Control.ValidationPath.Logic;
 			// Order matters: authentication is checked first and the path last, which decides
 			// which single message the form-level check reports.
-			this._ValicationLogics = new [] { this._ValidationAuthenticationLogic, this._ValidationHostLogic, this._ValidationPortLogic, this._ValidationDataPortMaximumLogic, this._ValidationDataPortMinimumLogic, this._ValidationDomainLogic, this._ValidationUserNameLogic, this._ValidationPasswordLogic, this._ValidationCertificatePathLogic, this._ValidationCertificatePasswordLogic, this._ValidationKeyPathLogic, this._ValidationPathLogic };
+			this._ValidationLogics = new [] { this._ValidationAuthenticationLogic, this._ValidationHostLogic, this._ValidationPortLogic, this._ValidationDataPortMaximumLogic, this._ValidationDataPortMinimumLogic, this._ValidationDomainLogic, this._ValidationUserNameLogic, this._ValidationPasswordLogic, this._ValidationCertificatePathLogic, this._ValidationCertificatePasswordLogic, this._ValidationKeyPathLogic, this._ValidationPathLogic };
 			// This runs the rules once up front. They are skipped until validation is switched on.
 			this.OnChanged();
 		}
