@@ -29,7 +29,7 @@ namespace CloudDrive.Tests.UI
             var drives = list.CloudDrives.ToArray();
             Assert.IsType<NewDriveDataInfo>(drives.Last());
             Assert.Equal(new[] { "List Alpha", "List Bravo", "List Charlie" }, drives.Select(d => d.Title).Where(t => t.StartsWith("List ")));
-            // The bar (UI/Controls/DriveSelectionBar.cs.cs, DrivesChanged) auto-selects the newest auto-selectable entry.
+            // The bar (UI/Controls/DriveSelectionBar.cs, DrivesChanged) auto-selects the newest auto-selectable entry.
             Assert.Equal("List Bravo", drives.Where(d => d.IsAutoSelectable).OrderByDescending(d => d.AutoSelectTimestamp).First().Title);
         }
 
