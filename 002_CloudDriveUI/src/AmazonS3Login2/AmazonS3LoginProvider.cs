@@ -24,7 +24,7 @@ namespace AmazonS3Login2
         {
             get
             {
-                return (bool)true;
+                return true;
             }
         }
 

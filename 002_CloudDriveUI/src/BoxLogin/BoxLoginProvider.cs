@@ -27,8 +27,8 @@ namespace BoxLogin
 
         public async override Task StartOAuthAsync(CloudDriveUI.UI.Login.ILoadActions Actions)
         {
-            string redirectUri = (string)ProviderSettings.Settings["Box"].Value<string>("RedirectUri");
-            string applicationId = (string)ProviderSettings.Settings["Box"].Value<string>("ClientId");
+            string redirectUri = ProviderSettings.Settings["Box"].Value<string>("RedirectUri");
+            string applicationId = ProviderSettings.Settings["Box"].Value<string>("ClientId");
 
             // The redirect URI is part of the authorize request and is sent again with the secret,
             // so both are read from the same setting.
@@ -42,7 +42,7 @@ namespace BoxLogin
         {
             // The redirect URI is read from settings again rather than stored during
             // StartOAuthAsync.
-            string redirectUri = (string)ProviderSettings.Settings["Box"].Value<string>("RedirectUri");
+            string redirectUri = ProviderSettings.Settings["Box"].Value<string>("RedirectUri");
 
             LoginResult r = new LoginResult();
 

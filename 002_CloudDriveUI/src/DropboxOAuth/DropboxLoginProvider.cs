@@ -31,8 +31,8 @@ namespace DropboxOAuth
 
         public async override Task StartOAuthAsync(CloudDriveUI.UI.Login.ILoadActions Actions)
         {
-            string redirectUri = (string)ProviderSettings.Settings["Dropbox"].Value<string>("RedirectUri");
-            string applicationId = (string)ProviderSettings.Settings["Dropbox"].Value<string>("ClientId");
+            string redirectUri = ProviderSettings.Settings["Dropbox"].Value<string>("RedirectUri");
+            string applicationId = ProviderSettings.Settings["Dropbox"].Value<string>("ClientId");
 
             string url = string.Format(@"https://www.dropbox.com/1/oauth2/authorize?client_id={0}&response_type={1}", HttpUtility.UrlEncode(applicationId), HttpUtility.UrlEncode("code"));
 

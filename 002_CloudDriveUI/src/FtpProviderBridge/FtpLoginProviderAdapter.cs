@@ -20,8 +20,7 @@ namespace FtpProviderBridge
         {
             get
             {
-                bool flag = true;
-                return flag;
+                return true;
             }
         }
 
@@ -34,13 +33,11 @@ namespace FtpProviderBridge
             {
                 // The same control instance is reused on every access, so entered values persist
                 // between reads.
-                bool flag = this.loginProviderUI == null;
-                if (flag)
+                if (this.loginProviderUI == null)
                 {
                     this.loginProviderUI = new LoginProviderUI();
                 }
-                UserControl result = this.loginProviderUI;
-                return result;
+                return this.loginProviderUI;
             }
         }
 
@@ -51,8 +48,7 @@ namespace FtpProviderBridge
         public override Task LoadCredentialsFromPreviousMountStateAsync(Dictionary<string, string> Values)
         {
             ((LoginProviderUI)this.LoginUIControl).InitializeCredentialValues(Values);
-            Task<bool> result = Task.FromResult<bool>(true);
-            return result;
+            return Task.FromResult<bool>(true);
         }
 
         public override Task<LoginResult> GetLoginResultAsync()
@@ -63,8 +59,7 @@ namespace FtpProviderBridge
             this.loginProviderUI.Logic.Validate();
             // This reads the loginProviderUI field directly, so LoginUIControl must have been
             // accessed first or the call fails on null.
-            bool flag = !this.loginProviderUI.Logic.IsValid;
-            if (flag)
+            if (!this.loginProviderUI.Logic.IsValid)
             {
                 // An invalid form is reported by throwing with the control's reason rather than by
                 // returning a result.
@@ -76,8 +71,7 @@ namespace FtpProviderBridge
                 Metadata = new global::CloudDriveComm.Info.ProviderMetadata.FtpProviderMetadata(),
                 Secret = state.Secret
             };
-            Task<LoginResult> result = Task.FromResult<LoginResult>(loginResult);
-            return result;
+            return Task.FromResult<LoginResult>(loginResult);
         }
     }
 }

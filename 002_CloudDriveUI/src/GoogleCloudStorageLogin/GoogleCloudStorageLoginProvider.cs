@@ -28,7 +28,7 @@ namespace GoogleCloudStorageLogin
         {
             get
             {
-                return (bool)true;
+                return true;
             }
         }
 
@@ -74,8 +74,7 @@ namespace GoogleCloudStorageLogin
             string secret;
             
                 // The radio button picks which one field is required; the other may stay empty.
-                bool flag = this.loginUIControl.RadioButtonExistingBucket.IsChecked.Value;
-                if (flag)
+                if (this.loginUIControl.RadioButtonExistingBucket.IsChecked.Value)
                 {
                     if (string.IsNullOrWhiteSpace(this.loginUIControl.TextBoxBucketName.Text))
                         throw new ApplicationException(CloudDriveUI.My.Resources.ResourceUI.Login_EnterGoogleCloudStorageBucket);
@@ -84,7 +83,7 @@ namespace GoogleCloudStorageLogin
                     throw new ApplicationException(CloudDriveUI.My.Resources.ResourceUI.Login_EnterGoogleCloudStorageProjectId);
                 // The client id and secret always come from the shared settings here, never from
                 // user settings.
-                JToken selectedSettings = (JToken)CloudDriveComm.ProviderSettings.Settings["GoogleStorage"];
+                JToken selectedSettings = CloudDriveComm.ProviderSettings.Settings["GoogleStorage"];
                 id = selectedSettings.Value<string>("ClientId");
                 secret = selectedSettings.Value<string>("ClientSecret");
 

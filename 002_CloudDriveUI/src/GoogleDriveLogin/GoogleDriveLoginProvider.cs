@@ -73,7 +73,7 @@ namespace GoogleDriveLogin
         {
             get
             {
-                return (bool)false;
+                return false;
             }
         }
 

@@ -23,7 +23,7 @@ namespace MediaFireLogin
         {
             get
             {
-                return (bool)true;
+                return true;
             }
         }
 

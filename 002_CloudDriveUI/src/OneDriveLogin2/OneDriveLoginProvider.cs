@@ -27,8 +27,8 @@ namespace OneDriveLogin2
 
         public async override Task StartOAuthAsync(CloudDriveUI.UI.Login.ILoadActions Actions)
         {
-            string redirectUri = (string)ProviderSettings.Settings["MicrosoftOneDrive"].Value<string>("RedirectUri");
-            string applicationId = (string)ProviderSettings.Settings["MicrosoftOneDrive"].Value<string>("ClientId");
+            string redirectUri = ProviderSettings.Settings["MicrosoftOneDrive"].Value<string>("RedirectUri");
+            string applicationId = ProviderSettings.Settings["MicrosoftOneDrive"].Value<string>("ClientId");
 
             string url = string.Format(@"https://login.live.com/oauth20_authorize.srf?client_id={0}&scope={1}&response_type={2}&redirect_uri={3}", 
                 HttpUtility.UrlEncode(applicationId), HttpUtility.UrlEncode("wl.signin wl.offline_access onedrive.appfolder"),
@@ -42,7 +42,7 @@ namespace OneDriveLogin2
         {
             // The same setting as in the authorize request is read again, since the redirect URI
             // must match the one sent there.
-            string redirectUri = (string)ProviderSettings.Settings["MicrosoftOneDrive"].Value<string>("RedirectUri");
+            string redirectUri = ProviderSettings.Settings["MicrosoftOneDrive"].Value<string>("RedirectUri");
 
             LoginResult r = new LoginResult();
 
