@@ -10,18 +10,18 @@ namespace Binding
 	internal sealed class WindowResourceRegistrar
 	{
 		/// <summary>
-		/// The resource named by b is looked up through the control's resource chain, and the
+		/// The resource named by key is looked up through the control's resource chain, and the
 		/// control is bound to the logic found there. It throws when nothing is found or the
 		/// resource isn't DynamicLogic.
 		/// </summary>
-		public static void Register(Control a, object b, global::App.Validation2.DynamicLogic c = null)
+		public static void Register(Control control, object key, global::App.Validation2.DynamicLogic initialLogic = null)
 		{
-			global::App.Validation2.DynamicLogic logic = a.FindResource(RuntimeHelpers.GetObjectValue(b)) as global::App.Validation2.DynamicLogic;
+			global::App.Validation2.DynamicLogic logic = control.FindResource(RuntimeHelpers.GetObjectValue(key)) as global::App.Validation2.DynamicLogic;
 			if (logic == null)
 			{
 				throw new Exception("No logic resource found.");
 			}
-			logic.RegisterControl(a, c);
+			logic.RegisterControl(control, initialLogic);
 		}
 	}
 }

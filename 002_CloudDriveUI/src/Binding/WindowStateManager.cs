@@ -45,9 +45,7 @@ namespace Binding
                     }
                     else
                     {
-                        double? num = width;
-                        double? num2 = height;
-                        if (num != null && num2 != null)
+                        if (width != null && height != null)
                         {
                             target.Width = width.Value;
                             target.Height = height.Value;
@@ -118,8 +116,7 @@ namespace Binding
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                Trace.TraceWarning("Error registering window for size change notifications. " + ex2.Message);
+                Trace.TraceWarning("Error registering window for size change notifications. " + ex.Message);
                 ProjectData.ClearProjectError();
             }
         }
@@ -251,9 +248,7 @@ namespace Binding
             }
             else
             {
-                double? num = width;
-                double? num2 = height;
-                if (num != null && num2 != null)
+                if (width != null && height != null)
                 {
                     target.Width = checked((int)Math.Round(width.Value));
                     target.Height = checked((int)Math.Round(height.Value));

@@ -101,11 +101,11 @@ namespace Binding
 		{
 			public Window window;
 
-			public WindowHolder(global::Binding.WindowTracker.WindowHolder arg0)
+			public WindowHolder(global::Binding.WindowTracker.WindowHolder other)
 			{
-				if (arg0 != null)
+				if (other != null)
 				{
-					this.window = arg0.window;
+					this.window = other.window;
 				}
 			}
 
