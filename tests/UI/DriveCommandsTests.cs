@@ -158,7 +158,7 @@ namespace CloudDrive.Tests.UI
         {
             var drive = Unauthorized("Cmd reauthorize");
             var target = TaskExtensions.CreateTaskTarget(drive, Ui.Mirror, drive);
-            Assert.True(await TaskExtensions.ShowTaskResponse(target, Ui.Mirror, "Reauthorize", new ReauthorizeTaskState
+            Assert.True(await TaskExtensions.RunTaskAsync(target, Ui.Mirror, "Reauthorize", new ReauthorizeTaskState
             {
                 ProviderSecretText = new LocalProviderSecret { UserName = "Cmd new login" }.Serialize(),
                 DriveName = drive.Name,
@@ -204,7 +204,7 @@ namespace CloudDrive.Tests.UI
 
             var state = new ResizeTaskState { CloudPartUid = drive.Uid, DriveName = drive.Name, NewSize = 5UL << 30, NewCacheSize = 1UL << 30, WriteMapMaximumSize = ulong.MaxValue };
             drive = Ui.MirrorDrive("Cmd resize");
-            Assert.True(TaskExtensions.StartTask3(drive, Ui.Mirror, "Resize", state, false, drive));
+            Assert.True(TaskExtensions.StartTask(drive, Ui.Mirror, "Resize", state, false, drive));
             Ui.Sync();
             Assert.Equal(5UL << 30, Ui.ServedDrive("Cmd resize").Size);
         }
@@ -214,7 +214,7 @@ namespace CloudDrive.Tests.UI
         {
             var drive = Ui.CreateDrive("Cmd cache size");
             var state = new SetCacheSizeTaskState { DriveName = drive.Name, NewCacheSize = 5UL << 30, WriteCacheFixed = true, WriteMapMaximumSize = 5UL << 30 };
-            Assert.True(TaskExtensions.StartTask3(drive, Ui.Mirror, "SetCacheSize", state, false, drive));
+            Assert.True(TaskExtensions.StartTask(drive, Ui.Mirror, "SetCacheSize", state, false, drive));
             Ui.Sync();
             var served = Ui.ServedDrive("Cmd cache size");
             Assert.Equal(5UL << 30, served.CacheSize);

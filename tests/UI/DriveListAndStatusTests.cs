@@ -59,7 +59,7 @@ namespace CloudDrive.Tests.UI
             var status = new CloudDriveDataInfo(drive).DriveStatus;
             Slowly(() =>
             {
-                Assert.True(drive.StartTask3(Ui.Mirror, "SetDuplication", new SetDuplicationTaskState { DuplicationCount = 2 }, true));
+                Assert.True(drive.StartTask(Ui.Mirror, "SetDuplication", new SetDuplicationTaskState { DuplicationCount = 2 }, true));
                 var served = ServedStatus(Ui.ServedDrive("Abort"), "SetDuplication");
                 served.TaskProgress = 0.25;
                 Ui.Served.Save(served);
@@ -84,7 +84,7 @@ namespace CloudDrive.Tests.UI
             var local = Ui.Served.GetObjects<ProviderInfo>().First(p => p.Name == "Local");
             Slowly(() =>
             {
-                Assert.True(root.StartTask3(Ui.Mirror, "Connect", new ConnectTaskState { ProviderUid = local.ProviderUid, SecretName = "Aborted login" }, true));
+                Assert.True(root.StartTask(Ui.Mirror, "Connect", new ConnectTaskState { ProviderUid = local.ProviderUid, SecretName = "Aborted login" }, true));
                 Assert.Equal(ResourceUI.DriveStatusDataInfo_Connecting, status.Caption);
                 status.AbortRunningTask();
             });
@@ -101,7 +101,7 @@ namespace CloudDrive.Tests.UI
             // Holding the mirror's lock keeps Main's poll from catching up: the UI still shows the task running.
             using (Ui.Mirror.UsingLockContext())
             {
-                Assert.True(drive.StartTask3(Ui.Mirror, "SetDuplication", new SetDuplicationTaskState { DuplicationCount = 2 }, true));
+                Assert.True(drive.StartTask(Ui.Mirror, "SetDuplication", new SetDuplicationTaskState { DuplicationCount = 2 }, true));
                 Assert.True(status.CanAbort);
                 while (ServedStatus(Ui.ServedDrive("Ended"), "SetDuplication").TaskRunState == TaskStatus.TaskRunStates.Running)
                     System.Threading.Thread.Sleep(10);
@@ -118,16 +118,16 @@ namespace CloudDrive.Tests.UI
             var status = new CloudDriveDataInfo(drive).DriveStatus;
             Slowly(() =>
             {
-                Assert.True(drive.StartTask3(Ui.Mirror, "SetDuplication", new SetDuplicationTaskState { DuplicationCount = 2 }, true));
+                Assert.True(drive.StartTask(Ui.Mirror, "SetDuplication", new SetDuplicationTaskState { DuplicationCount = 2 }, true));
                 Assert.False(status.TaskRunIsEnabled);
                 bool started = true;
-                Assert.True(ErrorShown(() => started = drive.StartTask3(Ui.Mirror, "SetReadOnly", new SetReadOnlyTaskState { IsReadOnly = true }, true), ResourceUI.DataInfo_CantStartTask));
+                Assert.True(ErrorShown(() => started = drive.StartTask(Ui.Mirror, "SetReadOnly", new SetReadOnlyTaskState { IsReadOnly = true }, true), ResourceUI.DataInfo_CantStartTask));
                 Assert.False(started);
                 Ui.Sync();
 
-                Assert.True(drive.StartTask3(Ui.Mirror, "Cleanup", new CleanupTaskState(), false, drive));
+                Assert.True(drive.StartTask(Ui.Mirror, "Cleanup", new CleanupTaskState(), false, drive));
                 Assert.True(status.TaskRunIsEnabled);
-                Assert.True(drive.StartTask3(Ui.Mirror, "SetReadOnly", new SetReadOnlyTaskState { IsReadOnly = true }, true));
+                Assert.True(drive.StartTask(Ui.Mirror, "SetReadOnly", new SetReadOnlyTaskState { IsReadOnly = true }, true));
             });
             Ui.Sync();
             Assert.True(Ui.ServedDrive("Busy list").IsReadOnly);

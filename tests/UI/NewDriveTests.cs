@@ -143,7 +143,7 @@ namespace CloudDrive.Tests.UI
             };
             var drives = Ui.Mirror.GetObjects<CloudDrivesInfo>().Single();
 
-            Assert.True(drives.StartTask3(Ui.Mirror, "CreateCloudPart", state, false, drives));
+            Assert.True(drives.StartTask(Ui.Mirror, "CreateCloudPart", state, false, drives));
             Ui.Sync();
 
             var drive = Ui.ServedDrive("Created");
@@ -170,7 +170,7 @@ namespace CloudDrive.Tests.UI
                 ProviderMetadataText = new LocalProviderMetadata { Name = "Stored" }.Serialize(),
             };
             var drives = Ui.Mirror.GetObjects<CloudDrivesInfo>().Single();
-            Assert.True(drives.StartTask3(Ui.Mirror, "CreateCloudPart", state, false, drives));
+            Assert.True(drives.StartTask(Ui.Mirror, "CreateCloudPart", state, false, drives));
             Ui.Sync();
 
             Assert.Equal(CloudDriveInfo.MountStates.Mounted, Ui.ServedDrive("Stored").MountState);

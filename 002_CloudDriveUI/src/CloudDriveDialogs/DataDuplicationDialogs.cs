@@ -157,7 +157,7 @@ namespace CloudDriveDialogs {
 
 				// The drive is passed both as the task owner and in the list of objects tied to
 				// the task.
-				TaskExtensions.StartTask3(src, store, "SetDuplication", setDuplicationState, false, new IStorable[] { src });
+				TaskExtensions.StartTask(src, store, "SetDuplication", setDuplicationState, false, new IStorable[] { src });
 			}
 		}
 	}

@@ -102,7 +102,7 @@ namespace CloudDriveDialogs
                 var cloudDrivesInfo = CloudDriveUI.Main.Store.GetObjects<CloudDrivesInfo>().SingleOrDefault();
                 if (cloudDrivesInfo == null)
                     return;
-                cloudDrivesInfo.StartTask3(CloudDriveUI.Main.Store, "DeleteCloudDrive", taskState, false, new IStorable[] { cloudDrivesInfo });
+                cloudDrivesInfo.StartTask(CloudDriveUI.Main.Store, "DeleteCloudDrive", taskState, false, new IStorable[] { cloudDrivesInfo });
             }
 
             CloudDriveUI.Main.UpdateStore(false);

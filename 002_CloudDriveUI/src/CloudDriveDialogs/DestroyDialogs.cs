@@ -35,7 +35,7 @@ namespace CloudDriveDialogs
                 var cloudDrivesInfo = CloudDriveUI.Main.Store.GetObjects<CloudDrivesInfo>().SingleOrDefault();
                 if (cloudDrivesInfo == null)
                     return;
-                cloudDrivesInfo.StartTask3(CloudDriveUI.Main.Store, "Destroy", taskState, false, new IStorable[2] { cloudDrivesInfo, info });
+                cloudDrivesInfo.StartTask(CloudDriveUI.Main.Store, "Destroy", taskState, false, new IStorable[2] { cloudDrivesInfo, info });
             }
 
             // The store is refreshed after the lock is released, so the new task shows up in the

@@ -63,7 +63,7 @@ namespace CloudDriveDialogs
                 {
                     DriveName = cloudDrive.GetName(store)
                 };
-                cloudDrive.StartTask3(store, "Cleanup", state, false, new IStorable[] { cloudDrive });
+                cloudDrive.StartTask(store, "Cleanup", state, false, new IStorable[] { cloudDrive });
             }
 
             CloudDriveUI.Main.UpdateStore(false);

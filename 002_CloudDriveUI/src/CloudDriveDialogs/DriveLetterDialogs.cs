@@ -130,7 +130,7 @@ namespace CloudDriveDialogs {
 					ForceUnassign = forceUnassign
 				};
 
-				TaskExtensions.StartTask3(src, store, "ModifyDrive", modifyDriveState, false, new IStorable[] { src });
+				TaskExtensions.StartTask(src, store, "ModifyDrive", modifyDriveState, false, new IStorable[] { src });
 			}
 		}
 	}

@@ -132,7 +132,7 @@ namespace CloudDriveDialogs {
 					IsReadOnly = readOnly,
 					Force = force
 				};
-				TaskExtensions.StartTask3(src, store, "SetReadOnly", setReadOnlyState, false, new IStorable[] { src });
+				TaskExtensions.StartTask(src, store, "SetReadOnly", setReadOnlyState, false, new IStorable[] { src });
 			}
 
 			// Runs after the using block, so the lock context is disposed before the store refresh

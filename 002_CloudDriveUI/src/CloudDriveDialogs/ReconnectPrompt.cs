@@ -83,7 +83,7 @@ namespace CloudDriveDialogs
                 };
                 // The drive info is passed as the task's related object, and its name is captured
                 // in the task state for display.
-                CloudDriveUI.Extensions.Tasks.TaskExtensions.StartTask3(cloudInfo, store, "Remount", state, false, new IStorable[] { cloudInfo });
+                CloudDriveUI.Extensions.Tasks.TaskExtensions.StartTask(cloudInfo, store, "Remount", state, false, new IStorable[] { cloudInfo });
             }
 
             // The refresh runs after the lock is released, so the new task state becomes visible

@@ -58,7 +58,7 @@ namespace CloudDriveDialogs
 
                     taskState.DriveName = CloudDrive.GetName(newStore);
 
-                    if (cloudDriveInfo.StartTask3(newStore, "QueryShrinkSize", taskState, false, new IStorable[] { cloudDriveInfo }) == false)
+                    if (cloudDriveInfo.StartTask(newStore, "QueryShrinkSize", taskState, false, new IStorable[] { cloudDriveInfo }) == false)
                         return false;
                 }
 

@@ -119,7 +119,7 @@ namespace CloudDriveDialogs
 
                 // Both objects are passed in the array so the task is started against the drive
                 // and the drive collection.
-                TaskExtensions.StartTask3(cloudDrivesInfo, store, "Unmount", taskState, false, new IStorable[] { cloudDriveInfo, cloudDrivesInfo });
+                TaskExtensions.StartTask(cloudDrivesInfo, store, "Unmount", taskState, false, new IStorable[] { cloudDriveInfo, cloudDrivesInfo });
             }
 
             // Runs after the lock context is disposed, including when neither early return was

@@ -1199,7 +1199,7 @@ namespace CloudDriveUI.DataInfo
 							return;
 						}
 						ResizeTaskState state = val.Logic.GetState().TaskState;
-						TaskExtensions.StartTask3(cloudDrive, Store, "Resize", state, false, new IStorable[] { cloudDrive });
+						TaskExtensions.StartTask(cloudDrive, Store, "Resize", state, false, new IStorable[] { cloudDrive });
 					}
 					// Refreshes the store so the queued task shows up without waiting for the next
 					// poll.
@@ -1248,7 +1248,7 @@ namespace CloudDriveUI.DataInfo
 					UnpinMetadata = false,
 					DriveName = info.GetName(Store)
 				};
-				TaskExtensions.StartTask3(info, Store, "ClearCache", e, false, new IStorable[] { info });
+				TaskExtensions.StartTask(info, Store, "ClearCache", e, false, new IStorable[] { info });
 			}
 		}
 
@@ -1284,7 +1284,7 @@ namespace CloudDriveUI.DataInfo
 					{
 						return;
 					}
-					TaskExtensions.StartTask3(Item, Store, "SetCacheSize", val.Logic.GetState().TaskState, false, new IStorable[] { Item });
+					TaskExtensions.StartTask(Item, Store, "SetCacheSize", val.Logic.GetState().TaskState, false, new IStorable[] { Item });
 				}
 			}
 		}
@@ -1475,7 +1475,7 @@ namespace CloudDriveUI.DataInfo
 				}
 				// The task is queued on the daemon object, not on the drive, and both objects are
 				// passed as related storables.
-				TaskExtensions.StartTask3(daemon, Store, "Unlock", details, false, new IStorable[] { Item, daemon });
+				TaskExtensions.StartTask(daemon, Store, "Unlock", details, false, new IStorable[] { Item, daemon });
 			}
 			Main.UpdateStore(false);
 		}
@@ -1501,7 +1501,7 @@ namespace CloudDriveUI.DataInfo
 				{
 					return;
 				}
-				TaskExtensions.StartTask3(daemon, Store, "RetryMount", new RetryMountTaskState
+				TaskExtensions.StartTask(daemon, Store, "RetryMount", new RetryMountTaskState
 				{
 					CloudDriveUid = cloudDriveUid,
 					DriveName = cloudDriveName

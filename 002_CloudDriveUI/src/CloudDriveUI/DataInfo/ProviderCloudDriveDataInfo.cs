@@ -230,7 +230,7 @@ namespace CloudDriveUI.DataInfo
 
                     // The task runs against the CloudDrivesInfo object, using the state the attach
                     // window built from the user's choices.
-                    TaskExtensions.StartTask3(CloudDrives, this.Store, "CreateCloudPart", attach.Logic.GetState().TaskState, false,
+                    TaskExtensions.StartTask(CloudDrives, this.Store, "CreateCloudPart", attach.Logic.GetState().TaskState, false,
                         new IStorable[] { CloudDrives });
                 }
 

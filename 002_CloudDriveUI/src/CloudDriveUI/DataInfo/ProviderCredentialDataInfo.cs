@@ -198,7 +198,7 @@ namespace CloudDriveUI.DataInfo
                             return;
 
                         var CreateCloudPartState = Create.Logic.GetState();
-                        CloudParts.StartTask3(Store, "CreateCloudPart", CreateCloudPartState.TaskState, false, CloudParts);
+                        CloudParts.StartTask(Store, "CreateCloudPart", CreateCloudPartState.TaskState, false, CloudParts);
                     }
 
                     // Called after the lock is released so the store refresh sees the newly
@@ -236,7 +236,7 @@ namespace CloudDriveUI.DataInfo
                     ProviderCredentialUid = ProviderCredentialUid,
                     CredentialName = ProviderCredentialName
                 };
-                CloudDrives.StartTask3(Store, "LogOut", LogOutState, false, CloudDrives);
+                CloudDrives.StartTask(Store, "LogOut", LogOutState, false, CloudDrives);
             }
 
             Main.UpdateStore();
@@ -263,7 +263,7 @@ namespace CloudDriveUI.DataInfo
                 if (CloudDrives == null)
                     return;
 
-                CloudDrives.StartTask3(Store, "RefreshProviderCredential", RefreshPC, false, CloudDrives);
+                CloudDrives.StartTask(Store, "RefreshProviderCredential", RefreshPC, false, CloudDrives);
             }
 
             Main.UpdateStore();

@@ -17,7 +17,7 @@ namespace CloudDriveUI.Extensions.Tasks
     /// </summary>
     internal static class TaskExtensions
     {
-        public static bool StartTask3(this IStorable Info, Store Store, string TaskName, object TaskArgument, bool StartNow, params IStorable[] DependsOnObjects)
+        public static bool StartTask(this IStorable Info, Store Store, string TaskName, object TaskArgument, bool StartNow, params IStorable[] DependsOnObjects)
         {
             TaskInstance Instance = CoveUtil.Extensions.Tasks.Tasks.FindTaskInstance(Store, Info, TaskName);
             // A dependency that is no longer in the store becomes Guid.Empty instead of failing
@@ -54,10 +54,10 @@ namespace CloudDriveUI.Extensions.Tasks
         }
 
         /// <summary>
-        /// Unlike StartTask3, a missing status object or dependency throws here instead of showing
+        /// Unlike StartTask, a missing status object or dependency throws here instead of showing
         /// a dialog and returning false. Only the Comm call is guarded.
         /// </summary>
-        public static bool StartTask2(Store Store, Guid StatusObjUid, string TaskName, object TaskArgument, bool StartNow, params Guid[] DependsOnObjUids)
+        public static bool StartTaskByUid(Store Store, Guid StatusObjUid, string TaskName, object TaskArgument, bool StartNow, params Guid[] DependsOnObjUids)
         {
             IStorable StatusObj = Store.GetObjectById(StatusObjUid);
             if (StatusObj == null)
@@ -157,7 +157,7 @@ namespace CloudDriveUI.Extensions.Tasks
         /// <summary>
         /// Starts the task on the target and waits for its outcome.
         /// </summary>
-        public static System.Threading.Tasks.Task<bool> ShowTaskResponse<T0>(TaskTarget<T0> TaskObjects, Store Store, string TaskName, object TaskArgument) where T0 : class, IStorable
+        public static System.Threading.Tasks.Task<bool> RunTaskAsync<T0>(TaskTarget<T0> TaskObjects, Store Store, string TaskName, object TaskArgument) where T0 : class, IStorable
         {
             return WaitForCompletion<T0>(null, Store, TaskName, TaskArgument, false, TaskObjects);
         }
@@ -169,7 +169,7 @@ namespace CloudDriveUI.Extensions.Tasks
         /// </summary>
         public static async System.Threading.Tasks.Task<bool> WaitForCompletion<T0>(T0 Info, Store Store, string TaskName, object TaskArgument, bool StartNow, TaskTarget<T0> TaskObjects) where T0 : class, IStorable
         {
-            if (!StartTask2(Store, TaskObjects.TaskParentStorableUid, TaskName, TaskArgument, StartNow, TaskObjects.TaskStatusParentStorableUids))
+            if (!StartTaskByUid(Store, TaskObjects.TaskParentStorableUid, TaskName, TaskArgument, StartNow, TaskObjects.TaskStatusParentStorableUids))
             {
                 return false;
             }

@@ -75,7 +75,7 @@ namespace CloudDriveUI.DataInfo.UserFeedback.Actions {
                 ProviderName = ProviderInfo.Name
             };
             try {
-                await TaskExtensions.ShowTaskResponse(Target, Main.Store, "Reauthorize", ts);
+                await TaskExtensions.RunTaskAsync(Target, Main.Store, "Reauthorize", ts);
             } catch (Exception ex) {
                 MessageDialogs.ShowError(String.Format(My.Resources.ResourceUI.Login_ErrorConnectingTo, LoginProvider.Provider.Name), ex);
             }
