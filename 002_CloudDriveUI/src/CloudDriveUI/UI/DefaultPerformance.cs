@@ -96,8 +96,7 @@ namespace CloudDriveUI.UI
 				catch (Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
-					Exception exception = ex;
-					MessageDialogs.ShowError(My.Resources.ResourceUI.General_ErrorSaving, exception);
+					MessageDialogs.ShowError(My.Resources.ResourceUI.General_ErrorSaving, ex);
 					ProjectData.ClearProjectError();
 				}
 			}

@@ -43,9 +43,9 @@ namespace CloudDriveUI.UI
 
     public EnumerateFolders()
     {
-      this.SelectedItem = (FolderDataInfo) null;
+      this.SelectedItem = null;
       this.InitializeComponent();
-      WindowStateManager.Register((Window) this, new double?(), new double?(), false);
+      WindowStateManager.Register(this, new double?(), new double?(), false);
       WindowTracker.Register(this);
     }
 
@@ -66,7 +66,7 @@ namespace CloudDriveUI.UI
       else
       {
         this.ButtonSelect.IsEnabled = false;
-        this.SelectedItem = (FolderDataInfo) null;
+        this.SelectedItem = null;
       }
     }
 

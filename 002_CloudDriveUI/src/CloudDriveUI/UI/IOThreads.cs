@@ -179,7 +179,7 @@ namespace CloudDriveUI.UI
 
 			// The scroll position is captured before Clear so the user's view does not jump back
 			// to the top on every one-second refresh.
-			var this_TreeViewIoRequests_ScrollPosition = TreeViewIoRequests.GetScrollPosition();
+			var scrollPosition = TreeViewIoRequests.GetScrollPosition();
 
 			try
 			{
@@ -245,7 +245,7 @@ namespace CloudDriveUI.UI
 				this.TreeViewIoRequests.EndUpdate();
 			}
 
-			TreeViewIoRequests.SetScrollPosition(this_TreeViewIoRequests_ScrollPosition);
+			TreeViewIoRequests.SetScrollPosition(scrollPosition);
 		}
 
 		/// <summary>
@@ -712,38 +712,38 @@ namespace CloudDriveUI.UI
 			{
 				// The Tag is cast directly, so every list item is expected to carry an
 				// IoThreadPerformanceInfo.
-				var this_SelectedItems = (IoThreadPerformanceInfo)this.ListViewThreads.SelectedItems[0].Tag;
-				if (this_SelectedItems.HasEnded == false)
+				var selectedThread = (IoThreadPerformanceInfo)this.ListViewThreads.SelectedItems[0].Tag;
+				if (selectedThread.HasEnded == false)
 				{
 					ToolStripProgressBarChunk.Visible = true;
 					ToolStripStatusLabelChunkInfo.Visible = true;
 					// Progress is Processed/Length as a percentage, capped at 100. Example: 3,000
 					// of 4,000 bytes gives 75. A zero Length yields infinity or NaN, and the
 					// checked cast then throws.
-					ToolStripProgressBarChunk.Value = Math.Min(100, checked((int)Math.Round(this_SelectedItems.Processed / (double)this_SelectedItems.Length * 100.0d)));
+					ToolStripProgressBarChunk.Value = Math.Min(100, checked((int)Math.Round(selectedThread.Processed / (double)selectedThread.Length * 100.0d)));
 
-					string text = string.Format("Chunk: {0:#,0} x{1} (Offset: 0x{2:X8}, Length: 0x{3:X8})", this_SelectedItems.UnduplicatedChunkNumber, this_SelectedItems.DuplicatePart, this_SelectedItems.Offset, this_SelectedItems.Length);
-					if (this_SelectedItems.IsPrefetch)
+					string text = string.Format("Chunk: {0:#,0} x{1} (Offset: 0x{2:X8}, Length: 0x{3:X8})", selectedThread.UnduplicatedChunkNumber, selectedThread.DuplicatePart, selectedThread.Offset, selectedThread.Length);
+					if (selectedThread.IsPrefetch)
 						text += " (prefetch)";
-					if (this_SelectedItems.IsWriteVerification)
+					if (selectedThread.IsWriteVerification)
 						text += " (upload verification)";
-					if (this_SelectedItems.IsRetry)
-						text += string.Format(" (retrying after error: {0})", this_SelectedItems.RetryErrorMessage ?? "?");
+					if (selectedThread.IsRetry)
+						text += string.Format(" (retrying after error: {0})", selectedThread.RetryErrorMessage ?? "?");
 					ToolStripStatusLabelChunkInfo.Text = text;
 				}
 				else
 				{
 					ToolStripProgressBarChunk.Visible = false;
 					ToolStripStatusLabelChunkInfo.Visible = true;
-					if (this_SelectedItems.CompletedSuccessfully)
+					if (selectedThread.CompletedSuccessfully)
 					{
-						if (this_SelectedItems.IsRetry)
-							ToolStripStatusLabelChunkInfo.Text = string.Format("Transfer completed successfully after error: {0}", this_SelectedItems.RetryErrorMessage ?? "?");
+						if (selectedThread.IsRetry)
+							ToolStripStatusLabelChunkInfo.Text = string.Format("Transfer completed successfully after error: {0}", selectedThread.RetryErrorMessage ?? "?");
 						else
 							ToolStripStatusLabelChunkInfo.Text = string.Format("Transfer completed successfully.");
 					}
 					else
-						ToolStripStatusLabelChunkInfo.Text = string.Format("Transfer failed. Error occurred: {0}", this_SelectedItems.ErrorMessage);
+						ToolStripStatusLabelChunkInfo.Text = string.Format("Transfer failed. Error occurred: {0}", selectedThread.ErrorMessage);
 				}
 			}
 		}

@@ -130,17 +130,17 @@ namespace CloudDriveUI.UI.Controls
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                RoutedEventHandler value2 = new RoutedEventHandler(ButtonOpen_Checked);
+                RoutedEventHandler handler = new RoutedEventHandler(ButtonOpen_Checked);
                 FlatToggleButton buttonOpen = this._ButtonOpen;
                 if (buttonOpen != null)
                 {
-                    buttonOpen.Checked -= value2;
+                    buttonOpen.Checked -= handler;
                 }
                 this._ButtonOpen = value;
                 buttonOpen = this._ButtonOpen;
                 if (buttonOpen != null)
                 {
-                    buttonOpen.Checked += value2;
+                    buttonOpen.Checked += handler;
                 }
             }
         }
@@ -154,17 +154,17 @@ namespace CloudDriveUI.UI.Controls
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = new EventHandler(PopupItems_Closed);
+                EventHandler handler = new EventHandler(PopupItems_Closed);
                 Popup popupItems = this._PopupItems;
                 if (popupItems != null)
                 {
-                    popupItems.Closed -= value2;
+                    popupItems.Closed -= handler;
                 }
                 this._PopupItems = value;
                 popupItems = this._PopupItems;
                 if (popupItems != null)
                 {
-                    popupItems.Closed += value2;
+                    popupItems.Closed += handler;
                 }
             }
         }
@@ -178,17 +178,17 @@ namespace CloudDriveUI.UI.Controls
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                RoutedEventHandler value2 = new RoutedEventHandler(ButtonDismissAll_Click);
+                RoutedEventHandler handler = new RoutedEventHandler(ButtonDismissAll_Click);
                 FlatButton buttonDismissAll = this._ButtonDismissAll;
                 if (buttonDismissAll != null)
                 {
-                    buttonDismissAll.Click -= value2;
+                    buttonDismissAll.Click -= handler;
                 }
                 this._ButtonDismissAll = value;
                 buttonDismissAll = this._ButtonDismissAll;
                 if (buttonDismissAll != null)
                 {
-                    buttonDismissAll.Click += value2;
+                    buttonDismissAll.Click += handler;
                 }
             }
         }

@@ -18,21 +18,21 @@ namespace CloudDriveUI.UI.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object objectValue = RuntimeHelpers.GetObjectValue(values[0]);
-            IEnumerable<object> enumerable = values[1] as IEnumerable<object>;
-            if (enumerable == null)
+            object selectedDrive = RuntimeHelpers.GetObjectValue(values[0]);
+            IEnumerable<object> drives = values[1] as IEnumerable<object>;
+            if (drives == null)
             {
-                enumerable = new object[0];
+                drives = new object[0];
             }
-            if (!enumerable.Any())
+            if (!drives.Any())
             {
                 // An empty or missing list hides the button.
                 return Visibility.Hidden;
             }
-            int index = Array.IndexOf(enumerable.ToArray(), RuntimeHelpers.GetObjectValue(objectValue));
+            int index = Array.IndexOf(drives.ToArray(), RuntimeHelpers.GetObjectValue(selectedDrive));
             // With 5 drives, only index 3 shows the button; a drive not in the list gets index -1
             // and stays hidden.
-            if (enumerable.Any() && index >= 0 && index == checked(enumerable.Count() - 2))
+            if (drives.Any() && index >= 0 && index == checked(drives.Count() - 2))
             {
                 return Visibility.Visible;
             }

@@ -18,15 +18,15 @@ namespace CloudDriveUI.UI.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object objectValue = RuntimeHelpers.GetObjectValue(values[0]);
-            IEnumerable<object> enumerable = values[1] as IEnumerable<object>;
-            if (enumerable == null)
+            object selectedDrive = RuntimeHelpers.GetObjectValue(values[0]);
+            IEnumerable<object> drives = values[1] as IEnumerable<object>;
+            if (drives == null)
             {
-                enumerable = new object[0];
+                drives = new object[0];
             }
             // Uses Equals, so a null first entry would throw here; an empty or missing list hides
             // the button.
-            return enumerable.Any() ? (enumerable.First().Equals(RuntimeHelpers.GetObjectValue(objectValue)) ? Visibility.Hidden : Visibility.Visible) : Visibility.Hidden;
+            return drives.Any() ? (drives.First().Equals(RuntimeHelpers.GetObjectValue(selectedDrive)) ? Visibility.Hidden : Visibility.Visible) : Visibility.Hidden;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

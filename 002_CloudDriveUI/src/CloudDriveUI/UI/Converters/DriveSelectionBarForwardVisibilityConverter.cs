@@ -18,20 +18,20 @@ namespace CloudDriveUI.UI.Converters
 
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            object objectValue = RuntimeHelpers.GetObjectValue(values[0]);
-            IEnumerable<object> enumerable = values[1] as IEnumerable<object>;
-            if (enumerable == null)
+            object selectedDrive = RuntimeHelpers.GetObjectValue(values[0]);
+            IEnumerable<object> drives = values[1] as IEnumerable<object>;
+            if (drives == null)
             {
-                enumerable = new object[0];
+                drives = new object[0];
             }
-            if (!enumerable.Any())
+            if (!drives.Any())
             {
                 return Visibility.Hidden;
             }
-            int index = Array.IndexOf(enumerable.ToArray(), RuntimeHelpers.GetObjectValue(objectValue));
+            int index = Array.IndexOf(drives.ToArray(), RuntimeHelpers.GetObjectValue(selectedDrive));
             // With 5 drives, indexes 0 to 2 show it; lists of two or fewer never do, and a drive
             // not found stays hidden.
-            if (enumerable.Count() > 2 && index >= 0 && index < checked(enumerable.Count() - 2))
+            if (drives.Count() > 2 && index >= 0 && index < checked(drives.Count() - 2))
             {
                 return Visibility.Visible;
             }

@@ -16,11 +16,11 @@ namespace CloudDriveUI.UI.Converters
             // Expects exactly two bound values; any other count reads as unchecked.
             if (values != null && values.Length == 2)
             {
-                object objectValue = RuntimeHelpers.GetObjectValue(values[0]);
-                object objectValue2 = RuntimeHelpers.GetObjectValue((values[1] as MenuItem)?.DataContext);
+                object selectedDrive = RuntimeHelpers.GetObjectValue(values[0]);
+                object menuItemDrive = RuntimeHelpers.GetObjectValue((values[1] as MenuItem)?.DataContext);
                 // Compares references, so only the very same object as the menu item's DataContext
                 // counts as checked.
-                return objectValue != null && objectValue2 != null && objectValue == objectValue2;
+                return selectedDrive != null && menuItemDrive != null && selectedDrive == menuItemDrive;
             }
             return false;
         }

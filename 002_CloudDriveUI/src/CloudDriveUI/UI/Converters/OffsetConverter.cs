@@ -13,9 +13,9 @@ namespace CloudDriveUI.UI.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var d = Conversions.ToDouble(value);
-            var num = Conversions.ToDouble(parameter);
+            var offset = Conversions.ToDouble(parameter);
             // Adds the parameter and clamps at zero, e.g. 10 with -15 gives 0; NaN also gives 0.
-            return !(d + num > 0.0) ? 0.0 : d + num;
+            return !(d + offset > 0.0) ? 0.0 : d + offset;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

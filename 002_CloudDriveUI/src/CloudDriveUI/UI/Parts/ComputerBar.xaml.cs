@@ -39,8 +39,7 @@ namespace CloudDriveUI.UI.Parts
             resource.CustomPopupPlacementCallback = delegate (Size PopupSize, Size TargetSize, Point Offset) {
                 // Centres the menu under the button: a 60-wide button with a 100-wide menu gives x
                 // = (60 - 100) / 2 = -20, and y is the button height.
-                CustomPopupPlacement[] placementArray1 = new CustomPopupPlacement[] { new CustomPopupPlacement(new Point((TargetSize.Width - PopupSize.Width) / 2.0, TargetSize.Height), PopupPrimaryAxis.None) };
-                return placementArray1;
+                return new CustomPopupPlacement[] { new CustomPopupPlacement(new Point((TargetSize.Width - PopupSize.Width) / 2.0, TargetSize.Height), PopupPrimaryAxis.None) };
             };
             resource.IsOpen = true;
         }
@@ -56,10 +55,10 @@ namespace CloudDriveUI.UI.Parts
             // Assumes the click comes from a menu item whose DataContext is an IComputer;
             // otherwise Connect throws on null.
             IComputer dataContext = (e.Source as FrameworkElement).DataContext as IComputer;
-            DetectedEndpointComputer computer2 = dataContext as DetectedEndpointComputer;
-            if (computer2 != null)
+            DetectedEndpointComputer detectedComputer = dataContext as DetectedEndpointComputer;
+            if (detectedComputer != null)
             {
-                CloudDriveComm.Info.RemoteControl.DetectedEndpoint item = computer2.Item;
+                CloudDriveComm.Info.RemoteControl.DetectedEndpoint item = detectedComputer.Item;
                 if (item != null)
                 {
                     // Only detected endpoints are remembered for start-up, by address; every other

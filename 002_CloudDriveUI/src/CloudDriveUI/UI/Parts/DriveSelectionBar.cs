@@ -164,16 +164,16 @@ namespace CloudDriveUI.UI.Parts
             {
                 // A fresh delegate can still remove the earlier one. Delegates compare equal by
                 // target and method, so -= finds the handler added on a previous call.
-                var __PropertyChanged = new PropertyChangedEventHandler(SelectedDrive_PropertyChanged);
+                var handler = new PropertyChangedEventHandler(SelectedDrive_PropertyChanged);
                 if (_SelectedDrive != null)
                 {
-                    _SelectedDrive.PropertyChanged -= __PropertyChanged;
+                    _SelectedDrive.PropertyChanged -= handler;
                 }
 
                 _SelectedDrive = value;
                 if (_SelectedDrive != null)
                 {
-                    _SelectedDrive.PropertyChanged += __PropertyChanged;
+                    _SelectedDrive.PropertyChanged += handler;
                 }
             }
         }
