@@ -365,14 +365,14 @@ namespace CloudDriveUI
 			var assemblyName = tokens[0];
 			var directoryName = InstallLocation.EnsureSingleBackslashAtEnd();
 
-			return Main.ResolveBalancerAssembly(assemblyName, directoryName);
+			return Main.FindAssemblyInFolder(assemblyName, directoryName);
 		}
 
 		/// <summary>
 		/// Depth-first: DLLs in this folder are checked before any subfolder; the name match
 		/// ignores case; null means no match anywhere below.
 		/// </summary>
-		private static System.Reflection.Assembly ResolveBalancerAssembly(string assemblyName, string directoryName)
+		private static System.Reflection.Assembly FindAssemblyInFolder(string assemblyName, string directoryName)
 		{
 			directoryName = directoryName.EnsureSingleBackslashAtEnd();
 			var searchPath = directoryName + "*";
@@ -390,7 +390,7 @@ namespace CloudDriveUI
 
 			foreach (var directory in NativeExtensions.EnumerateFiles(searchPath, true, NativeExtensions.EnumerateFileTypes.Directories))
 			{
-				var assembly = ResolveBalancerAssembly(assemblyName, directoryName + directory.cFileName);
+				var assembly = FindAssemblyInFolder(assemblyName, directoryName + directory.cFileName);
 				if (assembly != null)
 					return assembly;
 			}
@@ -460,7 +460,7 @@ namespace CloudDriveUI
 				Comm = CloudDriveComm.Comm1.Create();
 
 			}
-			catch (InvalidCredentialException invalidCreditialException)
+			catch (InvalidCredentialException invalidCredentialException)
 			{
 				ServiceState = CloudDriveComm.Comm.ServiceStates.NotAuthenticated;
 
