@@ -232,16 +232,16 @@ namespace CloudDriveUI.UI
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler obj = ToolStripButtonTracingEnabled_CheckedChanged;
+				EventHandler handler = ToolStripButtonTracingEnabled_CheckedChanged;
 				if (_ToolStripButtonTracingEnabled != null)
 				{
-					_ToolStripButtonTracingEnabled.CheckedChanged -= obj;
+					_ToolStripButtonTracingEnabled.CheckedChanged -= handler;
 				}
 
 				_ToolStripButtonTracingEnabled = value;
 				if (_ToolStripButtonTracingEnabled != null)
 				{
-					_ToolStripButtonTracingEnabled.CheckedChanged += obj;
+					_ToolStripButtonTracingEnabled.CheckedChanged += handler;
 				}
 			}
 		}
@@ -256,18 +256,18 @@ namespace CloudDriveUI.UI
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                CoveUtil.OmniStore.Accessors.SingleItem<CloudDriveComm.Info.TraceInfo>.ChangedEventHandler obj = TraceItem_Changed;
+                CoveUtil.OmniStore.Accessors.SingleItem<CloudDriveComm.Info.TraceInfo>.ChangedEventHandler handler = TraceItem_Changed;
 
                 if (_TraceItem != null)
                 {
-                    _TraceItem.Changed -= obj;
+                    _TraceItem.Changed -= handler;
                 }
 
                 _TraceItem = value;
 
                 if (_TraceItem != null)
                 {
-                    _TraceItem.Changed += obj;
+                    _TraceItem.Changed += handler;
                 }
             }
         }

@@ -260,16 +260,16 @@ namespace CloudDriveUI.UI
             {
                 // Closed is unhooked from the old window before rebinding, so a replaced window
                 // cannot clear the field later.
-                EventHandler obj = ConsoleWindow_Closed;
+                EventHandler handler = ConsoleWindow_Closed;
                 if (__ConsoleWindow != null)
                 {
-                    __ConsoleWindow.Closed -= obj;
+                    __ConsoleWindow.Closed -= handler;
                 }
 
                 __ConsoleWindow = value;
                 if (__ConsoleWindow != null)
                 {
-                    __ConsoleWindow.Closed += obj;
+                    __ConsoleWindow.Closed += handler;
                 }
             }
         }

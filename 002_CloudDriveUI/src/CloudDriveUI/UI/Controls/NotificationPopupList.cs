@@ -293,7 +293,7 @@ namespace CloudDriveUI.UI.Controls
         {
             // Only NotificationItem entries feed the brush and summary, while the badge count uses
             // every item, so the two can differ if other objects are present.
-            IEnumerable<Model.NotificationItem> enumerable = base.Items.OfType<Model.NotificationItem>();
+            IEnumerable<Model.NotificationItem> notifications = base.Items.OfType<Model.NotificationItem>();
             if (base.Items.Count > 0)
             {
                 this.SetValue(TagVisibilityPropertyKey, Visibility.Visible);
@@ -310,16 +310,16 @@ namespace CloudDriveUI.UI.Controls
             }
             // The first item of the highest severity sets the badge brush; with no items the
             // previous brush stays.
-            Model.NotificationItem notificationItem = enumerable.OrderByDescending((Model.NotificationItem NI) => NI.Severity).FirstOrDefault<Model.NotificationItem>();
-            if (notificationItem != null)
+            Model.NotificationItem mostSevere = notifications.OrderByDescending((Model.NotificationItem NI) => NI.Severity).FirstOrDefault<Model.NotificationItem>();
+            if (mostSevere != null)
             {
-                this.SetValue(TagBrushPropertyKey, notificationItem.NotificationBrush);
+                this.SetValue(TagBrushPropertyKey, mostSevere.NotificationBrush);
             }
             if (this.Summary != null)
             {
                 // One row per severity, highest first, using the first item's brush in that group,
                 // e.g. three items of one severity and one of another give two rows, "3" and "1".
-                this.Summary.ItemsSource = from NIG in enumerable.GroupBy((Model.NotificationItem NI) => NI.Severity)
+                this.Summary.ItemsSource = from NIG in notifications.GroupBy((Model.NotificationItem NI) => NI.Severity)
                 orderby NIG.Key descending
                 select new
                 {

@@ -44,8 +44,7 @@ namespace CloudDriveUI.UI.Controls
                 try
                 {
                     {
-                        var withBlock = i;
-                        withBlock.UpdateSlice();
+                        i.UpdateSlice();
                     }
                 }
                 catch (Exception ex)
@@ -79,8 +78,7 @@ namespace CloudDriveUI.UI.Controls
                 try
                 {
                     {
-                        var withBlock = i;
-                        withBlock.UpdateSlice();
+                        i.UpdateSlice();
                     }
                 }
                 catch (Exception ex)
@@ -173,16 +171,15 @@ namespace CloudDriveUI.UI.Controls
                 var f = new PathFigure();
 
                 {
-                    var withBlock = f;
-                    withBlock.StartPoint = new Point(50, 50);
+                    f.StartPoint = new Point(50, 50);
 
                     // Leaves the centre-to-edge line unstroked. IsClosed still closes the wedge
                     // for the fill.
-                    withBlock.Segments.Add(new LineSegment(new Point(startPoint.X, startPoint.Y), false));
+                    f.Segments.Add(new LineSegment(new Point(startPoint.X, startPoint.Y), false));
                     // The large-arc flag is needed once the wedge spans more than half the circle.
                     // Without it, WPF picks the short way round.
-                    withBlock.Segments.Add(new ArcSegment(new Point(endPoint.X, endPoint.Y), new Size(50, 50), (endAngle - startAngle) * 360, endAngle - startAngle > 0.5, SweepDirection.Clockwise, false));
-                    withBlock.IsClosed = true;
+                    f.Segments.Add(new ArcSegment(new Point(endPoint.X, endPoint.Y), new Size(50, 50), (endAngle - startAngle) * 360, endAngle - startAngle > 0.5, SweepDirection.Clockwise, false));
+                    f.IsClosed = true;
                 }
 
                 var g = new PathGeometry();

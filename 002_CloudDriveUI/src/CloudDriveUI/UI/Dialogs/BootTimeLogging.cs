@@ -65,22 +65,22 @@ namespace CloudDriveUI.UI.Dialogs
             {
                 // Enable is the default button. The flag is read only after Show returns, because
                 // Show blocks until the dialog closes.
-                var withBlock = new TaskDialogButton("Enable", My.Resources.ResourceUI.BootTimeLogging_Enable);
-                withBlock.Default = true;
-                withBlock.Click += (_, _e) =>
+                var button = new TaskDialogButton("Enable", My.Resources.ResourceUI.BootTimeLogging_Enable);
+                button.Default = true;
+                button.Click += (_, _e) =>
                     {
                         enable = true;
                         diag.Close();
                     };
-                diag.Controls.Add(withBlock);
+                diag.Controls.Add(button);
             }
             {
-                var withBlock = new TaskDialogButton("Close", My.Resources.ResourceUI.Dialog_Close);
-                withBlock.Click += (_, _e) =>
+                var button = new TaskDialogButton("Close", My.Resources.ResourceUI.Dialog_Close);
+                button.Click += (_, _e) =>
                     {
                         diag.Close();
                     };
-                diag.Controls.Add(withBlock);
+                diag.Controls.Add(button);
             }
 
             // Show blocks until a button, Escape or the close box ends the dialog. Cancelling
@@ -126,8 +126,8 @@ namespace CloudDriveUI.UI.Dialogs
             diag.Icon = TaskDialogStandardIcon.Information;
 
             {
-                var withBlock = new TaskDialogButton("Reboot", My.Resources.ResourceUI.BootTimeLogging_Reboot_RebootNow);
-                withBlock.Click += (_, _e) =>
+                var button = new TaskDialogButton("Reboot", My.Resources.ResourceUI.BootTimeLogging_Reboot_RebootNow);
+                button.Click += (_, _e) =>
                 {
                     ok = true;
                     diag.Close();
@@ -135,17 +135,17 @@ namespace CloudDriveUI.UI.Dialogs
                 // The footer check box is passed to Reboot as its force-close flag, and its
                 // checked state is read after the dialog closes.
                 diag.FooterCheckBoxText = My.Resources.ResourceUI.BootTimeLogging_Reboot_ForceClose;
-                diag.Controls.Add(withBlock);
+                diag.Controls.Add(button);
             }
             {
-                var withBlock = new TaskDialogButton("RebootLater", My.Resources.ResourceUI.BootTimeLogging_Reboot_Later);
+                var button = new TaskDialogButton("RebootLater", My.Resources.ResourceUI.BootTimeLogging_Reboot_Later);
                 // Rebooting later is the default, so pressing Enter never restarts the machine.
-                withBlock.Default = true;
-                withBlock.Click += (_, _e) =>
+                button.Default = true;
+                button.Click += (_, _e) =>
                 {
                     diag.Close();
                 };
-                diag.Controls.Add(withBlock);
+                diag.Controls.Add(button);
             }
 
             diag.Show();

@@ -21,8 +21,7 @@ namespace CloudDriveUI.UI.Providers.Login.AmazonS3
 				// resource declared in the loaded markup, so the bindings and this property always
 				// see the same instance. FindResource throws if no resource with that key can be
 				// found.
-				CloudDriveUI.DataInfo.Logic.Providers.Login.AmazonS3LoginProviderLogic returnTemp = (CloudDriveUI.DataInfo.Logic.Providers.Login.AmazonS3LoginProviderLogic)FindResource("Logic");
-				return returnTemp;
+				return (CloudDriveUI.DataInfo.Logic.Providers.Login.AmazonS3LoginProviderLogic)FindResource("Logic");
 			}
 
 			set

@@ -21,8 +21,7 @@ namespace CloudDriveUI.UI.Providers.Login.RackspaceCloudFiles
 				// Reads the "Logic" resource from the loaded markup on each access, so this
 				// property and the markup bindings share one instance; FindResource throws if the
 				// key is missing.
-				CloudDriveUI.DataInfo.Logic.Providers.Login.RackspaceCloudFilesLoginProviderLogic returnTemp = (CloudDriveUI.DataInfo.Logic.Providers.Login.RackspaceCloudFilesLoginProviderLogic)FindResource("Logic");
-				return returnTemp;
+				return (CloudDriveUI.DataInfo.Logic.Providers.Login.RackspaceCloudFilesLoginProviderLogic)FindResource("Logic");
 			}
 
 			set
