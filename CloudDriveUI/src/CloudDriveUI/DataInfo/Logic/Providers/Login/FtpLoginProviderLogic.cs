@@ -107,10 +107,9 @@ namespace CloudDriveUI.DataInfo.Logic.Providers.Login
 					// An authentication type is filled in when none is selected yet, or when the
 					// new server type's list does not offer the existing selection.
 					var ExistingAuthenticationType = this.GetValue<DisplayDataItem<AllAuthenticationTypes>>(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty);
-					var OfferedAuthenticationTypes = this.AuthenticationTypes;
-					if (ExistingAuthenticationType == null || (OfferedAuthenticationTypes != null && !OfferedAuthenticationTypes.Any(x => x.Item == ExistingAuthenticationType.Item)))
+					var CurrentAuthenticationTypes = this.AuthenticationTypes;
+					if (ExistingAuthenticationType == null || (CurrentAuthenticationTypes != null && !CurrentAuthenticationTypes.Any(x => x.Item == ExistingAuthenticationType.Item)))
 					{
-						var CurrentAuthenticationTypes = this.AuthenticationTypes;
 						// The first entry of the new list becomes the default. That is Anonymous
 						// for FTP and FTPS, and User name / password for SFTP.
 						this.SetValue(FtpLoginProviderLogic.SelectedAuthenticationTypeProperty, CurrentAuthenticationTypes == null ? null : CurrentAuthenticationTypes.FirstOrDefault());
