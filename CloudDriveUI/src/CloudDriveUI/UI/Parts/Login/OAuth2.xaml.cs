@@ -143,9 +143,9 @@ namespace CloudDriveUI.UI.Parts.Login
                 if (string.IsNullOrWhiteSpace(TextBoxSecretCode.Text))
                 {
                     /* Loop while there is no connection code */
-                    _ActionControl.EnableAction("_Connect");
                     await _ActionClicked.Task;
                     _ActionClicked = new TaskCompletionSource<bool>();
+                    _ActionControl.EnableAction("_Connect");
                     continue;
                 }
 
