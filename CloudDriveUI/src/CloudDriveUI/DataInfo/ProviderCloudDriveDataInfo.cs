@@ -241,7 +241,8 @@ namespace CloudDriveUI.DataInfo
 
         public void Delete()
         {
-            Action ShowDialog = null;
+            CloudDriveComm.Info.TaskStates.DeleteCloudDriveTaskState TaskState = new CloudDriveComm.Info.TaskStates.DeleteCloudDriveTaskState();
+            AttachmentInfo Attachment;
             using (this.Store.UsingLockContext())
             {
                 if (!this.Store.IsInStore(this.Item)) return;
@@ -254,7 +255,6 @@ namespace CloudDriveUI.DataInfo
                 Guid credentialSecretUid = credential.CredentialUid;
                 Guid providerUid = provider.ProviderUid;
 
-                CloudDriveComm.Info.TaskStates.DeleteCloudDriveTaskState TaskState = new CloudDriveComm.Info.TaskStates.DeleteCloudDriveTaskState();
                 TaskState.CloudPartUid = this.Item.CloudPartUid;
                 TaskState.ProviderSecretUid = credentialSecretUid;
                 TaskState.ProviderUid = providerUid;
@@ -262,11 +262,10 @@ namespace CloudDriveUI.DataInfo
 
                 // The dialog receives the current attachment, so deleting a drive in use can be
                 // handled there; it runs after the store lock is released.
-                var Attachment = this.Item.Attachment;
-                ShowDialog = () => CloudDriveDialogs.DeleteCloudDriveDialogs.ShowDeleteDialog(TaskState, Attachment);
+                Attachment = this.Item.Attachment;
             }
 
-            ShowDialog();
+            CloudDriveDialogs.DeleteCloudDriveDialogs.ShowDeleteDialog(TaskState, Attachment);
 
             Main.UpdateStore();
         }
