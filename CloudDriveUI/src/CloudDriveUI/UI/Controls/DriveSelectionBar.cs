@@ -95,6 +95,10 @@ namespace CloudDriveUI.UI.Controls
         {
             var DriveBar = (DriveSelectionBar)s;
             var D = e.NewValue as IDrive;
+            // A selection may come before Drives is assigned, or Drives may be set to null.
+            var Drives = DriveBar.Drives;
+            if (Drives is null)
+                Drives = new IDrive[] { };
             if (e.NewValue is null)
             {
                 DriveBar._selectedIndex = -1;
@@ -104,7 +108,7 @@ namespace CloudDriveUI.UI.Controls
                 // Index is found by reference in a snapshot of Drives; a drive not in the list
                 // gives -1, so the Back and Forward buttons then treat it as if nothing were
                 // selected.
-                DriveBar._selectedIndex = Array.IndexOf(DriveBar.Drives.ToArray(), e.NewValue);
+                DriveBar._selectedIndex = Array.IndexOf(Drives.ToArray(), e.NewValue);
             }
 
             // Clearing the selection leaves the remembered id unchanged, so a later list change
@@ -118,7 +122,7 @@ namespace CloudDriveUI.UI.Controls
 
             // Exactly the new drive gets IsSelected true; with a null selection every drive is
             // cleared.
-            foreach (IDrive dDrive in DriveBar.Drives)
+            foreach (IDrive dDrive in Drives)
             {
                 if (!ReferenceEquals(dDrive, D))
                     dDrive.IsSelected = false;
@@ -309,8 +313,11 @@ namespace CloudDriveUI.UI.Controls
             // Recorded after selection so the next call compares against this count.
             LastDrivesCount = Drives.Count();
 
-            // The title binding is rebuilt on every change, which needs OnApplyTemplate to have
-            // run first.
+            // The title binding is rebuilt on every change. Before the template is applied there is
+            // nothing to bind yet; the template's own bindings read the title and the buttons'
+            // visibility when it is applied.
+            if (TextBlockTitle is null)
+                return;
             var b = new System.Windows.Data.Binding("SelectedDrive.Title");
             b.RelativeSource = new RelativeSource(RelativeSourceMode.TemplatedParent);
             TextBlockTitle.SetBinding(TextBlock.TextProperty, b);
