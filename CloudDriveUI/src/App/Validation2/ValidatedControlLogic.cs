@@ -82,12 +82,20 @@ namespace App.Validation2
             // get a change handler.
             if (descriptor != null && !descriptor.IsAttached)
             {
-                // The handler captures this logic and the control, so the descriptor keeps both
-                // alive for as long as the control lives.
-                descriptor.AddValueChanged(ctrl, (sender, e) =>
+                // The handler captures this logic and the control, and the descriptor holds it until
+                // it is removed, so it is removed while the control is unloaded and added again
+                // when the control loads.
+                EventHandler handler = (sender, e) =>
             {
                 this.TransferValueToLogic(ctrl, dps);
-            });
+            };
+                descriptor.AddValueChanged(ctrl, handler);
+                ctrl.Unloaded += (sender, e) => descriptor.RemoveValueChanged(ctrl, handler);
+                ctrl.Loaded += (sender, e) =>
+                {
+                    descriptor.RemoveValueChanged(ctrl, handler);
+                    descriptor.AddValueChanged(ctrl, handler);
+                };
                 this.SetValue(dps.Name, ctrl.GetValue(dps));
             }
         }
